@@ -1,0 +1,51 @@
+using ZenreZo.Navigation;
+using BEPUphysics.Entities;
+using BEPUphysics.CollisionRuleManagement;
+using BEPUphysics.EntityStateManagement;
+using ZenreZo.GridMap;
+using BEPUphysics;
+using Microsoft.Xna.Framework.Audio;
+
+namespace ZenreZo.Components
+{
+    public class Explode : Component
+    {
+        
+        Character ownerCharacter;
+        private int ID;
+        private float dist;
+        private int damage;
+
+        public Explode(int teamID, float distance, int power)
+        {
+            ID = teamID;
+            dist = distance;
+            damage = power;
+        }
+
+        public override void Initialize() { }
+
+        public void Detonate()
+        {
+            PhysicsBody physicsBody = OwnerEntity.GetComponent<PhysicsBody>();
+
+            if (physicsBody == null) { return; }
+    
+
+            foreach (BEPUphysics.Entities.Entity entity in Extensions.OverlapSphere(Game1.Instance.PhysicsSystem, physicsBody.Position, dist))
+            {
+                Character other = (entity.Tag as Character);
+                if (other == null || other.TeamId == ID)
+                {
+                    continue;
+                }
+
+                other.GetComponent<Health>().DamageHealth(damage);
+            }
+
+            OwnerEntity.Dispose();
+        }
+
+
+    }
+}

@@ -1,0 +1,14 @@
+namespace ZenreZo.ControllerLayouts
+{
+    public enum ActionButtons
+    { 
+        jump,
+        glide,
+        drop,
+        climb,
+        gravityPulse,
+        shadowBolt,
+        wallRun
+
+    }
+}

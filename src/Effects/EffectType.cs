@@ -1,0 +1,9 @@
+namespace ZenreZo.Effects
+{
+    public enum EffectType
+    {
+        DoubleJump,
+        LandCloud,
+        FireWork,
+    }
+}

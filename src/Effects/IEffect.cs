@@ -1,0 +1,10 @@
+using Microsoft.Xna.Framework;
+
+
+namespace ZenreZo.Effects
+{
+    public interface IEffect
+    {
+        void Update(GameTime gameTime);
+    }
+}

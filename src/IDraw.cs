@@ -1,0 +1,11 @@
+using Microsoft.Xna.Framework;
+
+namespace ZenreZo
+{
+	public interface IDraw
+	{
+		void Draw(Camera camera);
+
+		bool IsTransparent();
+	}
+}

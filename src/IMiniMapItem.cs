@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework;
+
+namespace ZenreZo
+{
+	public interface IMiniMapItem
+	{
+		Vector3 GetPosition();
+	}
+}

@@ -1,0 +1,14 @@
+namespace ZenreZo.MovementControllers
+{
+   public enum MovementControllerType
+    {
+        Ground,
+        Air,
+        Hanging,
+        HorizontalWallRun,
+        VerticalWallRun,
+        None,
+        Limbo
+
+    };
+}

@@ -1,0 +1,9 @@
+namespace ZenreZo
+{
+  public  enum NetworkMessageType
+    {
+        LoadAvatar,
+        PlayerData,
+        Ability
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using ZenreZo.Particles;
+
+namespace ZenreZo.Particles.ParticleSystems
+{
+    class FireMaxParticleSystem : ParticleSystem
+    {
+        public FireMaxParticleSystem(Game game, ContentManager content) : 
+            base(game, content, 5000) {}
+
+        protected override void InitializeSettings(ParticleSettings settings)
+        {
+            settings.TextureName = "Particles/fire2";
+            settings.MaxParticles = 1800;
+
+            settings.Duration = TimeSpan.FromSeconds(1);
+
+            settings.MinHorizontalVelocity = 0;
+            settings.MaxHorizontalVelocity = .1f;
+
+            settings.MinVerticalVelocity = .5f;
+            settings.MaxVerticalVelocity = .9f;
+
+            settings.Gravity = new Vector3(0, 0.0f, 0);
+
+            settings.EndVelocity = .75f;
+
+            settings.MinRotateSpeed = -.1f;
+            settings.MaxRotateSpeed = .1f;
+
+            settings.MinStartSize = .1f;
+            settings.MaxStartSize = .2f;
+
+            settings.MinEndSize = .5f;
+            settings.MaxEndSize = .8f;
+
+            settings.BlendState = BlendState.Additive;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace ZenreZo
+{
+#if WINDOWS || XBOX
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            using (Game game = Game1.Instance)
+            {
+                game.Run();
+            }
+        }
+    }
+#endif
+}

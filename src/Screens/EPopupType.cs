@@ -1,0 +1,14 @@
+namespace ZenreZo.Screens
+{
+    public enum EPopupType
+    {
+        NewGame,
+        Quit,
+        SignIn,
+        Pause,
+        Quest,
+        ConfirmDelete,
+        PracticeMode,
+        TrialMode
+    }
+}

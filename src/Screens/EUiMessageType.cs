@@ -1,0 +1,9 @@
+namespace ZenreZo.Screens
+{
+    public enum EUiMessageType
+    {
+        PopupConfirm,
+        PopupCancel,
+        Count
+    }
+}

@@ -1,0 +1,531 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using UI;
+
+using ZenreZo.Components.InputControllers;
+using ZenreZo.Components;
+
+namespace ZenreZo.Screens
+{
+    public class InGameOptionsScreen : ScreenWrapper
+    {       
+		private bool playerSignedOut = false;
+        private bool dirty = false;
+
+        private readonly UI.WidgetMenuSwitch _menuSwitch0;
+        private readonly UI.WidgetMenuSwitch _menuSwitch1;
+        private readonly UI.WidgetMenuSwitch _menuSwitch2;
+        private readonly UI.WidgetMenuSwitch _menuSwitch3; // is inverted
+		private readonly UI.WidgetMenuSwitch _menuSwitch4; // camera rotate speed
+
+        private readonly CustomWidgetMenuScroll menu;
+        private WidgetGraphic Controller3;
+        private WidgetGraphic Controller2;
+        private WidgetGraphic Controller1;
+
+        private int musicVolume;
+        private int sfxVolume;
+        private int layoutChoice;
+        private int InvertY;
+		private int cameraSensitivity;
+
+        public InGameOptionsScreen(bool AllowDeleteGame = true)
+			: base("InGameOptionsScreen") {
+			/* Leave the screen if the user signed out */
+			SignedInGamer.SignedOut += SignedInGamer_SignedOut;
+
+            musicVolume = Game1.Instance.ActivePlayer.SavedData.MusicLevel;
+            sfxVolume = Game1.Instance.ActivePlayer.SavedData.SFXLevel;
+            layoutChoice = Game1.Instance.ActivePlayer.SavedData.ControllerLayout;
+            InvertY = Game1.Instance.ActivePlayer.SavedData.IsInverted == true ? 1 : 0;
+			cameraSensitivity = Game1.Instance.ActivePlayer.SavedData.CameraSensitivity;
+			if (cameraSensitivity == 0) {
+				cameraSensitivity = PlayerStatSheet.CameraManualMoveSpeed;
+			}
+
+            WidgetGraphic background = new WidgetGraphic();
+            background.Position = new Vector3((_UI.SXM), (_UI.SYM), 0);
+            background.Size = new Vector3(_UI.SX, _UI.SY, 0);
+            background.Align = UI.E_Align.Center;
+            background.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            if (Game1.Instance.Version == Game1.GameId.AvatarTrialsOne)
+            {
+                background.AddTexture("OptionsBackground");
+            }
+            else if (Game1.Instance.Version == Game1.GameId.AvatarTrialsTwo)
+            {
+                background.AddTexture("OptionsBackground2");
+            }
+			
+            Add(background);
+            background.Position = new Vector3((_UI.SXM), (_UI.SYM), 0);
+
+             // Controlering image
+            Controller1 = new WidgetGraphic();
+            Controller1.Position = new Vector3((_UI.SXM), (_UI.SYM), 0);
+            Controller1.Size = new Vector3(_UI.SX / 2, _UI.SY / 2, 0);
+            Controller1.Align = UI.E_Align.Top;
+            Controller1.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            Controller1.AddTexture("Controller");
+            Controller1.Alpha = 0;
+            Add(Controller1);
+            Controller1.Position = new Vector3((_UI.SXM), (_UI.SYM - _UI.SYM / 1.1f) / screenScale, 0);
+
+            // Controlering image
+            Controller2 = new WidgetGraphic();
+            Controller2.Position = new Vector3((_UI.SXM), (_UI.SYM), 0);
+            Controller2.Size = new Vector3(_UI.SX / 2, _UI.SY / 2, 0);
+            Controller2.Align = UI.E_Align.Top;
+            Controller2.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            Controller2.AddTexture("Controller2");
+            Controller2.Alpha = 0;
+            Add(Controller2);
+            Controller2.Position = new Vector3((_UI.SXM), (_UI.SYM - _UI.SYM / 1.1f) / screenScale, 0);
+
+            // Controlering image
+            Controller3 = new WidgetGraphic();
+            Controller3.Position = new Vector3((_UI.SXM), (_UI.SYM), 0);
+            Controller3.Size = new Vector3(_UI.SX / 2, _UI.SY / 2, 0);
+            Controller3.Align = UI.E_Align.Top;
+            Controller3.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            Controller3.AddTexture("Controller3");
+            Controller3.Alpha = 0;
+            Add(Controller3);
+            Controller3.Position = new Vector3((_UI.SXM), (_UI.SYM - _UI.SYM / 1.1f) / screenScale, 0);
+
+            menu = new CustomWidgetMenuScroll(E_MenuType.Vertical);
+            menu.Position = new Vector3((_UI.SXM), (_UI.SYM) + 25 + 37.5f, 0);
+            menu.Padding = (55 / screenScale);
+            menu.Alpha = 0;
+
+            Timeline tStart = new Timeline("start", false, 0.25f, 0.25f);
+            tStart.AddEffect(new TimelineEffect_Alpha(0, 1, E_LerpType.Smooth));
+            menu.AddTimeline(tStart);
+
+            Timeline tEnd = new Timeline("end", false, 0, 0.25f);
+            tEnd.AddEffect(new TimelineEffect_Alpha(0, -1));
+            menu.AddTimeline(tEnd);
+
+            Add(menu);
+
+            WidgetMenuNode defaultNode = new WidgetMenuNode();
+            Add(defaultNode);
+            defaultNode.Parent(menu);
+
+            Timeline tSelected = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tSelected.AddEffect(new TimelineEffect_ScaleX(0, 0.125f));
+            tSelected.AddEffect(new TimelineEffect_ScaleY(0, 0.125f));
+
+            Timeline tSelectedB = new Timeline("selected", false, 0, 0.5f, E_TimerType.LOOP, E_RestType.MIRROR);
+            tSelectedB.AddEffect(new TimelineEffect_Intensity(0, 0.75f));
+
+            defaultNode.AddTimeline(tSelected);
+            defaultNode.AddTimeline(tSelectedB);
+
+
+            WidgetText text;
+            WidgetText label;
+            WidgetMenuSwitch m_switch;
+
+            /* Volume */
+            text = new WidgetText();
+            text.Size = new Vector3(0, 50 / screenScale, 0);
+            text.Align = E_Align.Center;
+            text.FontStyleName = "Default";
+            text.String = "MUSIC VOLUME";
+            text.Align = UI.E_Align.CenterLeft;
+            text.Parent(defaultNode);
+            text.ParentAttach = UI.E_Align.Center;
+            text.ColorBase = Color.LightGray;
+            Add(text);
+
+            m_switch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            m_switch.Position = new Vector3(80, 0, 0);
+            m_switch.Parent(defaultNode);
+            m_switch.ParentAttach = UI.E_Align.Center;
+            m_switch.DeactivateArrows = false;
+            Add(m_switch);
+
+            Timeline tisLevel = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tisLevel.AddEffect(new TimelineEffect_Alpha(0, 1));
+
+            Timeline tNudge = new Timeline("nudge", false, 0, 0.25f);
+            tNudge.AddEffect(new TimelineEffect_ScaleX(0, 0.25f, E_LerpType.Sine));
+            tNudge.AddEffect(new TimelineEffect_ScaleY(0, 0.25f, E_LerpType.Sine));
+
+
+            WidgetGraphic arrowTemplate = new WidgetGraphic();
+            arrowTemplate.Size = new Vector3(15, 30, 0);
+            arrowTemplate.ColorBase = Color.LightGray;
+            arrowTemplate.Alpha = 0;
+            arrowTemplate.Align = UI.E_Align.Center;
+            arrowTemplate.RenderState.Effect = 4;
+
+            arrowTemplate.FlagClear(E_WidgetFlag.INHERIT_COLORBASE);
+            arrowTemplate.AddTimeline(tisLevel.Copy());
+            arrowTemplate.AddTimeline(tNudge.Copy());
+
+
+            arrowTemplate.ParentAttach = UI.E_Align.Center;
+
+            WidgetGraphic arrow_l = (WidgetGraphic)arrowTemplate.Copy();
+            arrow_l.Name = "arrow_decrease";
+            arrow_l.Position = new Vector3(-50, 0, 0);
+            arrow_l.Rotation.Z = 180;
+            arrow_l.AddTexture("null", 0.5f, 0, 0.5f, 1);
+            arrow_l.Parent(m_switch);
+            Add(arrow_l);
+
+            WidgetGraphic arrow_r = (WidgetGraphic)arrowTemplate.Copy();
+            arrow_r.Name = "arrow_increase";
+            arrow_r.Position = new Vector3(50, 0, 0);
+            arrow_r.AddTexture("null", 0.5f, 0, 0.5f, 1);
+            arrow_r.Parent(m_switch);
+            Add(arrow_r);
+
+            m_switch.ArrowDecrease = arrow_l;
+            m_switch.ArrowIncrease = arrow_r;
+
+            for (int i = 0; i < 10 + 1; ++i)
+            {
+                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
+                node_m_switch.Parent(m_switch);
+                Add(node_m_switch);
+
+                WidgetText valueText = new WidgetText();
+                valueText.Size = new Vector3(0, 50 / screenScale, 0);
+                valueText.String = "" + i;
+                valueText.FontStyleName = "Default";
+                valueText.Align = UI.E_Align.Center;
+                valueText.ColorBase = Color.LightGray;
+
+                valueText.Parent(node_m_switch);
+                valueText.ParentAttach = UI.E_Align.Center;
+                Add(valueText);
+
+
+            }
+
+            WidgetMenuNode node1 = (WidgetMenuNode)defaultNode.Copy();
+            node1.Value = 1;
+            Add(node1);
+            node1.Parent(menu);
+
+            label = (WidgetText)text.Copy();
+            label.String = "SFX VOLUME";
+            label.Parent(node1);
+
+            Add(label);
+
+            WidgetMenuSwitch sfxSwitch = (WidgetMenuSwitch)m_switch.CopyAndAdd(this);
+            sfxSwitch.ArrowDecrease = sfxSwitch.FindChild("arrow_decrease");
+            sfxSwitch.ArrowIncrease = sfxSwitch.FindChild("arrow_increase");
+            sfxSwitch.Parent(node1);
+       
+            WidgetMenuNode node2 = (WidgetMenuNode)defaultNode.Copy();
+            node2.Value = 1;
+            Add(node2);
+            node2.Parent(menu);
+
+            label = (WidgetText)text.Copy();
+            label.String = "CONTROLS";
+            label.Parent(node2);
+            Add(label);
+
+
+            WidgetMenuSwitch layoutSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            layoutSwitch.Position = new Vector3(40, 0, 0);
+            layoutSwitch.Parent(node2);
+            layoutSwitch.ParentAttach = UI.E_Align.Center;
+            layoutSwitch.DeactivateArrows = false;
+            Add(layoutSwitch);
+
+            layoutSwitch.ArrowDecrease = arrow_l;
+            layoutSwitch.ArrowIncrease = arrow_r;
+
+            for (int i = 0; i < 3; ++i)
+            {
+                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
+                node_m_switch.Parent(layoutSwitch);
+                Add(node_m_switch);
+
+                string layout;
+                if (i == 0)
+                    layout = "Default";
+                else if (i == 1)
+                    layout = "Bumper Jumper";
+                else if (i == 2)
+                    layout = "Trigger Happy";
+                else
+                    layout = "Unnamed " + i;
+
+
+                WidgetText layoutText = new WidgetText();
+                layoutText.Size = new Vector3(0, 50 / screenScale, 0);
+                layoutText.String = layout;
+                layoutText.FontStyleName = "Default";
+                layoutText.Align = UI.E_Align.Left;
+                layoutText.ColorBase = Color.LightGray;
+
+                layoutText.Parent(node_m_switch);
+                layoutText.ParentAttach = UI.E_Align.Center;
+                Add(layoutText);
+
+
+            }
+
+            WidgetMenuNode node3 = (WidgetMenuNode)defaultNode.Copy();
+            node3.Value = 1;
+            Add(node3);
+            node3.Parent(menu);
+
+            label = (WidgetText)text.Copy();
+            label.String = "INVERT Y CAMERA";
+            label.Parent(node3);
+
+            Add(label);
+
+            WidgetMenuSwitch invertSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            invertSwitch.Position = new Vector3(80, 0, 0);
+            invertSwitch.Parent(node3);
+            invertSwitch.ParentAttach = UI.E_Align.Center;
+            invertSwitch.DeactivateArrows = false;
+            Add(invertSwitch);
+
+            invertSwitch.ArrowDecrease = arrow_l;
+            invertSwitch.ArrowIncrease = arrow_r;
+
+            for (int i = 0; i < 2; ++i)
+            {
+                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
+                node_m_switch.Parent(invertSwitch);
+                Add(node_m_switch);
+
+
+                WidgetText invertText = new WidgetText();
+                invertText.Size = new Vector3(0, 50 / screenScale, 0);
+				invertText.String = i == 1 ? "Yes" : "No";
+                invertText.FontStyleName = "Default";
+                invertText.Align = UI.E_Align.Center;
+                invertText.ColorBase = Color.LightGray;
+
+                invertText.Parent(node_m_switch);
+                invertText.ParentAttach = UI.E_Align.Center;
+                Add(invertText);
+
+            }
+			
+			WidgetMenuNode node_5 = (WidgetMenuNode)defaultNode.Copy();
+            node_5.Value = 1;
+            Add(node_5);
+            node_5.Parent(menu);
+
+            label = (WidgetText)text.Copy();
+            label.String = "CAMERA SENSITIVITY";
+            label.Parent(node_5);
+            Add(label);
+
+
+            WidgetMenuSwitch sensitivitySwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            sensitivitySwitch.Position = new Vector3(80, 0, 0);
+            sensitivitySwitch.Parent(node_5);
+            sensitivitySwitch.ParentAttach = UI.E_Align.Center;
+            sensitivitySwitch.DeactivateArrows = false;
+            Add(sensitivitySwitch);
+
+            sensitivitySwitch.ArrowDecrease = arrow_l;
+            sensitivitySwitch.ArrowIncrease = arrow_r;
+
+            for (int i = 1; i < 9; ++i)
+            {
+                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
+                node_m_switch.Parent(sensitivitySwitch);
+                Add(node_m_switch);
+
+                WidgetText sensitivityText = new WidgetText();
+                sensitivityText.Size = new Vector3(0, 50 / screenScale, 0);
+                sensitivityText.String = "" + i;
+                sensitivityText.FontStyleName = "Default";
+                sensitivityText.Align = UI.E_Align.Center;
+                sensitivityText.ColorBase = Color.LightGray;
+
+                sensitivityText.Parent(node_m_switch);
+                sensitivityText.ParentAttach = UI.E_Align.Center;
+                Add(sensitivityText);
+
+            }
+
+            _menuSwitch0 = m_switch;
+            _menuSwitch1 = sfxSwitch;
+            _menuSwitch2 = layoutSwitch;
+            _menuSwitch3 = invertSwitch;
+			_menuSwitch4 = sensitivitySwitch;
+
+            // Shuriken
+            WidgetGraphic shuriken = new WidgetGraphic();
+            shuriken.Layer = 1;
+            shuriken.Position = new Vector3(0, 0, 0);
+            shuriken.Size = new Vector3(60, 60, 0);
+            shuriken.AddTexture("shuriken");
+            shuriken.Alpha = 0;
+            shuriken.Parent(text);
+            shuriken.ColorBase = Color.White;
+            shuriken.Align = UI.E_Align.CenterLeft;
+            shuriken.ParentAttach = UI.E_Align.Left;
+
+            Timeline tisLevel2 = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tisLevel2.AddEffect(new TimelineEffect_Alpha(0, 1));
+            shuriken.AddTimeline(tisLevel2);
+
+            if (Game1.Instance.LayoutChoice == 0)
+            {
+                Controller1.Alpha = 1;
+            }
+            else if (Game1.Instance.LayoutChoice == 1)
+            {
+                Controller2.Alpha = 1;
+            }
+            else
+            {
+                Controller3.Alpha = 1;
+
+            }
+        }
+
+        protected override void OnInit()
+        {
+           
+            SetScreenTimers(0.25f, 0.25f); // match the delay for animation sake.
+        }
+
+        protected override void OnPostInit()
+        {
+            _menuSwitch0.SetByValue(musicVolume);
+            _menuSwitch1.SetByValue(sfxVolume);
+            _menuSwitch2.SetByValue(layoutChoice);
+            _menuSwitch3.SetByValue((int)(InvertY));
+			_menuSwitch4.SetByValue(cameraSensitivity);
+        }
+
+        /// <summary>
+        /// Event handler for when the user signs out.
+        /// </summary>
+        void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
+        {
+            Player player = e.Gamer.Tag as Player;
+            if (player == null) return;
+			
+            if (player.Gamer.Gamertag == Game1.Instance.ActivePlayer.Gamer.Gamertag)
+            {
+                playerSignedOut = true;
+            }
+        }
+
+        protected override void OnUpdate(float frameTime)
+        {
+            base.OnUpdate(frameTime);
+
+            // Pop up to the main screen if the player has signed out.
+            if (playerSignedOut)
+            {
+                _UI.Screen.SetNextScreen(null);
+            }
+        }
+
+        protected override void OnProcessInput(Input input)
+        {
+            if (input.ButtonJustPressed(Buttons.B))
+            {
+                if (dirty)
+                {
+                    if (layoutChoice != Game1.Instance.ActivePlayer.SavedData.ControllerLayout)
+                    {
+                        Game1.Instance.ActivePlayer.Character.GetComponent<InputController>().SetLayout(layoutChoice);
+                    }
+                    Game1.Instance.ActivePlayer.Character.Camera.GetComponent<SmartChaseCamera>().CameraMoveSpeed = cameraSensitivity;
+                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_menuSwitch3.GetByValue() == 1, _menuSwitch2.GetByValue(), _menuSwitch0.GetByValue(), _menuSwitch1.GetByValue(), _menuSwitch4.GetByValue());
+                }
+
+                _UI.Screen.SetNextScreen(null);
+                AudioController.PlayClip("MenuSwitch2");
+
+                dirty = false;
+            }
+            else if (input.ButtonJustPressed(Buttons.Y))
+            {
+
+                if (menu.GetByValue() == 9)
+                {
+                    /* Confirm deletion of save */
+                    AudioController.PlayClip("MenuSwitch");
+                    _UI.Screen.AddScreen(new PauseScreen(EPopupType.ConfirmDelete, "Confirm Deletion"));
+                }
+                else
+                {
+                    AudioController.PlayClip("MenuLocked");
+                }
+            }
+            else if (_menuSwitch0.GetByValue() != musicVolume)
+            {
+                dirty = true;
+                musicVolume = _menuSwitch0.GetByValue();
+                Game1.Instance.MusicVolume = musicVolume;
+                AudioController.SongVolume(musicVolume / 10f);
+
+                AudioController.PlayClip("MenuClick");
+            }
+            else if (_menuSwitch1.GetByValue() != sfxVolume)
+            {
+                dirty = true;
+                sfxVolume = _menuSwitch1.GetByValue();
+                Game1.Instance.SfxVolume = sfxVolume;
+                AudioController.UpdateVolume(sfxVolume / 10);
+
+                AudioController.PlayClip("MenuClick");
+            }
+            else if (_menuSwitch2.GetByValue() != layoutChoice)
+            {
+                dirty = true;
+
+                if (_menuSwitch2.GetByValue() == 0)
+                {
+                    Controller1.Alpha = 1;
+                    Controller2.Alpha = 0;
+                    Controller3.Alpha = 0;
+
+
+                }
+                else if (_menuSwitch2.GetByValue() == 1)
+                {
+                    Controller1.Alpha = 0;
+                    Controller2.Alpha = 1;
+                    Controller3.Alpha = 0;
+                }
+                else
+                {
+                    Controller1.Alpha = 0;
+                    Controller2.Alpha = 0;
+                    Controller3.Alpha = 1;
+                }
+
+
+                layoutChoice = _menuSwitch2.GetByValue();
+                Game1.Instance.LayoutChoice = layoutChoice;
+
+                AudioController.PlayClip("MenuClick");
+            }
+            else if (_menuSwitch3.GetByValue() != InvertY)
+            {
+                dirty = true;
+                InvertY = _menuSwitch3.GetByValue();
+            }
+			else if (_menuSwitch4.GetByValue() != cameraSensitivity) {
+				dirty = true;
+				cameraSensitivity = _menuSwitch4.GetByValue();
+			}
+			
+        }
+    }
+}

@@ -1,0 +1,583 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using NRDataLibrary;
+using UI;
+
+
+namespace ZenreZo.Screens
+{
+    public class OptionsScreen : ScreenWrapper
+    {
+        UI.WidgetMenuSwitch _menuSwitch0;
+        UI.WidgetMenuSwitch _menuSwitch1;
+        UI.WidgetMenuSwitch _menuSwitch2;
+        UI.WidgetMenuSwitch _menuSwitch3;
+        UI.WidgetMenuSwitch _menuSwitch4;
+        UI.WidgetMenuSwitch _menuSwitch5;
+
+        int musicVolume;
+        int sfxVolume;
+        int layoutChoice;
+        int cameraSensitivity;
+        int InvertY;
+        int dragonOn;
+
+        bool playerSignedOut = false;
+        WidgetGraphic Controller3;
+        WidgetGraphic Controller2;
+        WidgetGraphic Controller1;
+
+        CustomWidgetMenuScroll menu;
+        bool dirty = false;
+
+        public OptionsScreen(bool AllowDeleteGame = true)
+            : base("Options")
+        {
+            SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
+
+            // pull out the values and store them
+
+            musicVolume = Game1.Instance.ActivePlayer.SavedData.MusicLevel;
+            sfxVolume = Game1.Instance.ActivePlayer.SavedData.SFXLevel;
+            layoutChoice = Game1.Instance.ActivePlayer.SavedData.ControllerLayout;
+            InvertY = Game1.Instance.ActivePlayer.SavedData.IsInverted ? 1 : 0;
+            cameraSensitivity = Game1.Instance.ActivePlayer.SavedData.CameraSensitivity;
+            dragonOn  = Game1.Instance.ActivePlayer.SavedData.DragonOn;
+            if (cameraSensitivity == 0)
+            {
+                cameraSensitivity = PlayerStatSheet.CameraManualMoveSpeed;
+                
+            }
+
+            // background
+            WidgetGraphic back = new WidgetGraphic();
+            back.Position = new Vector3(_UI.SXM, _UI.SYM, 0);
+            back.Size = new Vector3(_UI.SX, _UI.SY, 0);
+            back.Align = E_Align.Center;
+            back.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            if (Game1.Instance.Version == Game1.GameId.AvatarTrialsOne)
+            {
+                back.AddTexture("OptionsBackground", 0, 0, 1, 1);
+            }
+
+            if (Game1.Instance.Version == Game1.GameId.AvatarTrialsTwo)
+            {
+                back.AddTexture("OptionsBackground2", 0, 0, 1, 1);
+            }
+            Add(back);
+
+            // center the screen
+            back.Position = new Vector3(_UI.SXM, _UI.SYM, 0);
+
+            Controller1 = new WidgetGraphic();
+            Controller1.Position = new Vector3(_UI.SXM, _UI.SYM, 0);
+            Controller1.Size = new Vector3(_UI.SX / 2f, _UI.SY / 2f, 0);
+            Controller1.Align = E_Align.TopCenter;
+            Controller1.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            Controller1.AddTexture("Controller", 0, 0, 1, 1);
+            Controller1.Alpha = 0;
+            this.Add(Controller1);
+            Controller1.Position = new Vector3(_UI.SXM, (_UI.SYM - (_UI.SYM / 1.1f)) / screenScale, 0);
+
+            Controller2 = new WidgetGraphic();
+            Controller2.Position = new Vector3(_UI.SXM, _UI.SYM, 0);
+            Controller2.Size = new Vector3(_UI.SX / 2f, _UI.SY / 2f, 0);
+            Controller2.Align = E_Align.TopCenter;
+            Controller2.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            Controller2.AddTexture("Controller2", 0, 0, 1, 1);
+            Controller2.Alpha = 0;
+            this.Add(Controller2);
+            Controller2.Position = new Vector3(_UI.SXM, (_UI.SYM - (_UI.SYM / 1.1f)) / screenScale, 0);
+
+            Controller3 = new WidgetGraphic();
+            Controller3.Position = new Vector3(_UI.SXM, _UI.SYM, 0);
+            Controller3.Size = new Vector3(_UI.SX / 2f, _UI.SY / 2f, 0);
+            Controller3.Align = E_Align.TopCenter;
+            Controller3.ColorBase = new SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown);
+            Controller3.AddTexture("Controller3", 0, 0, 1, 1);
+            Controller3.Alpha = 0;
+            this.Add(Controller3);
+            Controller3.Position = new Vector3(_UI.SXM, (_UI.SYM - (_UI.SYM / 1.1f))/ screenScale, 0);
+
+            menu = new CustomWidgetMenuScroll(E_MenuType.Vertical);
+            menu.Position = new Vector3(_UI.SXM, _UI.SYM + (25f) + 37.5f, 0);
+            menu.Padding = 40f/screenScale;
+            menu.Alpha = 0;
+
+            Timeline tlMenu0 = new Timeline("start", false, .25f, .25f, 0, 0);
+            tlMenu0.AddEffect(new TimelineEffect_Alpha(0, 1, E_LerpType.Linear));
+            menu.AddTimeline(tlMenu0);
+
+            Timeline tlMenu1 = new Timeline("end", false, 0, .25f, 0, 0);
+            tlMenu1.AddEffect(new TimelineEffect_Alpha(0, -1, E_LerpType.Linear));
+            menu.AddTimeline(tlMenu1);
+
+            Add(menu);
+
+            WidgetMenuNode selected = new WidgetMenuNode(0);
+            this.Add(selected);
+            selected.Parent(menu);
+
+            Timeline tlSelected0 = new Timeline("selected", false, 0, .25f, 0, E_RestType.Held);
+            tlSelected0.AddEffect(new TimelineEffect_ScaleX(0, 1f/8f, E_LerpType.Linear));
+            tlSelected0.AddEffect(new TimelineEffect_ScaleY(0, 1f/8f, E_LerpType.Linear));
+            selected.AddTimeline(tlSelected0);
+
+            Timeline tlSelected1 = new Timeline("selected", false, 0, .5f, E_TimerType.Bounce, E_RestType.Held);
+            tlSelected1.AddEffect(new TimelineEffect_Intensity(0f, 0.75f, E_LerpType.Linear));
+            selected.AddTimeline(tlSelected1);
+
+            // Player
+
+            WidgetText mText;
+
+            // volume
+
+            mText = new WidgetText();
+            mText.Size = new Vector3(0, 40f / screenScale, 0);
+            mText.Align = E_Align.Center;
+            mText.FontStyleName = "Default";
+            mText.String = "MUSIC VOLUME";
+            WidgetText text0 = mText;
+            text0.Align = E_Align.Left;
+            text0.Parent(selected);
+            text0.ParentAttach = E_Align.Center;
+            text0.ColorBase = (Color.LightGray);
+            Add(text0);
+
+            // volume switch
+            WidgetMenuSwitch volumeSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            volumeSwitch.Position = new Vector3(80, 0, 0);
+            WidgetMenuSwitch sw = volumeSwitch;
+            sw.Parent(selected);
+            sw.ParentAttach = E_Align.Center;
+            sw.DeactivateArrows = false;
+            Add(sw);
+
+            // arrow
+
+            Timeline arrowTl0 = new Timeline("selected", false, .0f, .25f, 0, E_RestType.Held);
+            arrowTl0.AddEffect(new TimelineEffect_Alpha(0, 1, E_LerpType.Linear));
+
+            Timeline arrowTl1 = new Timeline("nudge", false, .0f, .25f, 0, E_RestType.Discard);
+            arrowTl1.AddEffect(new TimelineEffect_ScaleX(0, .25f, E_LerpType.Oscillating));
+            arrowTl1.AddEffect(new TimelineEffect_ScaleY(0, .25f, E_LerpType.Oscillating));
+
+            WidgetGraphic arrow0 = new WidgetGraphic();
+            arrow0.Size = new Vector3(15, 30, 0);
+            arrow0.ColorBase = Color.LightGray;
+            arrow0.Alpha = 0;
+            arrow0.Align = E_Align.Center;
+            arrow0.RenderState.Effect = 4;
+            arrow0.FlagClear(E_WidgetFlag.INHERITS_COLOR);
+            arrow0.AddTimeline(arrowTl0.Copy());
+            arrow0.AddTimeline(arrowTl1.Copy());
+            arrow0.ParentAttach = E_Align.Center;
+            WidgetGraphic arrowDecrease = (WidgetGraphic)arrow0.Copy();
+            arrowDecrease.Name = "arrow_decrease";
+            arrowDecrease.Position = new Vector3(-50, 0, 0);
+            arrowDecrease.Rotation.Z = 180;
+            arrowDecrease.AddTexture("null", 1f / 2f, 0f, 1f / 2f, 1);
+            arrowDecrease.Parent(sw);
+            Add(arrowDecrease);
+            WidgetGraphic arrowIncrease = (WidgetGraphic)(arrow0.Copy());
+            arrowIncrease.Name = "arrow_increase";
+            arrowIncrease.Position = new Vector3(50, 0, 0);
+            arrowIncrease.AddTexture("null", 1f / 2f, 0f, 1f / 2f, 1);
+            arrowIncrease.Parent(sw);
+            Add(arrowIncrease);
+
+            sw.ArrowDecrease = arrowDecrease;
+            sw.ArrowIncrease = arrowIncrease;
+
+            // myText and volumeSwitch
+
+            for (int i = 0; i < 11; ++i)
+            {
+                WidgetMenuNode node = new WidgetMenuNode(i);
+                node.Parent(sw);
+                Add(node);
+
+                mText = new WidgetText();
+                mText.Size = new Vector3(0, 40f / screenScale, 0);
+                mText.String = "" + i;
+                mText.FontStyleName = "Default";
+                mText.Align = E_Align.Center;
+                mText.ColorBase = Color.LightGray;
+                WidgetText catText = mText;
+                catText.Parent(node);
+                catText.ParentAttach = E_Align.Center;
+                Add(catText);
+            }
+
+            // sfx
+
+            WidgetMenuNode selected0 = (WidgetMenuNode)selected.Copy();
+            selected0.Value = 1;
+            Add(selected0);
+            selected0.Parent(menu);
+
+            WidgetText newVolumeText = (WidgetText)text0.Copy();
+            newVolumeText.String = "SFX VOLUME";
+            newVolumeText.Parent(selected0);
+            Add(newVolumeText);
+
+            WidgetMenuSwitch newVolumeSwitch = (WidgetMenuSwitch)sw.CopyAndAdd(this);
+            newVolumeSwitch.ArrowDecrease = newVolumeSwitch.FindChild("arrow_decrease");
+            newVolumeSwitch.ArrowIncrease = newVolumeSwitch.FindChild("arrow_increase");
+            newVolumeSwitch.Parent(selected0);
+
+            // controls
+
+            WidgetMenuNode selected1 = (WidgetMenuNode)selected.Copy();
+            selected1.Value = 1;
+            Add(selected1);
+            selected1.Parent(menu);
+
+            WidgetText newControlText = (WidgetText)text0.Copy();
+            newControlText.String = "CONTROLS";
+            newControlText.Parent(selected1);
+            Add(newControlText);
+            WidgetMenuSwitch newControlSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            newControlSwitch.Position = new Vector3(40, 0, 0);
+            WidgetMenuSwitch newControlSwitch0 = (WidgetMenuSwitch)newControlSwitch;
+            newControlSwitch0.Parent(selected1);
+            newControlSwitch0.ParentAttach = E_Align.Center;
+            newControlSwitch0.DeactivateArrows = false;
+            Add(newControlSwitch0);
+            newControlSwitch0.ArrowDecrease = arrowDecrease;
+            newControlSwitch0.ArrowIncrease = arrowIncrease;
+            for (int i = 0; i < 3; ++i)
+            {
+                WidgetMenuNode node = new WidgetMenuNode(i);
+                node.Parent(newControlSwitch0);
+                Add(node);
+
+                string choice;
+                if (i == 0) choice = "Default";
+                else if (i == 1) choice = "Bumper Jumper";
+                else if (i == 2) choice = "Trigger Happy";
+                else choice = "Unnamed " + i;
+
+                mText = new WidgetText();
+                mText.Size = new Vector3(0, 40f / screenScale, 0);
+                mText.String = choice;
+                mText.FontStyleName = "Default";
+                mText.Align = E_Align.Right;
+                mText.ColorBase = Color.LightGray;
+                WidgetText catText = mText;
+                catText.Parent(node);
+                catText.ParentAttach = E_Align.Center;
+                Add(catText);
+            }
+
+            // invert Y
+
+            WidgetMenuNode selected2 = (WidgetMenuNode)selected.Copy();
+            selected2.Value = 1;
+            Add(selected2);
+            selected2.Parent(menu);
+
+            WidgetText newInvertText = (WidgetText)text0.Copy();
+            newInvertText.String = "INVERT Y CAMERA";
+            newInvertText.Parent(selected2);
+            Add(newInvertText);
+            WidgetMenuSwitch newInvertSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            newInvertSwitch.Position = new Vector3(80, 0, 0);
+            WidgetMenuSwitch newInvertSwitch0 = (WidgetMenuSwitch)newInvertSwitch;
+            newInvertSwitch0.Parent(selected2);
+            newInvertSwitch0.ParentAttach = E_Align.Center;
+            newInvertSwitch0.DeactivateArrows = false;
+            Add(newInvertSwitch0);
+            newInvertSwitch0.ArrowDecrease = arrowDecrease;
+            newInvertSwitch0.ArrowIncrease = arrowIncrease;
+            for (int i = 0; i < 2; ++i)
+            {
+                WidgetMenuNode node = new WidgetMenuNode(i);
+                node.Parent(newInvertSwitch0);
+                Add(node);
+
+                mText = new WidgetText();
+                mText.Size = new Vector3(0, 40f / screenScale, 0);
+                mText.String = i == 1 ? "Yes" : "No";
+                mText.FontStyleName = "Default";
+                mText.Align = E_Align.Center;
+                mText.ColorBase = Color.LightGray;
+                WidgetText catText = mText;
+                catText.Parent(node);
+                catText.ParentAttach = E_Align.Center;
+                Add(catText);
+            }
+
+            // camera sensitivity
+
+            WidgetMenuNode selected3 = (WidgetMenuNode)selected.Copy();
+            selected3.Value = 1;
+            Add(selected3);
+            selected3.Parent(menu);
+
+            WidgetText newCamText = (WidgetText)text0.Copy();
+            newCamText.String = "CAMERA SENSITIVITY";
+            newCamText.Parent(selected3);
+            Add(newCamText);
+            WidgetMenuSwitch newCamSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            newCamSwitch.Position = new Vector3(80, 0, 0);
+            WidgetMenuSwitch newCamSwitch0 = (WidgetMenuSwitch)newCamSwitch;
+            newCamSwitch0.Parent(selected3);
+            newCamSwitch0.ParentAttach = E_Align.Center;
+            newCamSwitch0.DeactivateArrows = false;
+            Add(newCamSwitch0);
+            newCamSwitch0.ArrowDecrease = arrowDecrease;
+            newCamSwitch0.ArrowIncrease = arrowIncrease;
+            for (int i = 1; i < 9; ++i)
+            {
+                WidgetMenuNode node = new WidgetMenuNode(i);
+                node.Parent(newCamSwitch0);
+                Add(node);
+
+                mText = new WidgetText();
+                mText.Size = new Vector3(0, 40f / screenScale, 0);
+                mText.String = i + "";
+                mText.FontStyleName = "Default";
+                mText.Align = E_Align.Center;
+                mText.ColorBase = Color.LightGray;
+                WidgetText catText = mText;
+                catText.Parent(node);
+                catText.ParentAttach = E_Align.Center;
+                Add(catText);
+            }
+
+            //Dragon On
+
+            WidgetMenuNode selected4 = (WidgetMenuNode)selected.Copy();
+            selected4.Value = 1;
+            Add(selected4);
+            selected4.Parent(menu);
+
+            WidgetText newDragonText = (WidgetText)text0.Copy();
+            newDragonText.String = "DRAGON INSULTS";
+            newDragonText.Parent(selected4);
+            Add(newDragonText);
+            WidgetMenuSwitch newDragonSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            newDragonSwitch.Position = new Vector3(80, 0, 0);
+            WidgetMenuSwitch newDragonSwitch0 = (WidgetMenuSwitch)newDragonSwitch;
+            newDragonSwitch0.Parent(selected4);
+            newDragonSwitch0.ParentAttach = E_Align.Center;
+            newDragonSwitch0.DeactivateArrows = false;
+            Add(newDragonSwitch0);
+            newDragonSwitch0.ArrowDecrease = arrowDecrease;
+            newDragonSwitch0.ArrowIncrease = arrowIncrease;
+            for (int i = 0; i < 2; ++i)
+            {
+                WidgetMenuNode node = new WidgetMenuNode(i);
+                node.Parent(newDragonSwitch0);
+                Add(node);
+
+                mText = new WidgetText();
+                mText.Size = new Vector3(0, 40f / screenScale, 0);
+                mText.String = i == 1 ? "On" : "On";
+                mText.FontStyleName = "Default";
+                mText.Align = E_Align.Center;
+                mText.ColorBase = Color.LightGray;
+                WidgetText catText = mText;
+                catText.Parent(node);
+                catText.ParentAttach = E_Align.Center;
+                Add(catText);
+            }
+
+            _menuSwitch0 = sw;
+            _menuSwitch1 = newVolumeSwitch;
+            _menuSwitch2 = newControlSwitch0;
+            _menuSwitch3 = newInvertSwitch0;
+            _menuSwitch4 = newCamSwitch0;
+            _menuSwitch5 = newDragonSwitch0;
+
+          
+
+            // delete game data
+            if (AllowDeleteGame)
+            {
+                WidgetMenuNode deleteButton;
+                deleteButton = new WidgetMenuNode(9);
+                deleteButton.Parent(menu);
+                Add(deleteButton);
+
+                Timeline tlSelected = new Timeline("selected", false, 0, .25f, 0, E_RestType.Held);
+                tlSelected.AddEffect(new TimelineEffect_ScaleX(0, 1f / 8f, E_LerpType.Linear));
+                tlSelected.AddEffect(new TimelineEffect_ScaleY(0, 1f / 8f, E_LerpType.Linear));
+                deleteButton.AddTimeline(tlSelected);
+
+                Timeline tlSelectedPulse = new Timeline("selected", false, 0, .5f, E_TimerType.Bounce, E_RestType.Held);
+                tlSelectedPulse.AddEffect(new TimelineEffect_Intensity(0f, 0.75f, E_LerpType.Linear));
+                deleteButton.AddTimeline(tlSelectedPulse);
+
+                WidgetText text1 = new WidgetText();
+                text1.Size = new Vector3(0, 40f / screenScale, 0);
+                text1.Align = E_Align.Center;
+                text1.FontStyleName = "Default";
+                text1.String = "DELETE SAVE DATA";
+                WidgetText text2 = text1;
+                text2.Parent(deleteButton);
+                text2.ParentAttach = E_Align.Center;
+                text2.ColorBase = (Color.LightGray);
+                Add(text2);
+            }
+
+            // test
+            WidgetGraphic g = new WidgetGraphic();
+            g.Layer = 1;
+            g.Position = new Vector3(0, 0, 0);
+            g.Size = new Vector3(60, 60, 0);
+            WidgetGraphic test = g;
+            test.AddTexture("shuriken", 0, 0, 1, 1);
+            test.Alpha = 0;
+            test.Parent(text0);
+            test.ColorBase = Color.White;
+            test.Align = E_Align.Left;
+            test.ParentAttach = E_Align.Right;
+
+            Timeline tl0 = new Timeline("selected", false, 0f, .25f, 0, E_RestType.Held);
+            tl0.AddEffect(new TimelineEffect_Alpha(0f, 1f, E_LerpType.Linear));
+            test.AddTimeline(tl0);
+
+            if (Game1.Instance.LayoutChoice == 0)
+            {
+                Controller1.Alpha = 1;
+            }
+            else if (Game1.Instance.LayoutChoice == 1)
+            {
+                Controller2.Alpha = 1;
+            }
+            else
+            {
+                Controller3.Alpha = 1;
+            }
+
+
+        }
+
+        protected override void OnInit()
+        {
+            SetScreenTimers(0.25f, 0.25f);
+        }
+
+        protected override void OnPostInit()
+        {
+            _menuSwitch0.SetByValue(musicVolume);
+            _menuSwitch1.SetByValue(sfxVolume);
+            _menuSwitch2.SetByValue(layoutChoice);
+            _menuSwitch3.SetByValue(InvertY);
+            _menuSwitch4.SetByValue(cameraSensitivity);
+        }
+
+        private void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
+        {
+            Player playerWhichLoggedOff = e.Gamer.Tag as Player;
+            if (playerWhichLoggedOff == null)
+                return;
+
+            if (playerWhichLoggedOff.Gamer.Gamertag == Game1.Instance.ActivePlayer.Gamer.Gamertag)
+            {
+                playerSignedOut = true;
+            }
+        }
+
+        protected override void OnUpdate(float frameTime)
+        {
+            base.OnUpdate(frameTime);
+
+            if (playerSignedOut == true)
+            {
+                _UI.Screen.SetNextScreen(new StartScreen());
+            }
+        }
+
+        protected override void OnProcessInput(Input input)
+        {
+            if (input.ButtonJustPressed(6))
+            {
+                if (dirty)
+                {
+                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_menuSwitch3.GetByValue() == 1, _menuSwitch2.GetByValue(), _menuSwitch0.GetByValue(), _menuSwitch1.GetByValue(), _menuSwitch4.GetByValue());
+                }
+                Game1.Instance.LayoutChoice = _menuSwitch2.GetByValue();
+                AudioController.PlayClip("MenuSwitch2");
+                _UI.Screen.SetNextScreen(new MainMenuScreen());
+            }
+            else if (input.ButtonJustPressed(5))
+            {
+                if (menu.GetByValue() == 9)
+                {
+                    AudioController.PlayClip("MenuSwitch");
+                    _UI.Screen.AddScreen(new PauseScreen(EPopupType.ConfirmDelete, "Confirm Deletion"));
+                }
+                else
+                {
+                    AudioController.PlayClip("MenuLocked");
+                }
+            }
+            else if (_menuSwitch0.GetByValue() != musicVolume)
+            {
+                dirty = true;
+                musicVolume = _menuSwitch0.GetByValue();
+                Game1.Instance.MusicVolume = musicVolume;
+                AudioController.SongVolume(musicVolume/(float)10);
+                AudioController.PlayClip("MenuClick");
+            }
+            else if (_menuSwitch1.GetByValue() != sfxVolume)
+            {
+				dirty = true;
+                sfxVolume = _menuSwitch1.GetByValue();
+                Game1.Instance.SfxVolume = sfxVolume;
+                AudioController.UpdateVolume(sfxVolume/10);
+                AudioController.PlayClip("MenuClick");
+            }
+            else if (_menuSwitch2.GetByValue() != layoutChoice)
+            {
+				dirty = true;
+				if (_menuSwitch2.GetByValue() == 0)
+                {
+                    Controller1.Alpha = 1;
+                    Controller2.Alpha = 0;
+                    Controller3.Alpha = 0;
+
+                }
+
+                else if (_menuSwitch2.GetByValue() == 1)
+                {
+                    Controller1.Alpha = 0;
+                    Controller2.Alpha = 1;
+                    Controller3.Alpha = 0;
+                }
+
+                else
+                {
+                    Controller1.Alpha = 0;
+                    Controller2.Alpha = 0;
+                    Controller3.Alpha = 1;
+                }
+                layoutChoice = _menuSwitch2.GetByValue();
+                Game1.Instance.LayoutChoice = layoutChoice;
+                AudioController.PlayClip("MenuClick");
+            }
+            else if (_menuSwitch3.GetByValue() != InvertY)
+            {
+                dirty = true;
+                InvertY = _menuSwitch3.GetByValue();
+            }
+            else if (_menuSwitch4.GetByValue() != cameraSensitivity)
+            {
+                dirty = true;
+                cameraSensitivity = _menuSwitch4.GetByValue();
+            }
+            else if (_menuSwitch5.GetByValue() != dragonOn)
+            {
+                dragonOn = _menuSwitch5.GetByValue();
+                AudioController.PlayClip("Death");
+                Game1.Instance.DragonScroll.ShowScroll("HA HA HA\\nYou think you can\\nturn me off?\\nHow wrong you are!",5);
+            }
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ZenreZo.Utility
+{
+	public interface ILoggable
+	{
+		void AppendLog( string message );
+
+		void AppendError( string condition, Exception e );
+	}
+}
