@@ -147,6 +147,7 @@ namespace ZenreZo
 
             var stateManager = character.AddComponent(new AiStateManager());
             stateManager.CurrentState = new AiGuardState(stateManager);
+            character.AddComponent(new ProjectileManager(character));
             return character;
         }
         public static Character InstantiatePatrolAi(Vector3 position, Quaternion rotation, RouteEnumerator route)
@@ -160,6 +161,7 @@ namespace ZenreZo
                 MovementSpeed = 100,
                 RotationSpeed = MathHelper.PiOver4
             };
+            stateManager.CurrentState = patrolstate;
             
             return character;
         }

@@ -16,7 +16,8 @@ namespace ZenreZo
             Max = 3,
             Ross = 4,
             Derek = 5,
-            None = 6
+            Renrono = 6,
+            None = 7
         }
 
         private class CheatCode
@@ -65,7 +66,8 @@ namespace ZenreZo
             new Buttons[] {Buttons.DPadUp, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadLeft, Buttons.DPadRight, Buttons.A, Buttons.A},
             new Buttons[] {Buttons.DPadUp, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadLeft, Buttons.DPadRight, Buttons.B, Buttons.B},
             new Buttons[] {Buttons.DPadUp, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadLeft, Buttons.DPadRight, Buttons.X, Buttons.A},
-            new Buttons[] {Buttons.DPadUp, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadLeft, Buttons.DPadRight, Buttons.Y, Buttons.A}
+            new Buttons[] {Buttons.DPadUp, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadLeft, Buttons.DPadRight, Buttons.Y, Buttons.A},
+            new Buttons[] {Buttons.DPadUp, Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadLeft, Buttons.DPadRight, Buttons.Y, Buttons.B}
         };
 
         private List<CheatCode> codes;

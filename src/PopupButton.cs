@@ -10,7 +10,6 @@ using ZenreZo.Screens;
 using ZenreZo.Components.InputControllers;
 using _UI;
 using Microsoft.Xna.Framework.Input;
-using Camera;
 
 namespace ZenreZo
 {

@@ -1,3 +1,5 @@
+using Microsoft.Xna.Framework;
+
 namespace ZenreZo
 {
 #if WINDOWS || XBOX

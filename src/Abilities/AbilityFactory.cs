@@ -52,7 +52,7 @@ namespace ZenreZo.Abilities
             DisplayModel model = bullet.AddComponent(new DisplayModel(new BaseModel("JORDANSCUBE"), position, scale, Quaternion.Identity, true));
             bullet.AddComponent(new Propeller(shooter.Orientation.Forward + shooter.Orientation.Down, moveSpeed, model, true));
             bullet.AddComponent(new Expires(10000));
-            bullet.AddComponent(new SlowRadius(character.TeamId, slowPower: 0.5f, duration: 1000, radius: 15f));
+            bullet.AddComponent(new SlowRadius(character.TeamId, slowingPower: 0.5f, slowingTime: 1000, distance: 15f));
 
             physics.Tag = bullet;
             return bullet;
@@ -67,7 +67,7 @@ namespace ZenreZo.Abilities
 
             PhysicsBody physics = bullet.AddComponent(new PhysicsBody(position, scale, 1f));
             DisplayModel model = bullet.AddComponent(new DisplayModel(new BaseModel("JORDANSCUBE"), position, scale, Quaternion.Identity, true));
-            bullet.AddComponent(new Explode(character.TeamId, radius: 15f));
+            bullet.AddComponent(new Explode(character.TeamId, distance: 15f, power: 1));
 
             physics.Tag = bullet;
 
@@ -85,7 +85,7 @@ namespace ZenreZo.Abilities
             DisplayModel model = bullet.AddComponent(new DisplayModel(new BaseModel("JORDANSCUBE"), position, scale, Quaternion.Identity, true));
             bullet.AddComponent(new Propeller(shooter.Orientation.Down, moveSpeed, model, true));
 
-            bullet.AddComponent(new StunRadius(character.TeamId, duration: 3000, radius: 20f));
+            bullet.AddComponent(new StunRadius(character.TeamId, stunTime: 3000, distance: 20f));
 
             physics.Tag = bullet;
 

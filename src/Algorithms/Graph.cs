@@ -76,7 +76,7 @@ namespace ZenreZo.Algorithms
             }
         }
     }
-    public class DrawableGraph : GraphDecorator, ZenreZo.Components.Interfaces.IDraw
+    public class DrawableGraph : GraphDecorator, ZenreZo.IDraw
     {
         public DrawableGraph(Graph g) : base(g)
         {

@@ -75,7 +75,7 @@ namespace ZenreZo.Components
                 }
             }
 
-            MovementStateType movementState = movementStateManager.CurrentState.MovementType;
+            MovementStateType movementState = ((MovementState)movementStateManager.CurrentState).MovementType;
             lock (abilityLock)
             {
                 if (!abilityMovementButtonMap.ContainsKey(movementState)) return;

@@ -4,7 +4,6 @@
  */
 using BEPUphysics;
 using Microsoft.Xna.Framework;
-using ZenreZo.DataLibrary;
 using ZenreZo.StateMachine;
 using ZenreZo.StateMachine.MovementStates;
 using ZenreZo.Triggers;

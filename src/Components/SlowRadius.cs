@@ -1,8 +1,6 @@
-using ZenreZo.Navigation;
 using BEPUphysics.Entities;
 using BEPUphysics.CollisionRuleManagement;
 using BEPUphysics.EntityStateManagement;
-using ZenreZo.GridMap;
 using BEPUphysics;
 using Microsoft.Xna.Framework.Audio;
 

@@ -11,7 +11,6 @@ using BEPUphysics.Paths;
 using ZenreZo.Screens;
 using ZenreZo.Triggers;
 using ZenreZo.Components;
-using ZenreZo.Components.Interfaces;
 using ZenreZo.StateMachine;
 using ZenreZo.Utility;
 using ZenreZo.Algorithms;

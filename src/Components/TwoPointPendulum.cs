@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using ZenreZo.Algorithms;
-using ZenreZo.Enums;
 #endregion
 
 namespace ZenreZo.Components

@@ -1,9 +1,6 @@
 using System;
-using ZenreZo.Collidables;
 using ZenreZo.Components;
-using ZenreZo.ViewModels;
 using ZenreZo.Particles;
-using ZenreZo.ViewModels;
 
 using ZenreZo;
 using Microsoft.Xna.Framework.Graphics;

@@ -8,7 +8,6 @@ using ZenreZo.CampaignLevelScripts;
 using ZenreZo.Components;
 using ZenreZo.Effects;
 using ZenreZo.Singletons;
-using ZenreZo.TimeServices;
 using ZenreZo.Triggers;
 using ZenreZo.Utility;
 using NRDataLibrary;

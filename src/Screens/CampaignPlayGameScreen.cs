@@ -7,6 +7,7 @@ using ZenreZo.Components;
 using UI;
 using Microsoft.Xna.Framework.GamerServices;
 using ZenreZo.Components.InputControllers;
+using ZenreZo.Utility;
 
 namespace ZenreZo.Screens
 {

@@ -481,7 +481,7 @@ namespace ZenreZo.Screens
                 dirty = true;
                 sfxVolume = _menuSwitch1.GetByValue();
                 Game1.Instance.SfxVolume = sfxVolume;
-                AudioController.UpdateVolume(sfxVolume / 10);
+                AudioController.UpdateVolume(sfxVolume / 10f);
 
                 AudioController.PlayClip("MenuClick");
             }

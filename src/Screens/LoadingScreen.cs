@@ -122,7 +122,7 @@ namespace ZenreZo.Screens
 
         private void UpdateProgressBar()
         {
-            LevelManager.Instance.LoadQueueLevel();
+            LevelManager.Instance.LoadQueueLevel(null);
             this.isLoaded = false;
             foreach (float progress in LevelManager.Instance.FinishLoadQueuedLevel())
             {

@@ -108,7 +108,7 @@ namespace ZenreZo.Screens
         protected override void OnUpdate(float frameTime)
         {
             base.OnUpdate(frameTime);
-            if (LevelManager.Instance.CurrentLevel.IsLoaded) {
+            if (!LevelManager.Instance.CurrentLevel.IsLoaded) {
                 Game1.Instance.ResetElapsedTime();
                 AudioController.PlaySongs(new string[] {"Ninja Theme V.2"}); 
                 _UI.Screen.SetNextScreen((UI.Screen)Activator.CreateInstance(_gameScreen));

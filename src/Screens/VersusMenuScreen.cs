@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using ZenreZo.Network;
 using ZenreZo.UI;
 
 namespace ZenreZo.Screens

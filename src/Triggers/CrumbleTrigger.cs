@@ -74,7 +74,7 @@ namespace ZenreZo.Triggers
             if (crumbleTime < 0)
             {
                 Trigger.Enabled = false;
-                Trigger.OwnerEntity.GetComponent<BEPUBody>().Enabled = false;
+                Trigger.OwnerEntity.GetComponent<PrimitiveCube>().Enabled = false;
                 Trigger.OwnerEntity.GetComponent<DisplayModel>().Visible = false;
                 isCrumbling = false;
                 isRestoring = true;
@@ -91,7 +91,7 @@ namespace ZenreZo.Triggers
             if(restoreTime < 0)
             {
                 Trigger.Enabled = true;
-                Trigger.OwnerEntity.GetComponent<BEPUBody>().Enabled = true;
+                Trigger.OwnerEntity.GetComponent<PrimitiveCube>().Enabled = true;
                 Trigger.OwnerEntity.GetComponent<DisplayModel>().Visible = true;
                 isRestoring = false;
             }

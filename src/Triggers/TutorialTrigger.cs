@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using ZenreZo.Entities;
 using ZenreZo.UI;
 namespace ZenreZo.Triggers
 {

@@ -6,7 +6,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using ZenreZo.StateMachine.AiStates;
-using ZenreZo.Abilities.ControlAbilities;
 using ZenreZo.Components;
 
 namespace ZenreZo.StateMachine.AiStates

@@ -48,7 +48,7 @@ namespace ZenreZo.StateMachine.AiStates
                 this.StateManager.PrevState.IsEnabled = false;
                 // A fresh chase state is created on every hand-over, so chase data never carries
                 // over from an earlier chase.
-                this.StateManager.CurrentState = new AiChasePlayerState(this.StateManager);
+                this.StateManager.CurrentState = new AiChasePlayerState((AiStateManager)this.StateManager);
             }
             else
             {

@@ -3,7 +3,6 @@
  * starts jumps and vertical wall runs. It switches to FallingState when ground contact is lost.
  * Each update also shows a small shadow under the character, even while input is blocked.
  */
-using ZenreZo.Debuging;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;

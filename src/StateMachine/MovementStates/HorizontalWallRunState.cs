@@ -2,9 +2,7 @@ using Microsoft.Xna.Framework;
 using ZenreZo.Components;
 using ZenreZo.Components.InputControllers;
 using ZenreZo.ControllerLayouts;
-using ZenreZo.Effects.Volumes;
 using ZenreZo.MovementControllers;
-using ZenreZo.StateMachine.ActionStates;
 
 namespace ZenreZo.StateMachine.MovementStates
 {

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using ZenreZo.Abilities;
 using ZenreZo.Components;
-using ZenreZo.Components.EnvironmentAwarenessController;
+using static ZenreZo.Components.EnvironmentAwarenessController;
 using ZenreZo.ControllerLayouts;
 using ZenreZo.MovementControllers;
 using ZenreZo.Utility;
@@ -124,7 +124,9 @@ namespace ZenreZo.StateMachine.MovementStates
 
             environmentAwarenessController.WallJumpCD = 250;
 
-            ((DoubleJump)ownerEntity.GetComponent<AbilityController>().Abilities[typeof(DoubleJump)]).Reset();
+            Ability doubleJump;
+            if (ownerEntity.GetComponent<AbilityController>().Abilities.TryGetValue(typeof(DoubleJump), out doubleJump))
+                ((DoubleJump)doubleJump).Reset();
             StateManager.CurrentState = new LimboJumpState(StateManager, wallJumpAnimation, avatar.GetAnimationLength(wallJumpAnimation));
         }
     }

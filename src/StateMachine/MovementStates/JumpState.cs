@@ -5,7 +5,6 @@
 using ZenreZo.Components;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using ZenreZo.Debuging;
 
 namespace ZenreZo.StateMachine.MovementStates
 {

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using ZenreZo.Components;
 using ZenreZo.Components.InputControllers;
-using ZenreZo.Effects.Volumes;
 using ZenreZo.Triggers;
 using ZenreZo.Utility;
 

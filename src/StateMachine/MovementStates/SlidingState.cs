@@ -6,7 +6,6 @@
  * damped.
  */
 using System;
-using ZenreZo.Debuging;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using ZenreZo.Components;

@@ -6,7 +6,6 @@
  * the owner has an Energy component.
  */
 using System;
-using ZenreZo.Debuging;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using ZenreZo.Components;
