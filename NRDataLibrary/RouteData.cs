@@ -1,0 +1,45 @@
+/*
+ * An AI route: one waypoint places a guard, more waypoints a patrol that starts at the first.
+ */
+using System.Collections.Generic;
+
+namespace NRDataLibrary
+{
+    public class RouteData
+    {
+        public List<WaypointData> Waypoints { get; set; }
+
+        public int WaypointsCount
+        {
+            get { return Waypoints.Count; }
+        }
+
+        public RouteEnumerator GetEnumerator()
+        {
+            return new RouteEnumerator(Waypoints);
+        }
+    }
+
+    public class WaypointData
+    {
+        public Transform Transform { get; set; }
+    }
+
+    /// <summary>
+    /// Walks a route's waypoints; it starts on the first one.
+    /// </summary>
+    public class RouteEnumerator
+    {
+        private readonly List<WaypointData> _waypoints;
+
+        public RouteEnumerator(List<WaypointData> waypoints)
+        {
+            _waypoints = waypoints;
+        }
+
+        public WaypointData Current
+        {
+            get { return _waypoints[0]; }
+        }
+    }
+}
