@@ -105,7 +105,7 @@ namespace ZenreZo
         /// <param name="position">Position to center query around.</param>
         /// <param name="radius">Radius to capture entities.</param>
         /// <returns>List of entities overlapping the sphere.</returns>
-        public static RawList<Entity> OverlapSphere( this Space space, Vector3 position, float radius )
+        public static RawList<BEPUphysics.Entities.Entity> OverlapSphere( this Space space, Vector3 position, float radius )
         {
             // Create sphere shape used for sweep
             var sphere = new SphereShape( radius );

@@ -11,7 +11,7 @@ namespace ZenreZo.Components
 	 */
     class BEPUBody : Component
     {
-        private readonly Entity _body;
+        private readonly BEPUphysics.Entities.Entity _body;
         private bool _enabled;
         public bool Enabled
         {

@@ -11,7 +11,7 @@ namespace ZenreZo.Components
     /// </summary>
     abstract class PrimitivePhysicsBody : Component
     {
-        public Entity Body { get; protected set; }
+        public BEPUphysics.Entities.Entity Body { get; protected set; }
 
         protected bool PhysicsEnabled;
 

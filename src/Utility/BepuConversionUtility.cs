@@ -17,7 +17,7 @@ namespace ZenreZo.Utility
         /// </summary>
         /// <param name="rotation">The source rotation value.</param>
         /// <returns>A 3x3 rotation matrix.</returns>
-        public static Matrix3X3 RotationMatrix(Quaternion rotation)
+        public static Matrix3X3 RotationMatrix(this Quaternion rotation)
         {
             // XNA builds a full 4x4 matrix, and for a pure rotation all the rotation lives in its
             // upper-left 3x3 block.
