@@ -173,6 +173,9 @@ namespace BEPUphysics.Collidables.MobileCollidables
     public class EntityCollidable : Collidable
     {
         internal readonly ConvexShape Shape;
+        private BoundingBox boundingBox;
+        private Vector3 boxPosition;
+        private Quaternion boxOrientation;
 
         protected EntityCollidable(ConvexShape shape)
         {
@@ -186,7 +189,22 @@ namespace BEPUphysics.Collidables.MobileCollidables
 
         public RigidTransform WorldTransform { get { return new RigidTransform(Entity.Position, Entity.Orientation); } }
 
-        public override BoundingBox BoundingBox { get { return Shape.GetBoundingBox(Entity.Position, Entity.OrientationMatrix); } }
+        /// <summary>
+        /// Computed again only when the entity has moved or turned.
+        /// </summary>
+        public override BoundingBox BoundingBox
+        {
+            get
+            {
+                if (Entity.Position != boxPosition || Entity.Orientation != boxOrientation)
+                {
+                    boxPosition = Entity.Position;
+                    boxOrientation = Entity.Orientation;
+                    boundingBox = Shape.GetBoundingBox(boxPosition, Entity.OrientationMatrix);
+                }
+                return boundingBox;
+            }
+        }
 
         /// <summary>
         /// Tests in the shape's own frame, so the normal is that of the (oriented) face hit.
