@@ -49,7 +49,10 @@ namespace NRDataLibrary
     public class Transform
     {
         public Vector3 Position;
+
+        [ContentSerializer(Optional = true)]
         public Quaternion Rotation = Quaternion.Identity;
+
         public Vector3 Scale = Vector3.One;
 
         public Transform()
