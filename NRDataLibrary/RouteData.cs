@@ -26,7 +26,7 @@ namespace NRDataLibrary
     }
 
     /// <summary>
-    /// Walks a route's waypoints; it starts on the first one.
+    /// The enumerator of a route's waypoints, standing on the first one.
     /// </summary>
     public class RouteEnumerator
     {
