@@ -58,7 +58,7 @@ namespace ZenreZo.Abilities
 
                 MovementStateManager m = null;
 
-                if (e.Tag != null)
+                if (e.Tag is Entity)
                     m = ((Entity)e.Tag).GetComponent<MovementStateManager>();
 
                 if (m != null)
