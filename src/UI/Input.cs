@@ -1,7 +1,7 @@
 /*
- * Game input: each Update reads the four gamepads (and the keyboard for pad 0) into one Input per
- * pad. Controls are logical indices bound by _UI.SetupControls; every button enum of the library
- * numbers its values by those indices.
+ * Game input: each Update reads the four gamepads into one Input per pad. Controls are logical
+ * indices bound by _UI.SetupControls; every button enum of the library numbers its values by
+ * those indices.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -16,13 +16,11 @@ namespace ZenreZo.UI
     public class GameInput
     {
         internal readonly Microsoft.Xna.Framework.Input.Buttons[][] Buttons;
-        internal readonly Keys[] Keys;
         private readonly Input[] _inputs;
 
         public GameInput(int controls, int pads)
         {
             Buttons = new Microsoft.Xna.Framework.Input.Buttons[controls][];
-            Keys = new Keys[controls];
             _inputs = new Input[pads];
             for (int i = 0; i < pads; i++)
                 _inputs[i] = new Input(i, controls);
@@ -30,7 +28,6 @@ namespace ZenreZo.UI
 
         public void Update(float frameTime)
         {
-            KeyboardState keyboard = Keyboard.GetState();
             for (int pad = 0; pad < _inputs.Length; pad++)
             {
                 GamePadState state = GamePad.GetState((PlayerIndex)pad);
@@ -40,7 +37,6 @@ namespace ZenreZo.UI
                     if (Buttons[c] != null)
                         foreach (var button in Buttons[c])
                             down[c] |= state.IsButtonDown(button);
-                    down[c] |= pad == 0 && Keys[c] != Microsoft.Xna.Framework.Input.Keys.None && keyboard.IsKeyDown(Keys[c]);
                 }
                 _inputs[pad].Update(down, frameTime);
             }

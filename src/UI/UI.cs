@@ -97,8 +97,8 @@ namespace ZenreZo.UI
         }
 
         /// <summary>
-        /// Binds the logical controls: 0-3 up/down/left/right (D-pad, left stick, arrow keys),
-        /// 4 Enter (keyboard), 5 A, 6 B, 7 X, 8 Y, 9 Start, 10 Back, 11-12 shoulders, 13-14
+        /// Binds the logical controls: 0-3 up/down/left/right (D-pad and left stick),
+        /// 4 Enter (unbound), 5 A, 6 B, 7 X, 8 Y, 9 Start, 10 Back, 11-12 shoulders, 13-14
         /// triggers, 15-16 stick clicks, 17-20 right stick up/down/left/right.
         /// </summary>
         public static void SetupControls(GameInput gameInput)
@@ -127,17 +127,8 @@ namespace ZenreZo.UI
                 new[] { Microsoft.Xna.Framework.Input.Buttons.RightThumbstickLeft },
                 new[] { Microsoft.Xna.Framework.Input.Buttons.RightThumbstickRight },
             };
-            Microsoft.Xna.Framework.Input.Keys[] keys =
-            {
-                Microsoft.Xna.Framework.Input.Keys.Up, Microsoft.Xna.Framework.Input.Keys.Down,
-                Microsoft.Xna.Framework.Input.Keys.Left, Microsoft.Xna.Framework.Input.Keys.Right,
-                Microsoft.Xna.Framework.Input.Keys.Enter
-            };
             for (int i = 0; i < gameInput.Buttons.Length && i < buttons.Length; i++)
-            {
                 gameInput.Buttons[i] = buttons[i];
-                gameInput.Keys[i] = i < keys.Length ? keys[i] : Microsoft.Xna.Framework.Input.Keys.None;
-            }
         }
     }
 
