@@ -1,9 +1,0 @@
-namespace ZenreZo
-{
-  public  enum NetworkMessageType
-    {
-        LoadAvatar,
-        PlayerData,
-        Ability
-    }
-}
