@@ -67,7 +67,7 @@ namespace ZenreZo
 
         public void RefreshSessions()
         {
-            AvailableNetworkSessions = NetworkSession.Find(sessionType, MaxLocalGamers, null);
+            AvailableNetworkSessions = NetworkSession.Find(sessionType, MaxLocalGamers);
         }
 
         public void Update()
@@ -76,7 +76,7 @@ namespace ZenreZo
 
             foreach (LocalNetworkGamer gamer in NetworkSession.LocalGamers)
             {
-                if (PacketWriter.Length > 0)
+                if (PacketWriter.BaseStream.Length > 0)
                     gamer.SendData(PacketWriter, SendDataOptions.Reliable);
 
                 while (gamer.IsDataAvailable)
