@@ -8,38 +8,36 @@ namespace CustomAvatarAnimation
 {
     /// <summary>
     /// Plays a custom avatar animation over its Length: once the play position reaches a
-    /// keyframe's time, that keyframe sets its bone's transform, and an expression keyframe
-    /// the expression. Keyframes are taken in the order given, which is their time order.
+    /// keyframe's time, that keyframe sets its bone's transform. Keyframes are taken in the
+    /// order given, which is their time order. The expression keyframes hold no expression,
+    /// so the expression stays the neutral one.
     /// </summary>
     public class CustomAvatarAnimationPlayer : IAvatarAnimation
     {
         private readonly List<Keyframe> keyframes;
-        private readonly List<AvatarExpressionKeyFrame> expressionKeyframes;
         private readonly Matrix[] boneTransforms = new Matrix[AvatarRenderer.BoneCount];
         private int nextKeyframe;
-        private int nextExpressionKeyframe;
         private TimeSpan currentPosition;
 
         public CustomAvatarAnimationPlayer(string name, TimeSpan length, List<Keyframe> keyframes,
-            List<AvatarExpressionKeyFrame> expressionKeyframes)
+            List<ExpressionKeyframe> expressionKeyframes)
         {
-            Name = name;
             Length = length;
             this.keyframes = keyframes;
-            this.expressionKeyframes = expressionKeyframes;
             for (int i = 0; i < boneTransforms.Length; i++)
                 boneTransforms[i] = Matrix.Identity;
             BoneTransforms = new ReadOnlyCollection<Matrix>(boneTransforms);
             CurrentPosition = TimeSpan.Zero;
         }
 
-        public string Name { get; private set; }
-
         public TimeSpan Length { get; private set; }
 
         public ReadOnlyCollection<Matrix> BoneTransforms { get; private set; }
 
-        public AvatarExpression Expression { get; private set; }
+        public AvatarExpression Expression
+        {
+            get { return new AvatarExpression(); }
+        }
 
         public TimeSpan CurrentPosition
         {
@@ -48,21 +46,13 @@ namespace CustomAvatarAnimation
             {
                 // Going back replays the keyframes from the start.
                 if (value < currentPosition)
-                {
                     nextKeyframe = 0;
-                    nextExpressionKeyframe = 0;
-                }
                 currentPosition = value;
 
                 while (nextKeyframe < keyframes.Count && keyframes[nextKeyframe].Time <= currentPosition)
                 {
                     Keyframe keyframe = keyframes[nextKeyframe++];
                     boneTransforms[keyframe.Bone] = keyframe.Transform;
-                }
-                while (nextExpressionKeyframe < expressionKeyframes.Count
-                    && expressionKeyframes[nextExpressionKeyframe].Time <= currentPosition)
-                {
-                    Expression = expressionKeyframes[nextExpressionKeyframe++].Expression;
                 }
             }
         }
