@@ -98,6 +98,8 @@ namespace ZenreZo
 
             this.graphics = new GraphicsDeviceManager(this);
             graphics.PreferMultiSampling = true;
+            // XNA took the most samples the adapter offers; MonoGame asks for 32 and fails where fewer are offered.
+            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             Content.RootDirectory = "Content";
 
             // Create the array of players
