@@ -86,7 +86,7 @@ namespace ZenreZo.UI
             Store_FontStyle = new Store<FontStyle>();
             Store_FontIcon = new Store<FontIcon>();
             Camera2D = new UiCamera(Matrix.CreateOrthographicOffCenter(0, SX, SY, 0, -1000, 1000));
-            Camera3D = new UiCamera(Matrix.CreateLookAt(new Vector3(0, 0, 30), Vector3.Zero, Vector3.Up)
+            Camera3D = new UiCamera(Matrix.CreateLookAt(new Vector3(0, 0, 45), Vector3.Zero, Vector3.Up)
                 * Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, SX / SY, 0.1f, 1000f));
         }
 
