@@ -159,6 +159,7 @@ namespace ZenreZo.UI
     {
         private int _bundles;
         private readonly Texture2D _white;
+        private readonly Dictionary<Texture2D, Texture2D> _grayscale = new Dictionary<Texture2D, Texture2D>();
 
         public TextureManager()
         {
@@ -181,6 +182,33 @@ namespace ZenreZo.UI
             catch (ContentLoadException)
             {
             }
+        }
+
+        /// <summary>
+        /// A grey copy of a texture, made once; textures not stored as plain colours stay as they
+        /// are.
+        /// </summary>
+        internal Texture2D Grayscale(Texture2D texture)
+        {
+            Texture2D gray;
+            if (!_grayscale.TryGetValue(texture, out gray))
+            {
+                gray = texture;
+                if (texture.Format == SurfaceFormat.Color)
+                {
+                    Color[] pixels = new Color[texture.Width * texture.Height];
+                    texture.GetData(pixels);
+                    for (int i = 0; i < pixels.Length; i++)
+                    {
+                        int level = (pixels[i].R * 30 + pixels[i].G * 59 + pixels[i].B * 11) / 100;
+                        pixels[i] = new Color(level, level, level, pixels[i].A);
+                    }
+                    gray = new Texture2D(texture.GraphicsDevice, texture.Width, texture.Height);
+                    gray.SetData(pixels);
+                }
+                _grayscale[texture] = gray;
+            }
+            return gray;
         }
 
         public void Dispose()

@@ -280,6 +280,8 @@ namespace ZenreZo.UI
             float alpha = DrawAlpha();
             if (texture == null || alpha <= 0)
                 return;
+            if (RenderState.Effect == RenderState.EffectParameters.Grayscale)
+                texture = ZenreZo.UI._UI.Texture.Grayscale(texture);
             Vector2 align = AlignFraction(Align);
             float left = -align.X * Size.X, top = -align.Y * Size.Y * YSign;
             DrawQuad(order, World(), texture, _textures[0].Value, left, top, left + Size.X, top + Size.Y * YSign,
