@@ -39,7 +39,7 @@ namespace ZenreZo
             public bool UpdateCode(GamePadState controller, GamePadState prevController)
             {
                 //if the previous button of the code is still held down, wait for it to be released
-                if (index > 0 && prevController.IsButtonDown(code[index - 1]) == true )
+                if (index > 0 && IsButtonDown(code[index - 1], prevController))
                 {
                     return true;
                 }
@@ -177,7 +177,7 @@ namespace ZenreZo
         {
             foreach (Buttons button in Extensions.GetEnumValues(typeof(Buttons)))
             {
-                if(controller.IsButtonDown(button))
+                if(button != Buttons.None && controller.IsButtonDown(button))
                 {
                     return true;
                 }
