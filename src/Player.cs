@@ -58,6 +58,10 @@ namespace ZenreZo
 
             _savedData = SaveManager.LoadSaveData(this);
 
+            Game1.Instance.MusicVolume = _savedData.MusicLevel;
+            Game1.Instance.SfxVolume = _savedData.SFXLevel;
+            Game1.Instance.LayoutChoice = _savedData.ControllerLayout;
+            AudioController.SongVolume(_savedData.MusicLevel / 10f);
         }
 
         public void UpdateLevelTime(int level, TimeStruct time)
