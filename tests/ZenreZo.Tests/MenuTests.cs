@@ -285,7 +285,13 @@ namespace ZenreZo.Tests
                 WaitForScreen<MainMenuScreen>();
                 Assert.Equal(2, game.LayoutChoice);
 
+                // A restart starts from the game's defaults; loading the save brings the settings back.
+                game.LayoutChoice = 0;
+                game.MusicVolume = 4;
+                game.SfxVolume = 9;
                 var data = Reload(player).SavedData;
+                Assert.Equal(new[] { 5, 5, 2 }, new[] { game.MusicVolume, game.SfxVolume, game.LayoutChoice });
+                Assert.Equal(0.5f, MediaPlayer.Volume, 3);
                 Assert.Equal(new[] { 5, 5, 2, PlayerStatSheet.CameraManualMoveSpeed + 1 }, new[] { data.MusicLevel, data.SFXLevel, data.ControllerLayout, data.CameraSensitivity });
                 Assert.True(data.IsInverted);
 
