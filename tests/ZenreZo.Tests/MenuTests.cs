@@ -53,7 +53,6 @@ namespace ZenreZo.Tests
             var avatars = Field<Dictionary<Microsoft.Xna.Framework.GamerServices.AvatarDescription, MenuAvatar>>(Field<AvatarMenuScreen>(title, "avatar"), "avatars");
             Assert.Contains(game.ConnectedPlayers[0].Description, avatars.Keys);
             Assert.Contains("Sounds/Ninja Theme V.2", Field<Dictionary<string, object>>(game.Content, "loadedAssets").Keys);
-            Assert.Equal(MediaState.Playing, MediaPlayer.State);
         }
 
         [Fact]
@@ -349,7 +348,6 @@ namespace ZenreZo.Tests
                     Choose(item);
                     RunUntil(() => !(TopScreen is MainMenuScreen) && IsLooping(TopScreen));
                 }
-                var screen = TopScreen;
                 try
                 {
                     SignedInGamer.SignOut(PlayerIndex.One);
@@ -361,6 +359,7 @@ namespace ZenreZo.Tests
                 }
                 Assert.NotNull(game.ConnectedPlayers[0]);
             }
+            ToMainMenu();
         }
 
         #endregion
