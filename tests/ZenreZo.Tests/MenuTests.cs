@@ -50,7 +50,7 @@ namespace ZenreZo.Tests
             var title = WaitForScreen<StartScreen>(400);
 
             Assert.Contains(title.Widgets, w => w is UI.WidgetText && ((UI.WidgetText)w).String == "PRESS START BUTTON");
-            var avatars = Field<Dictionary<Microsoft.Xna.Framework.GamerServices.AvatarDescription, MenuAvatar>>(Field<AvatarMenuScreen>(title, "avatar"), "avatars");
+            var avatars = Field<Dictionary<AvatarDescription, MenuAvatar>>(Field<AvatarMenuScreen>(title, "avatar"), "avatars");
             Assert.Contains(game.ConnectedPlayers[0].Description, avatars.Keys);
             Assert.Contains("Sounds/Ninja Theme V.2", Field<Dictionary<string, object>>(game.Content, "loadedAssets").Keys);
         }
@@ -92,7 +92,7 @@ namespace ZenreZo.Tests
         public void TitleAvatarTakesPosesAndTurnsFromThePad()
         {
             var game = ToTitle();
-            var avatar = Field<Dictionary<Microsoft.Xna.Framework.GamerServices.AvatarDescription, MenuAvatar>>(Field<AvatarMenuScreen>(TopScreen, "avatar"), "avatars")[game.ConnectedPlayers[0].Description];
+            var avatar = Field<Dictionary<AvatarDescription, MenuAvatar>>(Field<AvatarMenuScreen>(TopScreen, "avatar"), "avatars")[game.ConnectedPlayers[0].Description];
 
             KeyDown(Keys.A);
             RunUntil(() => Field<AnimationType>(avatar, "currentAnimation") == AnimationType.FrontFlip, 60);
