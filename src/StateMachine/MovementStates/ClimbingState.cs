@@ -2,9 +2,9 @@
  * Pulls a hanging character up onto a ledge. The constructor turns gravity off, uses the climb
  * animation's length as the duration, and raycasts down just ahead of the character to find where
  * it will stand. Each update counts the remaining time down and moves a camera override from the
- * body's position toward that target. When time runs out, it plays idle, restores gravity and
- * switches to GroundState. A one-shot AfterDraw handler then moves the body to the target and
- * clears the override. If the raycast missed, the first update returns to HangingState instead.
+ * body's position toward that target. When time runs out, it moves the body to the target, clears
+ * the override, plays idle, restores gravity and switches to GroundState. If the raycast missed,
+ * the first update returns to HangingState instead.
  */
 using BEPUphysics;
 using Microsoft.Xna.Framework;
@@ -69,8 +69,7 @@ namespace ZenreZo.StateMachine.MovementStates
             }
             else
             {
-                // Moving the body waits for the avatar's next draw instead of happening here.
-                avatar.AfterDraw += UpdatePositionAfterAnimationUpdate;
+                UpdatePositionAfterAnimationUpdate();
                 animation = AnimationType.Idle;
                 avatar.PlayAnimationWithoutBlend(animation, LoopAnimation, resetAnimationIfPlaying);
 
@@ -86,9 +85,6 @@ namespace ZenreZo.StateMachine.MovementStates
         {
             physicsBody.Position = positionAfterClimb;
             if (cameraController != null) cameraController.RemoveOverridePosition();
-
-            // The handler unsubscribes itself so it runs only once.
-            avatar.AfterDraw -= UpdatePositionAfterAnimationUpdate;
         }
 
         bool SetPositionAfterClimb()
