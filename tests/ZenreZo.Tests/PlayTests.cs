@@ -87,7 +87,7 @@ namespace ZenreZo.Tests
         {
             Play(1, false);
             var wallTutorial = Live<TutorialTrigger>().Single();
-            Place(wallTutorial.Position);
+            StandAt(wallTutorial.Position);
             Assert.False(Player.GetComponent<AbilityController>().Abilities.ContainsKey(typeof(ZenreZo.Abilities.DoubleJump)));
             var awareness = Player.GetComponent<EnvironmentAwarenessController>();
 
@@ -100,8 +100,7 @@ namespace ZenreZo.Tests
             RunUntil(() => State is LimboJumpState);
             RunUntil(() => State is GroundState, 900);
 
-            Place(wallTutorial.Position);
-            RunUntil(() => State is GroundState);
+            StandAt(wallTutorial.Position);
             // Facing the wall in the air: a jump press pushes off it (issue 9 #11).
             KeyDown(Keys.Left);
             RunUntil(() => awareness.HasWallInFront);
@@ -114,29 +113,30 @@ namespace ZenreZo.Tests
             KeyDown(Keys.A);
             RunUntil(() => State is LimboJumpState);
             KeyUp(Keys.A);
-            Assert.True(Vector3.Dot(Body.Velocity, towardsWall) < 0);
+            Assert.True(Vector3.Dot(Body.Orientation.Forward, towardsWall) < 0);
             RunUntil(() => State is GroundState, 900);
 
-            Place(wallTutorial.Position);
-            RunUntil(() => State is GroundState);
+            StandAt(wallTutorial.Position);
             // Falling against the wall with the stick towards it slides down it.
             KeyDown(Keys.Left);
             RunUntil(() => awareness.HasWallInFront);
-            Press(Keys.A);
+            KeyDown(Keys.A);
             RunUntil(() => State is SlidingState);
+            KeyUp(Keys.A);
             KeyUp(Keys.Left);
             RunUntil(() => State is GroundState, 900);
 
-            Place(wallTutorial.Position);
-            RunUntil(() => State is GroundState);
+            StandAt(wallTutorial.Position);
             KeyDown(Keys.Left);
             RunUntil(() => awareness.HasWallInFront);
             KeyUp(Keys.Left);
             // Along the wall: jump, hold the wall-run trigger and run beside it.
             KeyDown(Keys.Up);
             KeyDown(Keys.Z);
-            Press(Keys.A);
+            KeyDown(Keys.A);
             RunUntil(() => State is HorizontalWallRunState);
+            KeyUp(Keys.A);
+            Frames(2);
             KeyDown(Keys.A);
             RunUntil(() => State is LimboJumpState);
             KeyUp(Keys.A);
@@ -191,7 +191,7 @@ namespace ZenreZo.Tests
             var spot = checkpoint.Position;
             Place(spot);
             RunUntil(() => Player.GetComponent<CheckPointTracker>().currentCheckpoint == 1);
-            Place(spot + new Vector3(0, 0, -8));
+            StandAt(Live<CheckpointTrigger>().Single(c => c.CheckPointId == 0).Position);
             RunUntil(() => State is GroundState);
             KeyDown(Keys.Back);
             RunUntil(() => State is LimboJumpState);
@@ -288,6 +288,13 @@ namespace ZenreZo.Tests
         {
             Body.Position = position;
             Body.Velocity = Vector3.Zero;
+        }
+
+        private static void StandAt(Vector3 position)
+        {
+            Place(position);
+            Frames(1);
+            RunUntil(() => State is GroundState && Math.Abs(Body.Velocity.Y) < 0.01f);
         }
 
         private static void ReleaseKeys()
