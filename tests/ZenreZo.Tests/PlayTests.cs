@@ -192,7 +192,6 @@ namespace ZenreZo.Tests
             Place(spot);
             RunUntil(() => Player.GetComponent<CheckPointTracker>().currentCheckpoint == 1);
             StandAt(Live<CheckpointTrigger>().Single(c => c.CheckPointId == 0).Position);
-            RunUntil(() => State is GroundState);
             KeyDown(Keys.Back);
             RunUntil(() => State is LimboJumpState);
             KeyUp(Keys.Back);
@@ -282,7 +281,7 @@ namespace ZenreZo.Tests
         }
 
         /// <summary>
-        /// Puts the player at rest at the given place.
+        /// Puts the player, still, at the given place (StandAt: and waits until it stands there).
         /// </summary>
         private static void Place(Vector3 position)
         {
