@@ -164,7 +164,7 @@ namespace ZenreZo.MapProcessing
             #endregion
 
             LoadSkybox(_data.Skybox);
-            LoadRoutes(_data.Routes);
+            LoadRoutes(_data.Routes, _gameObjects);
             LoadAiWaypoints();
 
             foreach (var r in LoadTextures())
@@ -385,7 +385,7 @@ namespace ZenreZo.MapProcessing
             trigger.TriggeredByAi = t.TriggeredByAi;
         }
 
-        private static void LoadRoutes(IEnumerable<RouteData> routes)
+        private static void LoadRoutes(IEnumerable<RouteData> routes, ICollection<Entity> entities)
         {
             if (routes == null) return;
             foreach (var route in routes)
@@ -394,11 +394,11 @@ namespace ZenreZo.MapProcessing
                 var node = enumerator.Current.Transform;
                 if (route.WaypointsCount == 1)
                 {
-                    CharacterFactory.InstantiateGuardCharacter(node.Position, node.Rotation);
+                    entities.Add(CharacterFactory.InstantiateGuardCharacter(node.Position, node.Rotation));
                 }
                 else
                 {
-                    CharacterFactory.InstantiatePatrolAi(node.Position, node.Rotation, route.GetEnumerator() as RouteEnumerator);
+                    entities.Add(CharacterFactory.InstantiatePatrolAi(node.Position, node.Rotation, route.GetEnumerator() as RouteEnumerator));
                 }
             }
         }
