@@ -51,7 +51,7 @@ namespace ZenreZo.Tests
         [Fact]
         public void CharacterFallsOntoALevelBoxAndRestsOnIt()
         {
-            var body = Load(0, true);
+            Load(0, true);
             try
             {
                 // Floor of level 0: top at y = 0 under the start.
