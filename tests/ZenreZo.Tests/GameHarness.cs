@@ -13,7 +13,8 @@ namespace ZenreZo.Tests
 {
     /// <summary>
     /// Runs the one Game1 of the test process frame by frame, as Game.Run would (SDL's events are
-    /// pumped before each frame, so the keyboard and the virtual controller reach the game), and
+    /// pumped before each frame, so the keyboard and the virtual controller reach the game, and the
+    /// work other threads queue for the game thread runs after it), and
     /// presses keys through SDL, which the controller stand-in maps to the pad.
     /// </summary>
     internal static class GameHarness
@@ -25,6 +26,11 @@ namespace ZenreZo.Tests
 
         private static object platform;
         private static MethodInfo pumpEvents;
+
+        // Work other threads hand to the game thread (the level loader's textures), which Game.Run
+        // does between frames.
+        private static readonly MethodInfo runQueuedWork = typeof(Game).Assembly
+            .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
 
         public static Game1 Game
         {
@@ -48,6 +54,7 @@ namespace ZenreZo.Tests
             {
                 pumpEvents.Invoke(platform, null);
                 Game1.Instance.RunOneFrame();
+                runQueuedWork.Invoke(null, null);
             }
         }
 

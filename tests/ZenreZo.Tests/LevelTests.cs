@@ -152,9 +152,7 @@ namespace ZenreZo.Tests
             {
                 LevelManager.Instance.QueLevel(0);
                 ZenreZo.UI._UI.Screen.SetNextScreen(new LoadingScreen(0));
-                // The loading thread's textures are made on this thread, as Game.Run does between frames.
-                var uiQueue = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
-                RunUntil(() => uiQueue.Invoke(null, null) == null && TopScreen is CampaignPlayGameScreen && IsLooping(TopScreen), 1200);
+                WaitForScreen<CampaignPlayGameScreen>(1200);
                 var body = game.ActivePlayer.Character.PhysicsBody;
                 KeyDown(Keys.Up);
                 try

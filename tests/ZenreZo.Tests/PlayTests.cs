@@ -302,16 +302,9 @@ namespace ZenreZo.Tests
                 KeyUp(key);
         }
 
-        private static readonly MethodInfo runOnGameThread = typeof(Microsoft.Xna.Framework.Game).Assembly
-            .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
-
-        /// <summary>
-        /// The level loads on a thread that hands its graphics work to the game's thread, which
-        /// MonoGame's run loop does after each frame (Threading.Run) and GameHarness.Frames does not.
-        /// </summary>
         private static void WaitForLevel()
         {
-            RunUntil(() => { runOnGameThread.Invoke(null, null); return TopScreen is CampaignPlayGameScreen && IsLooping(TopScreen); }, 1200);
+            WaitForScreen<CampaignPlayGameScreen>(1200);
         }
 
         private static void DismissScroll()
