@@ -75,7 +75,7 @@ namespace ZenreZo.CampaignLevelScripts
                 textureCount = 25;
                 showText = false;
                 unRolling = true;
-                LevelManager.Instance.Clock.Start();
+                if (LevelManager.Instance.Clock != null) LevelManager.Instance.Clock.Start();
             }
             
             
@@ -109,7 +109,7 @@ namespace ZenreZo.CampaignLevelScripts
                     unRolling = false;
                     isVisible = false;
                     //Restart the clock if we are in that type of level.
-                    LevelManager.Instance.Clock.Start();
+                    if (LevelManager.Instance.Clock != null) LevelManager.Instance.Clock.Start();
 
                 }
             }
