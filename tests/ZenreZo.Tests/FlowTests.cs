@@ -189,13 +189,15 @@ namespace ZenreZo.Tests
         }
 
         /// <summary>
-        /// Waits for the game screen after a LoadingScreen; the loading thread's textures are made on
-        /// this thread, as Game.Run does between frames.
+        /// Waits for the game screen after a LoadingScreen (the loading thread's textures are made on
+        /// this thread, as Game.Run does between frames), and closes the level's opening scroll.
         /// </summary>
         private static void Loaded()
         {
             var uiQueue = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
             RunUntil(() => uiQueue.Invoke(null, null) == null && TopScreen is CampaignPlayGameScreen && IsLooping(TopScreen), 1200);
+            if (GameHarness.Game.Scroll.isVisible) Press(Keys.A);
+            RunUntil(() => !GameHarness.Game.Scroll.isVisible);
         }
 
         private static void ToMainMenu()
@@ -223,15 +225,12 @@ namespace ZenreZo.Tests
         {
             ToMainMenu();
             for (int i = 0; i < level; i++) GameHarness.Game.ActivePlayer.UpdateLevelTime(i, LevelSelectScreen.PracticeTime);
-            if (practice) Press(Keys.Down);
-            Press(Keys.A);
+            var menu = TopScreen;
+            Choose(() => MenuValue(menu), practice ? 1 : 0, Keys.Down);
             var select = WaitForScreen<LevelSelectScreen>();
             RunUntil(() => (int)typeof(LevelSelectScreen).GetField("Mode", Private).GetValue(select) == 1);
-            for (int i = 0; i < level; i++) Press(Keys.Right);
-            Press(Keys.A);
+            Choose(() => (int)typeof(LevelSelectScreen).GetField("CurrentSelectionLevel", Private).GetValue(select), level, Keys.Right);
             Loaded();
-            if (GameHarness.Game.Scroll.isVisible) Press(Keys.A);
-            RunUntil(() => !GameHarness.Game.Scroll.isVisible);
             Assert.Equal(level, LevelManager.Instance.CurrentLevelID);
             Assert.Equal(practice, LevelManager.Instance.IsPracticeMode);
         }
@@ -242,9 +241,29 @@ namespace ZenreZo.Tests
         private static void Pause(int row)
         {
             Press(Keys.Enter);
-            WaitForScreen<InGameMenuScreen>();
-            for (int i = 0; i < row; i++) Press(Keys.Down);
+            var menu = WaitForScreen<InGameMenuScreen>();
+            Choose(() => MenuValue(menu), row, Keys.Down);
+        }
+
+        /// <summary>
+        /// Moves the selection with the key until it shows the value (one step at a time, as the
+        /// menus repeat a held key), then presses A.
+        /// </summary>
+        private static void Choose(Func<int> selected, int value, Keys next)
+        {
+            RunUntil(() =>
+            {
+                if (selected() == value) return true;
+                Press(next, 2);
+                return false;
+            }, 100);
             Press(Keys.A);
+        }
+
+        private static int MenuValue(UI.Screen screen)
+        {
+            var menu = screen.GetType().GetField("_menu", Private).GetValue(screen);
+            return (int)menu.GetType().GetMethod("GetByValue").Invoke(menu, null);
         }
 
         private static int LevelWith(Func<NRDataLibrary.LevelData, bool> condition)
