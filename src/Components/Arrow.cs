@@ -136,8 +136,8 @@ namespace ZenreZo.Components
             // Loop through all connected player's so that we can detect the targets projectile collisions
             foreach (Player player in Game1.Instance.ConnectedPlayers)
             {
-                // If the player doesnt exist, dont evaluate them
-                if (player == null)
+                // If the player or its character doesnt exist, dont evaluate them
+                if (player == null || player.Character == null)
                     continue;
 
                 // Made the detection more of a raycast detection instead of a physXbox detection
