@@ -226,10 +226,10 @@ namespace ZenreZo.Tests
             ToMainMenu();
             for (int i = 0; i < level; i++) GameHarness.Game.ActivePlayer.UpdateLevelTime(i, LevelSelectScreen.PracticeTime);
             var menu = TopScreen;
-            Choose(() => MenuValue(menu), practice ? 1 : 0, Keys.Down);
+            Choose(() => MenuValue(menu), practice ? 1 : 0, Keys.Up, Keys.Down);
             var select = WaitForScreen<LevelSelectScreen>();
             RunUntil(() => (int)typeof(LevelSelectScreen).GetField("Mode", Private).GetValue(select) == 1);
-            Choose(() => (int)typeof(LevelSelectScreen).GetField("CurrentSelectionLevel", Private).GetValue(select), level, Keys.Right);
+            Choose(() => (int)typeof(LevelSelectScreen).GetField("CurrentSelectionLevel", Private).GetValue(select), level, Keys.Left, Keys.Right);
             Loaded();
             Assert.Equal(level, LevelManager.Instance.CurrentLevelID);
             Assert.Equal(practice, LevelManager.Instance.IsPracticeMode);
@@ -242,19 +242,19 @@ namespace ZenreZo.Tests
         {
             Press(Keys.Enter);
             var menu = WaitForScreen<InGameMenuScreen>();
-            Choose(() => MenuValue(menu), row, Keys.Down);
+            Choose(() => MenuValue(menu), row, Keys.Up, Keys.Down);
         }
 
         /// <summary>
-        /// Moves the selection with the key until it shows the value (one step at a time, as the
+        /// Moves the selection with the keys until it shows the value (one step at a time, as the
         /// menus repeat a held key), then presses A.
         /// </summary>
-        private static void Choose(Func<int> selected, int value, Keys next)
+        private static void Choose(Func<int> selected, int value, Keys back, Keys next)
         {
             RunUntil(() =>
             {
                 if (selected() == value) return true;
-                Press(next, 2);
+                Press(selected() < value ? next : back, 2);
                 return false;
             }, 100);
             Press(Keys.A);
