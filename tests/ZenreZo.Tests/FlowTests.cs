@@ -151,7 +151,7 @@ namespace ZenreZo.Tests
                 {
                     Player.PhysicsBody.Position = target;
                     return Vector3.Distance(patrol.PhysicsBody.Position, target) < Vector3.Distance(start, target) - 1;
-                });
+                }, 1200);
             });
         }
 
