@@ -26,11 +26,13 @@ namespace NRDataLibrary
     }
 
     /// <summary>
-    /// The enumerator of a route's waypoints, standing on the first one.
+    /// The enumerator of a route's waypoints, standing on the first one; after the last it goes
+    /// round to the first again.
     /// </summary>
     public class RouteEnumerator
     {
         private readonly List<WaypointData> _waypoints;
+        private int _index;
 
         public RouteEnumerator(List<WaypointData> waypoints)
         {
@@ -39,7 +41,13 @@ namespace NRDataLibrary
 
         public WaypointData Current
         {
-            get { return _waypoints[0]; }
+            get { return _waypoints[_index]; }
+        }
+
+        public bool MoveNext()
+        {
+            _index = (_index + 1) % _waypoints.Count;
+            return true;
         }
     }
 }

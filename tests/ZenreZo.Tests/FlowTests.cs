@@ -36,7 +36,7 @@ namespace ZenreZo.Tests
                 RunUntil(() => win.Triggered);
                 Assert.Equal(LevelManager.Instance.Clock.Time, GameHarness.Game.ActivePlayer.SavedData.Level1);
                 Assert.True(GameHarness.Game.DragonScroll.isVisible);
-                WaitForScreen<LoadingScreen>(1200);
+                RunUntil(() => TopScreen is LoadingScreen, 1200);
                 Loaded();
                 Assert.Equal(1, LevelManager.Instance.CurrentLevelID);
             });
@@ -80,7 +80,7 @@ namespace ZenreZo.Tests
 
             var oldCharacter = Player;
             Pause(1);
-            WaitForScreen<LoadingScreen>();
+            RunUntil(() => TopScreen is LoadingScreen);
             Loaded();
             Assert.Equal(0, LevelManager.Instance.CurrentLevelID);
             Assert.NotSame(oldCharacter, Player);
@@ -100,7 +100,7 @@ namespace ZenreZo.Tests
             Pause(2);
             WaitForScreen<PopupScreen>();
             Press(Keys.A);
-            WaitForScreen<LoadingScreen>();
+            RunUntil(() => TopScreen is LoadingScreen);
             Loaded();
             Assert.False(LevelManager.Instance.IsPracticeMode);
 
@@ -156,6 +156,28 @@ namespace ZenreZo.Tests
         }
 
         [Fact]
+        public void PatrolWalksToTheNextWaypointOfItsRoute()
+        {
+            Paid(() =>
+            {
+                PlayLevel(LevelWith(d => d.Routes != null && d.Routes.Any(r => r.WaypointsCount > 1)), false);
+                var patrol = Ai<AiPatrolState>();
+                var route = ((AiPatrolState)patrol.GetComponent<AiStateManager>().CurrentState).Route;
+                var first = route.Current;
+                // The player stays far out of the patrol's sight.
+                var away = Player.PhysicsBody.Position + new Vector3(0, 500, 0);
+                RunUntil(() => { Player.PhysicsBody.Position = away; return route.Current != first; });
+                var next = route.Current.Transform.Position;
+                float distance = Vector2.Distance(new Vector2(next.X, next.Z), new Vector2(patrol.PhysicsBody.Position.X, patrol.PhysicsBody.Position.Z));
+                RunUntil(() =>
+                {
+                    Player.PhysicsBody.Position = away;
+                    return Vector2.Distance(new Vector2(next.X, next.Z), new Vector2(patrol.PhysicsBody.Position.X, patrol.PhysicsBody.Position.Z)) < distance - 1;
+                }, 1200);
+            });
+        }
+
+        [Fact]
         public void CrumblePlatformFallsAwayThenComesBack()
         {
             Paid(() =>
@@ -189,32 +211,13 @@ namespace ZenreZo.Tests
         }
 
         /// <summary>
-        /// Waits for the game screen after a LoadingScreen (the loading thread's textures are made on
-        /// this thread, as Game.Run does between frames), and closes the level's opening scroll.
+        /// Waits for the game screen after a LoadingScreen, and closes the level's opening scroll.
         /// </summary>
         private static void Loaded()
         {
-            var uiQueue = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
-            RunUntil(() => uiQueue.Invoke(null, null) == null && TopScreen is CampaignPlayGameScreen && IsLooping(TopScreen), 1200);
+            WaitForScreen<CampaignPlayGameScreen>(1200);
             if (GameHarness.Game.Scroll.isVisible) Press(Keys.A);
             RunUntil(() => !GameHarness.Game.Scroll.isVisible);
-        }
-
-        private static void ToMainMenu()
-        {
-            var game = GameHarness.Game;
-            RunUntil(() => TopScreen != null && IsLooping(TopScreen), 1200);
-            if (TopScreen is MainMenuScreen) return;
-            if (TopScreen is SplashScreen || TopScreen is StartScreen)
-            {
-                WaitForScreen<StartScreen>(400);
-                Press(Keys.Enter);
-            }
-            else if (LevelManager.Instance.CurrentLevel != null && LevelManager.Instance.CurrentLevel.IsLoaded)
-                UI._UI.Screen.UnloadToScreen(new UnloadingScreen(typeof(MainMenuScreen)));
-            else
-                UI._UI.Screen.UnloadToScreen(new MainMenuScreen());
-            WaitForScreen<MainMenuScreen>(1200);
         }
 
         /// <summary>

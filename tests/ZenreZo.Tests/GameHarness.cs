@@ -104,6 +104,35 @@ namespace ZenreZo.Tests
             return phase.GetValue(screen).ToString() == "Loop";
         }
 
+        /// <summary>
+        /// Brings the game, from wherever it is, to the main menu with the first pad's profile
+        /// signed in and active: a level is left through the UnloadingScreen as EXIT does.
+        /// </summary>
+        public static Game1 ToMainMenu()
+        {
+            var game = Game;
+            if (game.ConnectedPlayers[0] == null)
+                Microsoft.Xna.Framework.GamerServices.Guide.ShowSignIn(4, false);
+            RunUntil(() => TopScreen != null && IsLooping(TopScreen), 1200);
+            if (TopScreen is ZenreZo.Screens.MainMenuScreen) return game;
+            if (!(TopScreen is ZenreZo.Screens.SplashScreen || TopScreen is ZenreZo.Screens.StartScreen))
+            {
+                if (LevelManager.Instance.CurrentLevel != null && LevelManager.Instance.CurrentLevel.IsLoaded)
+                    ZenreZo.UI._UI.Screen.UnloadToScreen(new ZenreZo.Screens.UnloadingScreen(typeof(ZenreZo.Screens.MainMenuScreen)));
+                else if (game.ActivePlayer == null)
+                    ZenreZo.UI._UI.Screen.UnloadToScreen(new ZenreZo.Screens.StartScreen());
+                else
+                    ZenreZo.UI._UI.Screen.UnloadToScreen(new ZenreZo.Screens.MainMenuScreen());
+            }
+            if (TopScreen is ZenreZo.Screens.SplashScreen || TopScreen is ZenreZo.Screens.StartScreen)
+            {
+                WaitForScreen<ZenreZo.Screens.StartScreen>(400);
+                Press(Keys.Enter);
+            }
+            WaitForScreen<ZenreZo.Screens.MainMenuScreen>(1200);
+            return game;
+        }
+
         public static void KeyDown(Keys key) { PushKey(key, true); }
 
         public static void KeyUp(Keys key) { PushKey(key, false); }

@@ -177,20 +177,6 @@ namespace ZenreZo.Tests
 
         #region Helpers
 
-        private static void ToMainMenu()
-        {
-            if (TopScreen is MainMenuScreen) return;
-            if (TopScreen is LevelSelectScreen)
-            {
-                Press(Keys.B);
-                WaitForScreen<MainMenuScreen>();
-                return;
-            }
-            WaitForScreen<StartScreen>(400);
-            Press(Keys.Enter);
-            WaitForScreen<MainMenuScreen>();
-        }
-
         /// <summary>
         /// Loads a level as LoadingScreen does, and its player when asked.
         /// </summary>

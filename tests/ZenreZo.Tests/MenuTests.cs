@@ -44,7 +44,7 @@ namespace ZenreZo.Tests
         [Fact]
         public void SplashGivesWayToTitleWithAvatarsAndMenuSong()
         {
-            var game = Game;
+            var game = ToMainMenu();
             UI._UI.Screen.UnloadToScreen(new SplashScreen());
             WaitForScreen<SplashScreen>();
             var title = WaitForScreen<StartScreen>(400);
@@ -373,25 +373,9 @@ namespace ZenreZo.Tests
         /// </summary>
         private static Game1 ToTitle()
         {
-            var game = Game;
-            if (game.ConnectedPlayers[0] == null)
-                Guide.ShowSignIn(4, false);
-            if (TopScreen is MainMenuScreen && IsLooping(TopScreen))
-                Press(Keys.B);
-            else if (!(TopScreen is StartScreen || TopScreen is SplashScreen))
-                UI._UI.Screen.UnloadToScreen(new StartScreen());
+            var game = ToMainMenu();
+            Press(Keys.B);
             WaitForScreen<StartScreen>(400);
-            return game;
-        }
-
-        private static Game1 ToMainMenu()
-        {
-            var game = Game;
-            if (TopScreen is MainMenuScreen && IsLooping(TopScreen))
-                return game;
-            ToTitle();
-            Press(Keys.Enter);
-            WaitForScreen<MainMenuScreen>();
             return game;
         }
 

@@ -55,6 +55,15 @@ namespace ZenreZo.StateMachine.AiStates
                 // One second is 10,000,000 XNA ticks, so this converts to seconds; at 60 frames a
                 // second, about 166,667 ticks give about 0.0167.
                 float frameTime = (float)gameTime.ElapsedGameTime.Ticks / 10000000;
+
+                // The patrol walks to its route's current waypoint, then on to the next one.
+                Vector3 delta = Route.Current.Transform.Position - AiCharacter.PhysicsBody.Position;
+                Vector2 direction = new Vector2(delta.X, delta.Z);
+                if (direction.LengthSquared() < 1)
+                    Route.MoveNext();
+                else
+                    direction.Normalize();
+                Controller.LThumbstick = direction * 0.6f;
             }
         }
     }
