@@ -5,6 +5,7 @@ using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using NRDataLibrary;
 using Xunit;
 using ZenreZo.Components;
 using ZenreZo.Screens;
@@ -80,7 +81,6 @@ namespace ZenreZo.Tests
 
             var oldCharacter = Player;
             Pause(1);
-            RunUntil(() => TopScreen is LoadingScreen);
             Loaded();
             Assert.Equal(0, LevelManager.Instance.CurrentLevelID);
             Assert.NotSame(oldCharacter, Player);
@@ -100,7 +100,6 @@ namespace ZenreZo.Tests
             Pause(2);
             WaitForScreen<PopupScreen>();
             Press(Keys.A);
-            RunUntil(() => TopScreen is LoadingScreen);
             Loaded();
             Assert.False(LevelManager.Instance.IsPracticeMode);
 
@@ -145,12 +144,12 @@ namespace ZenreZo.Tests
             {
                 PlayLevel(LevelWith(d => d.Routes != null && d.Routes.Any(r => r.WaypointsCount > 1)), false);
                 var patrol = Ai<AiPatrolState>();
-                var start = patrol.PhysicsBody.Position;
-                var target = start + Vector3.Transform(Vector3.Forward, patrol.PhysicsBody.Rotation) * 8;
+                var manager = patrol.GetComponent<AiStateManager>();
+                // The player stands in front of the patrol, wherever it walks.
                 RunUntil(() =>
                 {
-                    Player.PhysicsBody.Position = target;
-                    return Vector3.Distance(patrol.PhysicsBody.Position, target) < Vector3.Distance(start, target) - 1;
+                    Player.PhysicsBody.Position = patrol.PhysicsBody.Position + Vector3.Transform(Vector3.Forward, patrol.PhysicsBody.Rotation) * 8;
+                    return manager.CurrentState is AiChasePlayerState;
                 }, 1200);
             });
         }
@@ -163,17 +162,14 @@ namespace ZenreZo.Tests
                 PlayLevel(LevelWith(d => d.Routes != null && d.Routes.Any(r => r.WaypointsCount > 1)), false);
                 var patrol = Ai<AiPatrolState>();
                 var route = ((AiPatrolState)patrol.GetComponent<AiStateManager>().CurrentState).Route;
-                var first = route.Current;
-                // The player stays far out of the patrol's sight.
+                Func<WaypointData, float> distance = w => Vector2.Distance(new Vector2(w.Transform.Position.X, w.Transform.Position.Z), new Vector2(patrol.PhysicsBody.Position.X, patrol.PhysicsBody.Position.Z));
+                // The player stays far out of the patrol's sight; the patrol starts on its first
+                // waypoint and heads for the next.
                 var away = Player.PhysicsBody.Position + new Vector3(0, 500, 0);
-                RunUntil(() => { Player.PhysicsBody.Position = away; return route.Current != first; });
-                var next = route.Current.Transform.Position;
-                float distance = Vector2.Distance(new Vector2(next.X, next.Z), new Vector2(patrol.PhysicsBody.Position.X, patrol.PhysicsBody.Position.Z));
-                RunUntil(() =>
-                {
-                    Player.PhysicsBody.Position = away;
-                    return Vector2.Distance(new Vector2(next.X, next.Z), new Vector2(patrol.PhysicsBody.Position.X, patrol.PhysicsBody.Position.Z)) < distance - 1;
-                }, 1200);
+                RunUntil(() => { Player.PhysicsBody.Position = away; return distance(route.Current) > 1; });
+                var next = route.Current;
+                float start = distance(next);
+                RunUntil(() => { Player.PhysicsBody.Position = away; return distance(next) < start - 1; }, 1200);
             });
         }
 

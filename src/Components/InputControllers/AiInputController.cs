@@ -64,9 +64,9 @@ namespace ZenreZo.Components.InputControllers
         {
             Vector3 lStick = new Vector3(LThumbstick.X, 0f, LThumbstick.Y);
 
-            Vector3 playerMove = Vector3.Transform(lStick, _physicsBody.Orientation);
-
-            return playerMove;
+            // The AI states set the stick to a direction in the world (toward the player or the next
+            // waypoint), so it is not turned by the body's own orientation.
+            return lStick;
         }
 
         public override Vector2 GetLeftThumbstickRelativeToCamera()
