@@ -42,6 +42,9 @@ namespace ZenreZo.Tests
                     Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "zenrezo-tests-" + Environment.ProcessId));
                     platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game1.Instance);
                     pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+                    // One Update per frame, however slow the machine: a key held for some frames
+                    // reaches the same number of updates.
+                    Game1.Instance.MaxElapsedTime = Game1.Instance.TargetElapsedTime;
                     Frames(2);
                 }
                 return Game1.Instance;

@@ -20,25 +20,8 @@ namespace ZenreZo.Tests
     /// The menu jobs from the start of the program: title, sign-in, avatars and cheats, main menu,
     /// level select, options, credits and sign-out, with the saves behind them.
     /// </summary>
-    public class MenuTests : IDisposable
+    public class MenuTests
     {
-        private readonly TimeSpan maxElapsedTime;
-
-        /// <summary>
-        /// One Update per frame, so a key held for a frame or two is not repeated by the menus
-        /// when frames are slow.
-        /// </summary>
-        public MenuTests()
-        {
-            maxElapsedTime = Game.MaxElapsedTime;
-            Game.MaxElapsedTime = Game.TargetElapsedTime;
-        }
-
-        public void Dispose()
-        {
-            Game.MaxElapsedTime = maxElapsedTime;
-        }
-
         #region Jobs
 
         [Fact]
