@@ -142,7 +142,8 @@ namespace ZenreZo.Tests
             KeyUp(Keys.A);
             KeyUp(Keys.Z);
             KeyUp(Keys.Up);
-            RunUntil(() => State is GroundState, 900);
+            // Off the wall the player lands, or catches the edge of the path beyond the gap.
+            RunUntil(() => State is GroundState || State is HangingState, 900);
         }
 
         [Fact]
