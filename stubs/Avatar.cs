@@ -2,8 +2,9 @@
  * Stands in for XNA 4.0's Xbox avatar API (AvatarDescription, AvatarRenderer, IAvatarAnimation and
  * their enums, in Microsoft.Xna.Framework.GamerServices as in XNA 4.0) and for the namespace
  * Microsoft.Xna.Framework.Avatar, which the code imports but takes nothing from. A description is
- * a few random bytes that give the avatar's height and body type; the renderer draws a plain box
- * of that height standing at World, on a small fixed skeleton of three bones.
+ * a few bytes (a profile's own, or random) that give the avatar's height and body type; the
+ * renderer draws a plain box of that height standing at World, on a small fixed skeleton of three
+ * bones.
  */
 using System;
 using System.Collections.Generic;
@@ -91,11 +92,17 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Completes at once, calling the callback before it returns.
+        /// Completes at once, calling the callback before it returns. The avatar is the profile's
+        /// own: the same description for the same gamertag each time.
         /// </summary>
         public static IAsyncResult BeginGetFromGamer(Gamer gamer, AsyncCallback callback, object state)
         {
-            return new CompletedAsyncResult(CreateRandom(), callback, state);
+            int seed = 0;
+            foreach (char c in gamer.Gamertag)
+                seed = seed * 31 + c;
+            var data = new byte[DescriptionSize];
+            new Random(seed).NextBytes(data);
+            return new CompletedAsyncResult(new AvatarDescription(data), callback, state);
         }
 
         public static AvatarDescription EndGetFromGamer(IAsyncResult result)
