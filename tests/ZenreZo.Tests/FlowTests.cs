@@ -27,32 +27,36 @@ namespace ZenreZo.Tests
         [Fact]
         public void WinZoneInTrialsSavesTheTimeThenLoadsTheNextLevel()
         {
+            // Level 0 ends in a load zone; level 1 in a win zone.
             Paid(() =>
             {
-                PlayLevel(0, false);
+                PlayLevel(1, false);
                 Press(Keys.Up, 30);
                 RunUntil(() => !LevelManager.Instance.Clock.Time.IsZero());
                 var win = Find<WinTrigger>();
                 Player.PhysicsBody.Position = win.Position;
                 RunUntil(() => win.Triggered);
-                Assert.Equal(LevelManager.Instance.Clock.Time, GameHarness.Game.ActivePlayer.SavedData.Level1);
+                Assert.Equal(LevelManager.Instance.Clock.Time, GameHarness.Game.ActivePlayer.SavedData.Level2);
                 Assert.True(GameHarness.Game.DragonScroll.isVisible);
                 RunUntil(() => TopScreen is LoadingScreen, 1200);
                 Loaded();
-                Assert.Equal(1, LevelManager.Instance.CurrentLevelID);
+                Assert.Equal(2, LevelManager.Instance.CurrentLevelID);
             });
         }
 
         [Fact]
         public void WinZoneInPracticeReturnsToLevelSelect()
         {
-            PlayLevel(0, true);
-            var win = Find<WinTrigger>();
-            Player.PhysicsBody.Position = win.Position;
-            RunUntil(() => win.Triggered);
-            Assert.False(GameHarness.Game.ActivePlayer.SavedData.Level1.IsZero());
-            Assert.True(GameHarness.Game.DragonScroll.isVisible);
-            WaitForScreen<LevelSelectScreen>(1200);
+            Paid(() =>
+            {
+                PlayLevel(1, true);
+                var win = Find<WinTrigger>();
+                Player.PhysicsBody.Position = win.Position;
+                RunUntil(() => win.Triggered);
+                Assert.False(GameHarness.Game.ActivePlayer.SavedData.Level2.IsZero());
+                Assert.True(GameHarness.Game.DragonScroll.isVisible);
+                WaitForScreen<LevelSelectScreen>(1200);
+            });
         }
 
         [Fact]

@@ -147,7 +147,10 @@ namespace ZenreZo.Tests
         {
             var game = GameHarness.Game;
             ToMainMenu();
-            LevelManager.Instance.SwitchToPracticeMode();
+            var saved = game.ActivePlayer.SavedData;
+            var savedData = typeof(Player).GetField("_savedData", BindingFlags.NonPublic | BindingFlags.Instance);
+            savedData.SetValue(game.ActivePlayer, new SaveManager.SaveGameData());
+            LevelManager.Instance.SwitchToTrialsMode();
             try
             {
                 LevelManager.Instance.QueLevel(0);
@@ -170,9 +173,17 @@ namespace ZenreZo.Tests
                     }, 3000);
                 }
                 finally { KeyUp(Keys.Up); }
-                WaitForScreen<LevelSelectScreen>(1200);
+                // Unpaid, the trial's one level ends at the level select with the rest still to buy.
+                var select = WaitForScreen<LevelSelectScreen>(1200);
+                Assert.False(game.ActivePlayer.SavedData.Level1.IsZero());
+                Assert.Equal(1, ((int[])Field(select, "Locked"))[1]);
+                Assert.False(LevelManager.Instance.CurrentLevel.IsLoaded);
             }
-            finally { LevelManager.Instance.SwitchToTrialsMode(); }
+            finally
+            {
+                savedData.SetValue(game.ActivePlayer, saved);
+                SaveManager.Save(game.ActivePlayer);
+            }
         }
 
         #region Helpers
