@@ -136,6 +136,15 @@ namespace ZenreZo.Tests
             return game;
         }
 
+        /// <summary>
+        /// Gives the player the save data and writes it to the player's save file.
+        /// </summary>
+        public static void Restore(Player player, SaveManager.SaveGameData data)
+        {
+            typeof(Player).GetField("_savedData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(player, data);
+            SaveManager.Save(player);
+        }
+
         public static void KeyDown(Keys key) { PushKey(key, true); }
 
         public static void KeyUp(Keys key) { PushKey(key, false); }

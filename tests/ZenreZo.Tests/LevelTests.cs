@@ -148,8 +148,7 @@ namespace ZenreZo.Tests
             var game = GameHarness.Game;
             ToMainMenu();
             var saved = game.ActivePlayer.SavedData;
-            var savedData = typeof(Player).GetField("_savedData", BindingFlags.NonPublic | BindingFlags.Instance);
-            savedData.SetValue(game.ActivePlayer, new SaveManager.SaveGameData());
+            Restore(game.ActivePlayer, new SaveManager.SaveGameData());
             LevelManager.Instance.SwitchToTrialsMode();
             try
             {
@@ -179,11 +178,7 @@ namespace ZenreZo.Tests
                 Assert.Equal(1, ((int[])Field(select, "Locked"))[1]);
                 Assert.False(LevelManager.Instance.CurrentLevel.IsLoaded);
             }
-            finally
-            {
-                savedData.SetValue(game.ActivePlayer, saved);
-                SaveManager.Save(game.ActivePlayer);
-            }
+            finally { Restore(game.ActivePlayer, saved); }
         }
 
         #region Helpers

@@ -413,12 +413,6 @@ namespace ZenreZo.Tests
             return restarted;
         }
 
-        private static void Restore(Player player, SaveManager.SaveGameData data)
-        {
-            typeof(Player).GetField("_savedData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(player, data);
-            SaveManager.Save(player);
-        }
-
         private static float ClipVolume(string clipName)
         {
             var clip = Field<System.Collections.IDictionary>(AudioController.Instance, "audioDictionary")[clipName];
