@@ -107,8 +107,8 @@ namespace ZenreZo.CampaignLevelScripts
         {
             if (_currentQuest == null)
             {
-                // SetNextQuest never sets _currentQuest back to null, so this branch only runs if
-                // no quest was ever activated.
+                // SetNextQuest sets _currentQuest back to null once no quest remains, so this
+                // branch runs on a pickup after the level's quests are all done.
                 if (OnLevelComplete != null) OnLevelComplete();
                 return;
             }
@@ -128,8 +128,8 @@ namespace ZenreZo.CampaignLevelScripts
         {
             if (_quests.Count == 0)
             {
-                // The level-ending text is shown and _currentQuest keeps pointing at the last
-                // quest.
+                // The level-ending text is shown and no quest is current any more.
+                _currentQuest = null;
                 EndLevel();
                 return;
             }

@@ -40,7 +40,7 @@ namespace ZenreZo.MovementControllers
 
             // Look the character at the wall
             Vector3 dir = environmentAwarenessController.HasWallOnLeft ? Vector3.Down : Vector3.Up;
-            RayCastResult wallHit = environmentAwarenessController.HasWallOnRight ? environmentAwarenessController.RightWall : environmentAwarenessController.LeftWall;
+            RayCastResult wallHit = environmentAwarenessController.HasWallOnLeft ? environmentAwarenessController.LeftWall : environmentAwarenessController.RightWall;
 
             Vector3 wallNormal = wallHit.HitData.Normal;
             Vector3 rotationNormal = Vector3.Cross(wallNormal, dir);

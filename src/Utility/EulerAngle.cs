@@ -169,12 +169,12 @@ namespace ZenreZo.Utility
             // exactly ±1 gets here. Yaw is then taken from the up vector and roll is set to 0.
             if (euler.X == MathHelper.PiOver2)
             {
-                euler.Y = (float)Math.Atan2(up.Z, up.X);
+                euler.Y = (float)Math.Atan2(up.X, up.Z);
                 euler.Z = 0;
             }
             else if (euler.X == -MathHelper.PiOver2)
             {
-                euler.Y = (float)Math.Atan2(-up.Z, -up.X);
+                euler.Y = (float)Math.Atan2(-up.X, -up.Z);
                 euler.Z = 0;
             }
             else
@@ -183,7 +183,7 @@ namespace ZenreZo.Utility
                 // reads.
                 up = Vector3.Transform(up, Matrix.CreateRotationY(-euler.Y));
                 up = Vector3.Transform(up, Matrix.CreateRotationX(-euler.X));
-                euler.Z = (float)Math.Atan2(up.Y, -up.X);
+                euler.Z = (float)Math.Atan2(-up.X, up.Y);
             }
 
             // The vector's components are reordered to match the constructor's yaw, pitch, roll
@@ -203,10 +203,10 @@ namespace ZenreZo.Utility
             // Equal points give a zero vector, and normalizing it yields NaN components.
             Vector3 v3 = Vector3.Normalize(location - from);
 
-            // Asin limits pitch to [-π/2, π/2]. Yaw is atan2(-z, -x), so a direction along -X
-            // gives yaw 0.
+            // Asin limits pitch to [-π/2, π/2]. Yaw is atan2(-x, -z), so a direction along -Z
+            // (Forward) gives yaw 0.
             angle.X = (float)Math.Asin(v3.Y);
-            angle.Y = (float)Math.Atan2(-v3.Z, -v3.X);
+            angle.Y = (float)Math.Atan2(-v3.X, -v3.Z);
 
             return angle;
         }

@@ -15,7 +15,7 @@ namespace ZenreZo.Algorithms.Astar
                 listHead = item;
                 return;
             }
-            else if (listHead.next == null && item.cost <= listHead.cost)
+            else if (item.cost <= listHead.cost)
             {
                 item.nextListElem = listHead;
                 listHead = item;
