@@ -30,7 +30,7 @@ namespace ZenreZo.Abilities
             var collider = other as BEPUphysics.Collidables.StaticMesh;
             if (collider == null)
                 return;
-            Stun();
+            (sender.Entity.Tag as Entity).GetComponent<StunRadius>().StunEnemies();
             (sender.Entity.Tag as Entity).Dispose();
         }
 

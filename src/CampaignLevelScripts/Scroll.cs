@@ -66,10 +66,10 @@ namespace ZenreZo.CampaignLevelScripts
             GamePadState gamepadState3 = GamePad.GetState(PlayerIndex.Three);
             GamePadState gamepadState4 = GamePad.GetState(PlayerIndex.Four);
             if ((((keyboardState.IsKeyDown(Keys.A) && pkeyboardState.IsKeyUp(Keys.A) || keyboardState.IsKeyDown(Keys.Enter) && pkeyboardState.IsKeyUp(Keys.Enter) ||
-                gamepadState1.IsButtonDown(Buttons.A) && pgamepadState1.IsButtonDown(Buttons.A)) ||
-                (gamepadState2.IsButtonDown(Buttons.A) && pgamepadState2.IsButtonDown(Buttons.A))) ||
-                (gamepadState3.IsButtonDown(Buttons.A) && pgamepadState3.IsButtonDown(Buttons.A)) ||
-                (gamepadState4.IsButtonDown(Buttons.A) && pgamepadState4.IsButtonDown(Buttons.A))) &&
+                gamepadState1.IsButtonDown(Buttons.A) && pgamepadState1.IsButtonUp(Buttons.A)) ||
+                (gamepadState2.IsButtonDown(Buttons.A) && pgamepadState2.IsButtonUp(Buttons.A))) ||
+                (gamepadState3.IsButtonDown(Buttons.A) && pgamepadState3.IsButtonUp(Buttons.A)) ||
+                (gamepadState4.IsButtonDown(Buttons.A) && pgamepadState4.IsButtonUp(Buttons.A))) &&
                 isVisible && !unRolling)
             {
                 textureCount = 25;

@@ -137,7 +137,7 @@ namespace ZenreZo.MapProcessing
             _data = _contentManager.Load<LevelData>(_levelPath);
 
             //calculating items to load
-            itemsToLoad = _data.GameObjects != null ? _data.GameObjects.Count : 0;
+            itemsToLoad = _data.GameObjects != null ? _data.GameObjects.Count * 2 : 0; //general and special entities
             itemsToLoad += _data.Emitters != null ? _data.Emitters.Count : 0;
             itemsToLoad += 10; //yielding textures
             itemsLoaded = 0;

@@ -26,6 +26,7 @@ namespace ZenreZo.StateMachine
             //Clears and overrides animation.
             OverrideAnimation = animation;
             OverrideAnimationShouldLoop = shouldLoop;
+            isTemp = false;
 
             timeToClearTempAnimation = OwnerEntity.GetComponent<Components.Avatar>().GetAnimationLength(animation);
         }

@@ -133,7 +133,7 @@ namespace ZenreZo.Utility
                     {
                         Time.Minutes +=1;
                         Time.Seconds=0;
-                        _time = 0;
+                        _time -= 60;
                     }
 
                     if (Time.Minutes >= 60)

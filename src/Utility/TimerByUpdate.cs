@@ -109,6 +109,7 @@ namespace ZenreZo.Utility
                         if (_counter <= 0)
                         {
                             _isStarted = false;
+                            _counter = _maxCount;
                         }
                     }
                 }

@@ -1,6 +1,6 @@
 /*
  * Slides the character down a wall it is pressing into, and lets it jump off. Each update goes to
- * GroundState when the character is grounded and not rising. It goes to FallingState when the wall
+ * GroundState when the character is grounded and not rising, else to FallingState when the wall
  * at head height is gone or the stick's forward value drops below 0.3. Otherwise a jump press
  * starts a wall jump. While sliding, horizontal velocity is zeroed and vertical velocity is
  * damped.
@@ -40,8 +40,7 @@ namespace ZenreZo.StateMachine.MovementStates
         {
             if (environmentAwarenessController.IsGrounded && physicsBody.Velocity.Y <= 0)
                 StateManager.CurrentState = new GroundState(StateManager);
-
-            if (!environmentAwarenessController.HasWallInFrontOfHead||inputController.GetLeftThumbstickRelativeToCamera().Y < .3f)
+            else if (!environmentAwarenessController.HasWallInFrontOfHead||inputController.GetLeftThumbstickRelativeToCamera().Y < .3f)
                 StateManager.CurrentState = new FallingState(StateManager);
             else
             {
