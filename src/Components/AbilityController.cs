@@ -127,11 +127,7 @@ namespace ZenreZo.Components
                 type = typeof (T);
                 foreach (KeyValuePair<MovementStateType, List<KeyValuePair<Buttons, Ability>>> keypair_ in this.abilityMovementButtonMap)
                 {
-                    if (keypair_.Value.GetType() == type)
-                    {
-                        this.abilityMovementButtonMap.Remove(keypair_.Key);
-                        return;
-                    }
+                    keypair_.Value.RemoveAll(mapping => mapping.Value.GetType() == type);
                 }
                 this.Abilities.Remove(type);
             }

@@ -91,9 +91,9 @@ namespace ZenreZo.Components
             float relativeY = Position.Y;
             float relativeZ = Position.Z;
             Vector3 relativePosition = characterPhysicsBody.Position;
-            relativePosition += relativeX > 0 ? relativeX * characterPhysicsBody.Orientation.Right : relativeX * characterPhysicsBody.Orientation.Left;
-            relativePosition += relativeY > 0 ? relativeY * characterPhysicsBody.Orientation.Up : relativeY * characterPhysicsBody.Orientation.Down;
-            relativePosition += relativeZ > 0 ? relativeZ * characterPhysicsBody.Orientation.Forward : relativeZ * characterPhysicsBody.Orientation.Backward;
+            relativePosition += relativeX > 0 ? relativeX * characterPhysicsBody.Orientation.Right : -relativeX * characterPhysicsBody.Orientation.Left;
+            relativePosition += relativeY > 0 ? relativeY * characterPhysicsBody.Orientation.Up : -relativeY * characterPhysicsBody.Orientation.Down;
+            relativePosition += relativeZ > 0 ? relativeZ * characterPhysicsBody.Orientation.Forward : -relativeZ * characterPhysicsBody.Orientation.Backward;
             return relativePosition;
         }
 

@@ -17,8 +17,9 @@ namespace ZenreZo.Components
         /// </summary>
         Avatar avatar;
 
-        static AnimationType previousAnimation;
-        static Dictionary<AnimationType, string> animationToClip;
+        AnimationType previousAnimation;
+        Dictionary<AnimationType, string> animationToClip;
+        static HashSet<string> allClips = new HashSet<string>();
 
         public AnimationSoundManager(Avatar owner)
         {
@@ -65,7 +66,7 @@ namespace ZenreZo.Components
         /// </summary>
         public static void StopAllSounds()
         {
-            foreach(string clipString in animationToClip.Values)
+            foreach(string clipString in allClips)
             {
                 AudioController.StopClip(clipString);
             }
@@ -93,6 +94,7 @@ namespace ZenreZo.Components
             foreach(string clipString in animationToClip.Values)
             {
                 Game1.Instance.Content.Load<SoundEffect>("Sounds/"+clipString);
+                allClips.Add(clipString);
             }
         }
     }

@@ -3,7 +3,8 @@
  * captures both positions once, together with a lead offset based on the target's facing and how
  * far its left stick is pushed. Update then steps the model and checks its distance to every
  * connected player. A hit deals 1 damage, removes the model from drawing and adds this arrow to
- * the ProjectileManager's DeletedProjectiles.
+ * the ProjectileManager's DeletedProjectiles; an arrow that reaches its aim point is removed the
+ * same way.
  */
 using System;
 using System.Collections.Generic;
@@ -59,9 +60,7 @@ namespace ZenreZo.Components
 
         public override void Update(GameTime gameTime)
         {
-            // Milliseconds is the whole-millisecond part of the elapsed time, so a 16.67 ms frame
-            // gives dt = 0.016.
-            var dt = gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            var dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             SeekTarget(dt);
 
@@ -71,9 +70,10 @@ namespace ZenreZo.Components
         }
 
         /// <summary>
-        /// Both endpoints are cached, so desiredVelocity points the same way every frame. The arrow
-        /// therefore flies in a straight line at PlayerStatSheet.ProjectileSpeed units per second
-        /// and does not follow a target that moves after firing.
+        /// The aim point is cached, so desiredVelocity, from the arrow to it, points the same way
+        /// every frame. The arrow therefore flies in a straight line at
+        /// PlayerStatSheet.ProjectileSpeed units per second, does not follow a target that moves
+        /// after firing, and stops at the aim point.
         /// </summary>
         public void SeekTarget(float dt)
         {
@@ -87,11 +87,11 @@ namespace ZenreZo.Components
             // If the player is low on thumbstick input, aim directly at the player
             if (_inputForce <= 0.4)
             {
-                Vector3.Subtract(ref _targetPosition, ref _firingPosition, out desiredVelocity);
+                Vector3.Subtract(ref _targetPosition, ref ProjectileModel.Transform.Position, out desiredVelocity);
             }
             else
             {
-                Vector3.Subtract(ref targetPosition, ref _firingPosition, out desiredVelocity);
+                Vector3.Subtract(ref targetPosition, ref ProjectileModel.Transform.Position, out desiredVelocity);
             }
 
 
@@ -107,7 +107,9 @@ namespace ZenreZo.Components
             }
             else
             {
-                ProjectileModel.Transform.Position = Target.Position;
+                ProjectileModel.Transform.Position += desiredVelocity;
+                Game1.Instance.DrawManager.Remove(ProjectileModel);
+                _projectileManager.DeletedProjectiles.Add(this);
             }
         }
 
@@ -147,6 +149,7 @@ namespace ZenreZo.Components
                     player.Character.GetComponent<Health>().DamageHealth(1);
                     Game1.Instance.DrawManager.Remove(ProjectileModel);
                     _projectileManager.DeletedProjectiles.Add(this);
+                    break;
                 }
             }
         }

@@ -110,6 +110,7 @@ namespace ZenreZo.Components
         public void UpdateDescription(AvatarDescription description)
         {
             Description = description;
+            if (Renderer != null) Renderer.Dispose();
             Renderer = new AvatarRenderer(description);
         }
 

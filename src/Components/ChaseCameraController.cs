@@ -58,7 +58,7 @@ namespace ZenreZo.Components
             float dy = playerInputController.ThumbSticks.Right.Y;
             float moveX = playerInputController.ThumbSticks.Left.X;
             float moveY = playerInputController.ThumbSticks.Left.Y;
-            float elapsedSec = (dx != 0 || dy != 0) ? gameTime.ElapsedGameTime.Milliseconds / 1000f : 0;
+            float elapsedSec = (dx != 0 || dy != 0) ? (float)gameTime.ElapsedGameTime.TotalSeconds : 0;
 
             if (dx != 0)
             {
@@ -119,7 +119,7 @@ namespace ZenreZo.Components
                 var distance = Vector3.Distance(position, playerPosition);
                 if (distance < 1)
                     return;
-                var direction = camera.PlayerCharacter.PhysicsBody.Position - position;
+                var direction = playerPosition - position;
                 position += (direction * 0.15f);
                 AdjustCameraPositionForWallCollisions(playerPosition);
             }

@@ -16,7 +16,7 @@ namespace ZenreZo.Components
 
         public override void Initialize()
         {
-            rotation = Quaternion.CreateFromAxisAngle(Vector3.Backward, -45f);
+            rotation = Quaternion.CreateFromAxisAngle(Vector3.Backward, MathHelper.ToRadians(-45f));
             base.Initialize();
             Katana = OwnerEntity.AddComponent(new DisplayModel(new BaseModel(Game1.Instance.Content.Load<Microsoft.Xna.Framework.Graphics.Model>("Katana"))));
             physicsBody = OwnerEntity.GetComponent<PhysicsBody>();

@@ -50,9 +50,9 @@ namespace ZenreZo.Components
         public override void Update(GameTime gametime)
         {
             //update our pendulum for each axis
-            pendulumX.Update(gametime.ElapsedGameTime.Milliseconds);
-            pendulumY.Update(gametime.ElapsedGameTime.Milliseconds);
-            pendulumZ.Update(gametime.ElapsedGameTime.Milliseconds);
+            pendulumX.Update((float)gametime.ElapsedGameTime.TotalMilliseconds);
+            pendulumY.Update((float)gametime.ElapsedGameTime.TotalMilliseconds);
+            pendulumZ.Update((float)gametime.ElapsedGameTime.TotalMilliseconds);
             //stores pendulum variables back into our physics body so can update the object's actual position
             position.X = pendulumX.val;
             position.Y = pendulumY.val;

@@ -32,6 +32,7 @@ namespace ZenreZo.Components
                 Material = new Material { KineticFriction = 0f },
             };
             Body = capsule;
+            PhysicsEnabled = true;
 
             Game1.Instance.PhysicsSystem.Add(Body);
         }

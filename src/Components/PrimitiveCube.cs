@@ -1,6 +1,6 @@
 /*
  * Builds a box collision body for one piece of level geometry from a transform and a box collider,
- * and adds it to the physics space as soon as it is constructed. The box sits at the collider's
+ * and, if enabled, adds it to the physics space when it is constructed. The box sits at the collider's
  * center after rotating it into world space, takes the transform's orientation, and has its size
  * scaled per axis by the transform's scale. It joins the building collision group with zero
  * kinetic friction and is tagged with this component.
@@ -31,8 +31,7 @@ namespace ZenreZo.Components
         public PrimitiveCube(NRDataLibrary.Transform transform, NRDataLibrary.BoxCollider boxCollider, bool enabled)
         {
             Transform = transform;
-            // The flag is only stored here; the body is added to the physics space further down
-            // whatever it holds.
+            // The body is added to the physics space further down only when the flag is set.
             PhysicsEnabled = enabled;
 
             // The collider center is a local offset, so it is rotated by the transform's rotation
@@ -57,7 +56,7 @@ namespace ZenreZo.Components
             // The tag lets code holding the physics entity get back to this component.
             Body.Tag = this;
 
-            Game1.Instance.PhysicsSystem.Add(Body);
+            if (PhysicsEnabled) Game1.Instance.PhysicsSystem.Add(Body);
         }
     }
 }

@@ -1,6 +1,7 @@
 /*
  * Base for components that own one BEPU entity and add it to or remove it from the game's physics
- * space as Enabled changes. Disposing removes the body and clears the reference.
+ * space as Enabled changes. Disposing removes the body from the space if it is there and clears the
+ * reference.
  */
 using BEPUphysics.Entities;
 
@@ -42,7 +43,7 @@ namespace ZenreZo.Components
         {
             if ( Body != null )
             {
-                Game1.Instance.PhysicsSystem.Remove( Body );
+                if ( PhysicsEnabled ) Game1.Instance.PhysicsSystem.Remove( Body );
                 Body = null;
             }
 

@@ -33,6 +33,7 @@ namespace ZenreZo.Components
                                     Material = new Material { KineticFriction = 0f },
                                 };
             Body = sphere;
+            PhysicsEnabled = true;
 
             Game1.Instance.PhysicsSystem.Add(Body);
         }

@@ -101,7 +101,7 @@ namespace ZenreZo.Components
                 ResetCameraBehindPlayer();
                 return;
             }
-            var dt = (gameTime.ElapsedGameTime.Milliseconds) / 1000f;
+            var dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
             playerPosition = useOverridenPosition
                 ? overridenPlayerPosition
                 : physicsBody.Position;
@@ -434,6 +434,7 @@ namespace ZenreZo.Components
         public void ResetCameraBehindPlayer()
         {
             currentDistFromPlayer = distFromPlayer;
+            playerPosition = physicsBody.Position;
 
             var temp = playerPosition + physicsBody.Orientation.Backward * distFromPlayer;
 
@@ -450,7 +451,6 @@ namespace ZenreZo.Components
 
             Extensions.Decompose(rotation, out yaw, out pitch, out roll);
 
-            Extensions.Decompose(camera.Transform.Rotation, out yaw, out pitch, out roll);
             camera.LookAt(playerPosition);
         }
 

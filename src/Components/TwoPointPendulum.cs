@@ -53,11 +53,9 @@ namespace ZenreZo.Components
         }
         public override void Update(GameTime gametime)
         {
-            // TimeSpan.Milliseconds is only the 0 to 999 part, so a frame lasting 1.2 s passes
-            // 200.
-            pendulumX.Update(gametime.ElapsedGameTime.Milliseconds);
-            pendulumY.Update(gametime.ElapsedGameTime.Milliseconds);
-            pendulumZ.Update(gametime.ElapsedGameTime.Milliseconds);
+            pendulumX.Update((float)gametime.ElapsedGameTime.TotalMilliseconds);
+            pendulumY.Update((float)gametime.ElapsedGameTime.TotalMilliseconds);
+            pendulumZ.Update((float)gametime.ElapsedGameTime.TotalMilliseconds);
             position.X = pendulumX.val;
             position.Y = pendulumY.val;
             position.Z = pendulumZ.val;

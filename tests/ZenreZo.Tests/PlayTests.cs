@@ -249,6 +249,18 @@ namespace ZenreZo.Tests
             KeyUp(Keys.Up);
         }
 
+        [Fact]
+        public void GuardsStarThatMissesStopsWhereItWasAimedAndIsGone()
+        {
+            Play(1, false);
+            var stars = (IList<Arrow>)Field(Live<ProjectileManager>().Single(), "_projectiles");
+            // In front of the guard, which throws a star; then behind it, out of the star's way.
+            StandAt(new Vector3(-1.5f, 1.5f, 22f));
+            RunUntil(() => stars.Count == 1);
+            Place(Live<CheckpointTrigger>().Single(c => c.CheckPointId == 1).Position);
+            RunUntil(() => stars.Count == 0, 120);
+        }
+
         #region Helpers
 
         private static Character Player { get { return Game1.Instance.ActivePlayer.Character; } }
