@@ -261,6 +261,33 @@ namespace ZenreZo.Tests
             RunUntil(() => stars.Count == 0, 120);
         }
 
+        [Fact]
+        public void HorizontalWallRunInANarrowCorridorRunsOnAlongTheLeftWall()
+        {
+            Play(1, false);
+            // A second wall at x = 0.6..1 makes a corridor one unit wide beside level 1's wall at x = 2.
+            var wall = new Entity();
+            wall.AddComponent(new PrimitiveCube(new NRDataLibrary.Transform { Position = new Vector3(0.8f, 2, 20), Scale = new Vector3(0.4f, 5, 14) },
+                new NRDataLibrary.BoxCollider { Size = Vector3.One }));
+            try
+            {
+                StandAt(new Vector3(1.5f, 1, 16));
+                var awareness = Player.GetComponent<EnvironmentAwarenessController>();
+                Assert.True(awareness.HasWallOnLeft && awareness.HasWallOnRight);
+                KeyDown(Keys.Up);
+                KeyDown(Keys.Z);
+                KeyDown(Keys.A);
+                RunUntil(() => State is HorizontalWallRunState);
+                Frames(1);
+                Assert.True(Body.Orientation.Forward.Z > 0.9f);
+            }
+            finally
+            {
+                ReleaseKeys();
+                wall.Dispose();
+            }
+        }
+
         #region Helpers
 
         private static Character Player { get { return Game1.Instance.ActivePlayer.Character; } }
@@ -340,32 +367,5 @@ namespace ZenreZo.Tests
         }
 
         #endregion
-
-        [Fact]
-        public void HorizontalWallRunInANarrowCorridorRunsOnAlongTheLeftWall()
-        {
-            Play(1, false);
-            // A second wall at x = 0.6..1 makes a corridor one unit wide beside level 1's wall at x = 2.
-            var wall = new Entity();
-            wall.AddComponent(new PrimitiveCube(new NRDataLibrary.Transform { Position = new Vector3(0.8f, 2, 20), Scale = new Vector3(0.4f, 5, 14) },
-                new NRDataLibrary.BoxCollider { Size = Vector3.One }));
-            try
-            {
-                StandAt(new Vector3(1.5f, 1, 16));
-                var awareness = Player.GetComponent<EnvironmentAwarenessController>();
-                Assert.True(awareness.HasWallOnLeft && awareness.HasWallOnRight);
-                KeyDown(Keys.Up);
-                KeyDown(Keys.Z);
-                KeyDown(Keys.A);
-                RunUntil(() => State is HorizontalWallRunState);
-                Frames(1);
-                Assert.True(Body.Orientation.Forward.Z > 0.9f);
-            }
-            finally
-            {
-                ReleaseKeys();
-                wall.Dispose();
-            }
-        }
     }
 }
