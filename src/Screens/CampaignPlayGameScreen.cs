@@ -149,6 +149,7 @@ namespace ZenreZo.Screens
 
         protected override void OnEnd()
         {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
             Character character = Game1.Instance.ActivePlayer.Character;
             if (character == null)
                 return;

@@ -464,6 +464,8 @@ namespace ZenreZo.Screens
 
         protected override void OnEnd() // Called from base when screen is ending
         {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
+
             // avatarCamera becomes null here, so TransformToWorld, and therefore OnUpdate, must
             // not run after OnEnd.
             avatarCamera.Unload();

@@ -70,7 +70,7 @@ namespace ZenreZo.Screens
                     Position = new Vector3(-10,0,0),
                     Size = new Vector3(60, 60, 0),
                 };
-                ninja_face.AddTexture(TextureNames[i], 0, 0, 1, 1);
+                ninja_face.AddTexture(TextureNames[i % TextureNames.Length], 0, 0, 1, 1);
                 ninja_face.Alpha = 0;
                 ninja_face.Parent(text);
                 ninja_face.ColorBase = SpriteColors.White;

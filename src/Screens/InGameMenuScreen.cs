@@ -145,6 +145,7 @@ namespace ZenreZo.Screens
 
         protected override void OnEnd()
         {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
             LevelManager.Instance.Clock.Start();
             ComponentManager.UnPause();
         }

@@ -409,6 +409,11 @@ namespace ZenreZo.Screens
 			_menuSwitch4.SetByValue(cameraSensitivity);
         }
 
+        protected override void OnEnd()
+        {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
+        }
+
         /// <summary>
         /// Event handler for when the user signs out.
         /// </summary>

@@ -342,6 +342,11 @@ namespace ZenreZo.Screens
             SetScreenTimers(0.25f, 0.25f);
         }
 
+        protected override void OnEnd()
+        {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
+        }
+
         protected override void OnStartLoop(float frameTime)
         {
             OnUpdate(frameTime);
@@ -506,7 +511,7 @@ namespace ZenreZo.Screens
                     {
                         if (input.ButtonAutoRepeat(Input.Button.Up, repeat, rate))
                         {
-                            if (CurrentSelectionLevel > 6)
+                            if (CurrentSelectionLevel >= 6)
                             {
                                 AudioController.PlayClip("MenuError");
                             }

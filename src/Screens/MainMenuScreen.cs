@@ -61,9 +61,11 @@ namespace ZenreZo.Screens
 
             var endfadetimeline = new Timeline("end_fade", false, 0.0f, 0.25f, E_TimerType.Increasing, E_RestType.AtOrigin);
             endfadetimeline.AddEffect(new TimelineEffect_Alpha(0, -1, E_LerpType.Quadratic));
+            logo.AddTimeline(endfadetimeline);
 
             var endmovetimeline = new Timeline("end_move", false, 0.25f, 0.25f, E_TimerType.Increasing, E_RestType.OverrideVisibility);
             endmovetimeline.AddEffect(new TimelineEffect_PositionY(0, 100, E_LerpType.Quadratic));
+            logo.AddTimeline(endmovetimeline);
 
             logo.Position = new Vector3(_UI.SXM, _UI.SYM, 0);
             var startmovetimeline = new Timeline("start", false, 0.0f, 0.25f, E_TimerType.Increasing, E_RestType.OverrideVisibility);
@@ -191,6 +193,11 @@ namespace ZenreZo.Screens
             base.SetScreenTimers(0.25f, 0.25f);
             
             UpdateAvatars();
+        }
+
+        protected override void OnEnd()
+        {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
         }
 
         private void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)

@@ -469,6 +469,12 @@ namespace ZenreZo.Screens
             _menuSwitch2.SetByValue(layoutChoice);
             _menuSwitch3.SetByValue(InvertY);
             _menuSwitch4.SetByValue(cameraSensitivity);
+            _menuSwitch5.SetByValue(dragonOn);
+        }
+
+        protected override void OnEnd()
+        {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
         }
 
         private void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)

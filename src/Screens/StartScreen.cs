@@ -48,6 +48,7 @@ namespace ZenreZo.Screens
                 ColorBase = new UI.SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown)
             };
             Graphic_A.AddTexture("Logo");
+            Add(Graphic_A);
 
             UI.WidgetGraphic Graphic_B = new UI.WidgetGraphic
             {
@@ -151,8 +152,6 @@ namespace ZenreZo.Screens
                 if (player == null)
                     continue;
 
-                while (player.Description == null) { }
-
                 if (player.Description == null)
                     continue;
 
@@ -244,12 +243,14 @@ namespace ZenreZo.Screens
 
         protected override void OnEnd()
         {
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
+            SignedInGamer.SignedIn -= SignedInGamer_SignedIn;
             avatar.Unload();
-            lock (cheatCodeControllers)
+            lock (cheatLock)
             {
                 cheatCodeControllers.Clear();
             }
-            // With avatar null, both sign-in handlers return early from now on.
+            // Both sign-in handlers are removed above; with avatar null they would return early too.
             avatar = null;
         }
     }

@@ -302,5 +302,18 @@ namespace ZenreZo.Tests
         }
 
         #endregion
+
+        [Fact]
+        public void ClosedPauseMenusLeaveTheSignOutEvent()
+        {
+            PlayLevel(0, false);
+            for (int i = 0; i < 2; i++)
+            {
+                Pause(0);
+                WaitForScreen<CampaignPlayGameScreen>();
+            }
+            var signedOut = (Delegate)typeof(SignedInGamer).GetField("SignedOut", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(signedOut.GetInvocationList(), d => d.Target is InGameMenuScreen);
+        }
     }
 }

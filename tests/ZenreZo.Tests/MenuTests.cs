@@ -446,5 +446,37 @@ namespace ZenreZo.Tests
         }
 
         #endregion
+
+        [Fact]
+        public void TitleShowsTheLogo()
+        {
+            ToTitle();
+            Assert.Contains(TopScreen.Widgets.OfType<UI.WidgetGraphic>(),
+                g => Field<List<KeyValuePair<string, Microsoft.Xna.Framework.Vector4>>>(g, "_textures").Any(t => t.Key == "Logo"));
+        }
+
+        [Fact]
+        public void JoinLanListsSixHostedSessions()
+        {
+            ToMainMenu();
+            var hosts = Enumerable.Range(0, 6).Select(i => NetworkController.HostLocalNetworkSession()).ToList();
+            try
+            {
+                UI._UI.Screen.UnloadToScreen(new VersusMenuScreen());
+                var versus = WaitForScreen<VersusMenuScreen>();
+                ToRow(Field<UI.WidgetMenuScroll>(versus, "_menu"), 1);
+                Press(Keys.A);
+                var search = WaitForScreen<GameSearchScreen>();
+                Assert.Equal(6, Texts(search).Count(t => t == "Player1"));
+                Press(Keys.B);
+                WaitForScreen<VersusMenuScreen>();
+                Press(Keys.B);
+                WaitForScreen<MainMenuScreen>();
+            }
+            finally
+            {
+                hosts.ForEach(h => h.Dispose());
+            }
+        }
     }
 }
