@@ -53,7 +53,8 @@ namespace ZenreZo
                 Instance.audioDictionary.Add(clipName, new AudioClip());
             }
             AudioClip clip = Instance.audioDictionary[clipName];
-            Instance.clipList.Add(clip);
+            if (!Instance.clipList.Contains(clip))
+                Instance.clipList.Add(clip);
             clip.Play(clipName, loop, (Game1.Instance.SfxVolume/10f));
 
                 
@@ -174,6 +175,9 @@ namespace ZenreZo
             public void Play(string clipName, bool loop, float volume)
             {
                 bgEffect = Game1.Instance.Content.Load<SoundEffect>("Sounds/"+ clipName);
+                //a clip played again replaces its sound, so the one still playing is stopped and released.
+                if (instance != null)
+                    instance.Dispose();
                 instance = bgEffect.CreateInstance();
                 instance.IsLooped = loop;
                 instance.Volume = volume;
@@ -238,7 +242,7 @@ namespace ZenreZo
                 }
                 else
                 {
-                    instance.Volume = 1;
+                    instance.Volume = Game1.Instance.SfxVolume / 10f;
                 }
             }
         }

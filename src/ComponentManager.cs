@@ -108,10 +108,11 @@ namespace ZenreZo
 
         public uint Add( Component component )
         {
-            uint tempId = GetNextId();
+            uint tempId;
 
             lock ( componentLock )
             {
+                tempId = GetNextId();
                 newComponents.Add( component );
             }
 

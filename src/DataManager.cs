@@ -30,8 +30,8 @@ namespace ZenreZo
         private const string FileName = "ANT.sav";
         private StorageDevice _device;
 
-        private DataManager _instance;
-        public DataManager Instance
+        private static DataManager _instance;
+        public static DataManager Instance
         {
             get { return _instance ?? (_instance = new DataManager()); }
         }
@@ -56,10 +56,15 @@ namespace ZenreZo
             var fileStream = container.CreateFile(FileName);
             
             var xmlSerializer = new XmlSerializer(typeof(SaveManager.SaveGameData));
-            xmlSerializer.Serialize(fileStream, data);
-
-            fileStream.Close();
-            container.Dispose();
+            try
+            {
+                xmlSerializer.Serialize(fileStream, data);
+            }
+            finally
+            {
+                fileStream.Close();
+                container.Dispose();
+            }
         }
 
         public SaveManager.SaveGameData Open()
@@ -73,9 +78,16 @@ namespace ZenreZo
             }
             Stream stream = container.OpenFile(FileName, FileMode.Open);
             var serial = new XmlSerializer(typeof(SaveManager.SaveGameData));
-            SaveManager.SaveGameData data = (SaveManager.SaveGameData)serial.Deserialize(stream);
-            stream.Close();
-            container.Dispose();
+            SaveManager.SaveGameData data;
+            try
+            {
+                data = (SaveManager.SaveGameData)serial.Deserialize(stream);
+            }
+            finally
+            {
+                stream.Close();
+                container.Dispose();
+            }
             return data;
         }
        

@@ -214,9 +214,10 @@ namespace ZenreZo
 
         public void Update (GameTime gameTime) {
             // An exception from any effect ends the whole update for this frame, including the
-            // firework pass below.
+            // firework pass below. The effects are walked over a copy, as one that expires removes
+            // itself from Effects during its Update.
             try {
-                foreach (Effects.IEffect effect in this.Effects) {
+                foreach (Effects.IEffect effect in new List<Effects.IEffect>(this.Effects)) {
                     effect.Update(gameTime);
                 }
                 // The index advances only when a projectile is kept. For example, with [A, B, C]

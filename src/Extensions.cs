@@ -75,10 +75,10 @@ namespace ZenreZo
             {
                 int sign = Math.Sign( test );
                 // At a pole only one turning angle can be recovered, so it all goes into yaw and
-                // roll is set to zero.
+                // pitch is set to zero; roll takes the pole's angle, as Asin gives it below.
                 yaw = sign * 2 * (float)Math.Atan2( q.X, q.W );
-                pitch = sign * MathHelper.PiOver2;
-                roll = 0f;
+                pitch = 0f;
+                roll = sign * MathHelper.PiOver2;
 
                 return;
             }

@@ -149,7 +149,8 @@ namespace ZenreZo
             LoadSignedInPlayerAvatar(e.Gamer);
 
             GamerProfile profile = e.Gamer.GetProfile();
-            player.Picture = Texture2D.FromStream(Game1.Instance.GraphicsDevice, profile.GetGamerPicture());
+            using (var picture = profile.GetGamerPicture())
+                player.Picture = Texture2D.FromStream(Game1.Instance.GraphicsDevice, picture);
 
             ConnectedPlayers[(int)player.Index] = player;
             NumOfConnectedPlayers++;

@@ -191,6 +191,8 @@ namespace ZenreZo
                         return;
                     }
 
+                    if (storageContainer != null)
+                        storageContainer.Dispose();
                     asyncResult = storageDevice.BeginOpenContainer(
                         "ZenreZoStorageContainer", null, null);
 

@@ -302,5 +302,25 @@ namespace ZenreZo.Tests
         }
 
         #endregion
+
+        [Fact]
+        public void FireworksThatBurstTogetherKeepOneSoundOfTheirClip()
+        {
+            Paid(() =>
+            {
+                PlayLevel(1, false);
+                var clips = (System.Collections.IList)typeof(AudioController).GetField("clipList", Private).GetValue(AudioController.Instance);
+                var fireworks = GameHarness.Game.DrawManager.EffectsManager.FireWorkProjectiles;
+                var win = Find<WinTrigger>();
+                Player.PhysicsBody.Position = win.Position;
+                RunUntil(() => win.Triggered);
+                // Ten rockets burst after one of eight lifespans, so some burst on the same frame.
+                RunUntil(() =>
+                {
+                    Assert.Equal(clips.Count, clips.Cast<object>().Distinct().Count());
+                    return fireworks.Count == 0;
+                });
+            });
+        }
     }
 }

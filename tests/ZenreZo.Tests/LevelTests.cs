@@ -226,5 +226,29 @@ namespace ZenreZo.Tests
         }
 
         #endregion
+
+        [Fact]
+        public void LevelEmittersThatRunOutRetireOnTheSameFrame()
+        {
+            var effects = GameHarness.Game.DrawManager.EffectsManager.Effects;
+            Unload();
+            LevelManager.Instance.QueLevel(0);
+            LevelManager.Instance.LoadQueueLevel(null);
+            // Level 0's emitters as a level file gives them when they last 100 ms.
+            var data = ZenreZo.Singletons.BatchLoader.Instance.GetContentManager("Level").Load<LevelData>((string)Field(LevelManager.Instance.CurrentLevel, "_levelPath"));
+            foreach (var emitter in data.Emitters)
+            {
+                emitter.IsPersistent = false;
+                emitter.DurationInMillis = 100;
+            }
+            foreach (float p in LevelManager.Instance.FinishLoadQueuedLevel()) { }
+            try
+            {
+                Assert.Equal(data.Emitters.Count, effects.Count);
+                RunUntil(() => effects.Count < data.Emitters.Count, 120);
+                Assert.Empty(effects);
+            }
+            finally { Unload(); }
+        }
     }
 }
