@@ -192,6 +192,39 @@ namespace ZenreZo.Tests
             });
         }
 
+        [Fact]
+        public void ClosedPauseMenusLeaveTheSignOutEvent()
+        {
+            PlayLevel(0, false);
+            for (int i = 0; i < 2; i++)
+            {
+                Pause(0);
+                WaitForScreen<CampaignPlayGameScreen>();
+            }
+            var signedOut = (Delegate)typeof(SignedInGamer).GetField("SignedOut", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(signedOut.GetInvocationList(), d => d.Target is InGameMenuScreen);
+        }
+
+        [Fact]
+        public void FireworksThatBurstTogetherKeepOneSoundOfTheirClip()
+        {
+            Paid(() =>
+            {
+                PlayLevel(1, false);
+                var clips = (System.Collections.IList)typeof(AudioController).GetField("clipList", Private).GetValue(AudioController.Instance);
+                var fireworks = GameHarness.Game.DrawManager.EffectsManager.FireWorkProjectiles;
+                var win = Find<WinTrigger>();
+                Player.PhysicsBody.Position = win.Position;
+                RunUntil(() => win.Triggered);
+                // Ten rockets burst after one of eight lifespans, so some burst on the same frame.
+                RunUntil(() =>
+                {
+                    Assert.Equal(clips.Count, clips.Cast<object>().Distinct().Count());
+                    return fireworks.Count == 0;
+                });
+            });
+        }
+
         #region Helpers
 
         private static Character Player
@@ -302,18 +335,5 @@ namespace ZenreZo.Tests
         }
 
         #endregion
-
-        [Fact]
-        public void ClosedPauseMenusLeaveTheSignOutEvent()
-        {
-            PlayLevel(0, false);
-            for (int i = 0; i < 2; i++)
-            {
-                Pause(0);
-                WaitForScreen<CampaignPlayGameScreen>();
-            }
-            var signedOut = (Delegate)typeof(SignedInGamer).GetField("SignedOut", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Assert.DoesNotContain(signedOut.GetInvocationList(), d => d.Target is InGameMenuScreen);
-        }
     }
 }
