@@ -20,8 +20,8 @@ namespace ZenreZo
            
             foreach (AnimationType animation in Extensions.GetEnumValues(typeof(AnimationType)))
             {
-                string jeg = animation.ToString();
-                if (jeg == "None") continue;
+                string name = animation.ToString();
+                if (name == "None") continue;
 
                 models[animation] = contentManager.Load<CustomAvatarAnimationData>(path+animation.ToString());
             }
@@ -38,10 +38,10 @@ namespace ZenreZo
             int count = 0;
             foreach(AnimationType animation in Extensions.GetEnumValues(typeof(AnimationType)))
             {
-                string jeg = animation.ToString();
+                string name = animation.ToString();
 
                 CustomAvatarAnimationData data;
-                if (jeg == "None")
+                if (name == "None")
                 {
                     count++;
                     continue;
