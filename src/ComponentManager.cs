@@ -70,11 +70,10 @@ namespace ZenreZo
 
                     foreach ( Component c in newCs )
                     {
-                        Component dude = c;
-                        dude.Initialize();
+                        c.Initialize();
                         // The key is the component's own Id, and Dictionary.Add throws if that key
                         // is already present.
-                        components.Add( dude.Id, dude );
+                        components.Add( c.Id, c );
                     }
                 }
 
@@ -83,8 +82,7 @@ namespace ZenreZo
                 // without breaking this loop; the lock is reentrant on the same thread.
                 foreach ( Component component in components.Values.ToList() )
                 {
-                    Component dude = component;
-                    if ( dude.IsBeingManaged ) dude.Update( gameTime );
+                    if ( component.IsBeingManaged ) component.Update( gameTime );
                 }
 
                 if ( OnLateUpdate != null ) OnLateUpdate( gameTime );
