@@ -210,8 +210,7 @@ namespace ZenreZo
                 bgEffect.Name = clipName;
                 instance = bgEffect.CreateInstance();
                 instance.Apply3D(listener, emitter);
-                Vector3 pos = position;
-                emitter.Position = pos;
+                emitter.Position = position;
                 instance.IsLooped = loop;
                 instance.Volume = volume;
                 instance.Play();

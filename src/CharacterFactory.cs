@@ -53,7 +53,6 @@ namespace ZenreZo
             AbilityController.AddAbility(character, AbilityType.Shield);
             character.AddComponent(new AnimationSoundManager(character.Avatar));
 
-            PhysicsBody parentphysicsBody = character.PhysicsBody;
             character.AddComponent(new EssenceScarf());
             character.AddComponent(new KatanaDisplay());
             character.AddComponent(new Health(3));

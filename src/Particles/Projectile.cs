@@ -126,7 +126,7 @@ namespace ZenreZo.Particles
             {
                 if (effectType == EffectType.FireWork)
                 {
-                    var e = new EffectDoubleJump(position, 10000);
+                    new EffectDoubleJump(position, 10000);
                     AudioController.PlayClip("FireWorkExplosion");
                 }
 
