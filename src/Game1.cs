@@ -230,7 +230,7 @@ namespace ZenreZo
             PhysicsSystem.ForceUpdater.Gravity = new Vector3(0, -10, 0);
             PhysicsSystem.TimeStepSettings.TimeStepDuration = ((1.0f/30.0f));
 
-            _gameInput = new GameInput(21, 4);
+            _gameInput = new GameInput(21, MaxNumPlayers);
 
             _UI.Startup(this, _gameInput);
             int bundle = UI._UI.Texture.CreateBundle();
