@@ -210,8 +210,7 @@ namespace ZenreZo
         {
             _player = Game1.Instance.ActivePlayer;
             Debug.Assert(_player != null, "_player != null");
-            Character newCharacter = CharacterFactory.InstantiatePlayerCharacter(_player, _player.Description, startPos);
-            _player.Character = newCharacter;
+            _player.Character = CharacterFactory.InstantiatePlayerCharacter(_player, _player.Description, startPos);
         }
 
 

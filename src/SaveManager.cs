@@ -67,8 +67,7 @@ namespace ZenreZo
             if (player == null)
                 throw new Exception("The player is not instantiated yet");
 
-            SaveGameData data = player.SavedData;
-            return data;
+            return player.SavedData;
         }
 
         public static SaveManager Instance
