@@ -36,7 +36,7 @@ namespace ZenreZo.Algorithms
 
 		public void Update(float elapsedTime)
 		{
-			currentTime += (float)elapsedTime / duration;
+			currentTime += elapsedTime / duration;
 			
 			if( currentTime >= 1.0f )
 				InvertTimeTable();

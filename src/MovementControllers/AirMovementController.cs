@@ -35,7 +35,7 @@ namespace ZenreZo.MovementControllers
 
         public override void Update(GameTime gameTime)
         {
-            float time = (float)(gameTime.ElapsedGameTime.Milliseconds) / 1000f;
+            float time = gameTime.ElapsedGameTime.Milliseconds / 1000f;
             Vector2 leftStick = inputController.GetLeftThumbstickRelativeToCamera();
 
             // The target is RunMovementSpeed times stick Y times the frame time in seconds, and

@@ -34,7 +34,7 @@ namespace ZenreZo.MovementControllers
             
             // Move the character in the y direction          
              
-            float speed = MathHelper.Lerp(3, -5, (float)time / (float)maxTime);
+            float speed = MathHelper.Lerp(3, -5, (float)time / maxTime);
             physicsBody.Velocity = new Vector3(0, speed, 0);
             time += gameTime.ElapsedGameTime.Milliseconds;
 
@@ -49,7 +49,7 @@ namespace ZenreZo.MovementControllers
 
             // Run     
             float m = 1.0f;
-            float t = (float)gameTime.ElapsedGameTime.Milliseconds / 1000f;
+            float t = gameTime.ElapsedGameTime.Milliseconds / 1000f;
             Vector3 forwardDisplacement = Vector3.Transform(new Vector3(0, 0, -1), physicsBody.Rotation) * PlayerStatSheet.RunMovementSpeed * m * t;
             
             physicsBody.Move(forwardDisplacement);

@@ -112,7 +112,7 @@ namespace ZenreZo.Utility
             _p = pitch;
             _r = rotation;
             // The cache is filled directly, so the flag starts false.
-            _quaternion = Quaternion.CreateFromYawPitchRoll((float)_y, (float)_p, (float)_r);
+            _quaternion = Quaternion.CreateFromYawPitchRoll(_y, _p, _r);
             dirty = false;
         }
 
