@@ -11,7 +11,6 @@ using ZenreZo.Singletons;
 using ZenreZo.Triggers;
 using ZenreZo.Utility;
 using NRDataLibrary;
-using Plane = Microsoft.Xna.Framework.Plane;
 
 
 namespace ZenreZo.MapProcessing

@@ -3,8 +3,6 @@ using BEPUphysics.Collidables.MobileCollidables;
 using BEPUphysics.NarrowPhaseSystems.Pairs;
 using Microsoft.Xna.Framework;
 using ZenreZo.Components;
-using XnaQuaternion = Microsoft.Xna.Framework.Quaternion;
-using XnaVector3 = Microsoft.Xna.Framework.Vector3;
 
 namespace ZenreZo.MovementControllers
 {
