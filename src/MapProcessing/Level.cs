@@ -408,20 +408,19 @@ namespace ZenreZo.MapProcessing
             for (int i = 0; i < _aiWaypoints.Count; i++)
             {
                 var wp = _aiWaypoints[i];
-                var __v = wp;
-                _kdTree.insert(ToDoubleArray(__v), wp);
+                _kdTree.insert(ToDoubleArray(wp), wp);
                 for (int c = 0; c < _aiWaypoints.Count; c++)
                 {
                     if (i == c) continue;
 
                     var first = _aiWaypoints[c];
 
-                    var ray = new Ray(__v, Vector3.Normalize(first - __v));
+                    var ray = new Ray(wp, Vector3.Normalize(first - wp));
 
                     BEPUphysics.RayCastResult res;
 
-                    if (Game1.Instance.PhysicsSystem.RayCast(ray, Vector3.Distance(__v, first), out res)) continue;
-                    _graph.AddEdge(__v, first);
+                    if (Game1.Instance.PhysicsSystem.RayCast(ray, Vector3.Distance(wp, first), out res)) continue;
+                    _graph.AddEdge(wp, first);
                 }
             }
             _graph.Clean();
