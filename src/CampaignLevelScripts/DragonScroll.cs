@@ -63,11 +63,11 @@ namespace ZenreZo.CampaignLevelScripts
 
         int direction;
 
-        bool fq;
+        bool visible;
         public bool isVisible
         {
-            get { return fq; }
-            set { fq = value; }
+            get { return visible; }
+            set { visible = value; }
         }
         Vector2 location;
         Vector2 locationOriginal;
