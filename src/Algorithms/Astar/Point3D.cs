@@ -50,7 +50,7 @@ namespace ZenreZo.Algorithms.Astar
         /// <summary>
         /// Checks if the coordinates in the other point are the same
         /// </summary>
-        public bool EqualsSS(Point3D p)
+        public bool HasSameCoordinates(Point3D p)
         {
             return p.X == X && p.Z == Z && p.Y == Y;
         }
@@ -71,12 +71,12 @@ namespace ZenreZo.Algorithms.Astar
         #region operator overloads 
         public static bool operator ==(Point3D one, Point3D two)
         {
-            return one.EqualsSS(two);
+            return one.HasSameCoordinates(two);
         }
 
         public static bool operator !=(Point3D one, Point3D two)
         {
-            return !one.EqualsSS(two);
+            return !one.HasSameCoordinates(two);
         }
 
         public static Point3D operator +(Point3D one, Point3D two)
