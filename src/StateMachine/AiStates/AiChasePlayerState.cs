@@ -39,18 +39,18 @@ namespace ZenreZo.StateMachine.AiStates
                 // the search state gets the final seen position.
                 LastKnownLocation = this.PlayerSpotted.PhysicsBody.Position;
                 Vector3 delta = LastKnownLocation - AiCharacter.PhysicsBody.Position;
-                Vector2 length = new Vector2(delta.X, delta.Z);
+                Vector2 direction = new Vector2(delta.X, delta.Z);
                 // The direction is taken in the XZ plane and normalized only when it is longer
                 // than 1, then scaled by 0.6. For example, a delta of (30, 40) becomes (0.36,
                 // 0.48), while (0.3, 0.4) becomes (0.18, 0.24), so the AI eases off when it is
                 // close.
-                if (length.LengthSquared() > 1)
+                if (direction.LengthSquared() > 1)
                 {
-                    length.Normalize();
+                    direction.Normalize();
                 }
 
 
-                Controller.LThumbstick = length * 0.6f;
+                Controller.LThumbstick = direction * 0.6f;
 
                 // fire projectile at player when chasing.
                 ProjectileManager projMgr = (AiCharacter.GetComponent<ProjectileManager>());
