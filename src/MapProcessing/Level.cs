@@ -413,14 +413,14 @@ namespace ZenreZo.MapProcessing
                 {
                     if (i == c) continue;
 
-                    var first = _aiWaypoints[c];
+                    var other = _aiWaypoints[c];
 
-                    var ray = new Ray(wp, Vector3.Normalize(first - wp));
+                    var ray = new Ray(wp, Vector3.Normalize(other - wp));
 
                     BEPUphysics.RayCastResult res;
 
-                    if (Game1.Instance.PhysicsSystem.RayCast(ray, Vector3.Distance(wp, first), out res)) continue;
-                    _graph.AddEdge(wp, first);
+                    if (Game1.Instance.PhysicsSystem.RayCast(ray, Vector3.Distance(wp, other), out res)) continue;
+                    _graph.AddEdge(wp, other);
                 }
             }
             _graph.Clean();
