@@ -33,16 +33,16 @@ namespace ZenreZo.StateMachine.MovementStates
             if (playerEnergyComponent != null)
                 playerEnergyComponent.Increment(5);
             
-            string image;
-            PopupButton.GetButtonTexture("Jump", out image);
-            string image2;
-            PopupButton.GetButtonTexture("Drop", out image2);
+            string jumpImage;
+            PopupButton.GetButtonTexture("Jump", out jumpImage);
+            string dropImage;
+            PopupButton.GetButtonTexture("Drop", out dropImage);
             displayText = "";
             
             if (CanClimb())
-                displayText = "[[" + image + "]] Climb ";
+                displayText = "[[" + jumpImage + "]] Climb ";
 
-            displayText = displayText + "[["+image2+"]] Drop";
+            displayText = displayText + "[["+dropImage+"]] Drop";
             PopupButton.DisplayText(displayText);
         }
 
