@@ -11,7 +11,6 @@ using ZenreZo.Singletons;
 using ZenreZo.Triggers;
 using ZenreZo.Utility;
 using NRDataLibrary;
-using Plane = Microsoft.Xna.Framework.Plane;
 
 
 namespace ZenreZo.MapProcessing
@@ -409,20 +408,19 @@ namespace ZenreZo.MapProcessing
             for (int i = 0; i < _aiWaypoints.Count; i++)
             {
                 var wp = _aiWaypoints[i];
-                var __v = wp;
-                _kdTree.insert(ToDoubleArray(__v), wp);
+                _kdTree.insert(ToDoubleArray(wp), wp);
                 for (int c = 0; c < _aiWaypoints.Count; c++)
                 {
                     if (i == c) continue;
 
-                    var first = _aiWaypoints[c];
+                    var other = _aiWaypoints[c];
 
-                    var ray = new Ray(__v, Vector3.Normalize(first - __v));
+                    var ray = new Ray(wp, Vector3.Normalize(other - wp));
 
                     BEPUphysics.RayCastResult res;
 
-                    if (Game1.Instance.PhysicsSystem.RayCast(ray, Vector3.Distance(__v, first), out res)) continue;
-                    _graph.AddEdge(__v, first);
+                    if (Game1.Instance.PhysicsSystem.RayCast(ray, Vector3.Distance(wp, other), out res)) continue;
+                    _graph.AddEdge(wp, other);
                 }
             }
             _graph.Clean();
