@@ -32,12 +32,12 @@ namespace ZenreZo.Components
         private readonly int regenRate;
         private readonly object abilityLock;
         private bool isNetworkedPlayer;
-        private Dictionary<Type, Ability> ec;
+        private Dictionary<Type, Ability> abilities;
 
         public Dictionary<Type, Ability> Abilities
         {
-            get { return ec; }
-            private set { ec = value; }
+            get { return abilities; }
+            private set { abilities = value; }
         }
 
         /// <summary>
@@ -125,9 +125,9 @@ namespace ZenreZo.Components
             lock (this.abilityLock)
             {
                 type = typeof (T);
-                foreach (KeyValuePair<MovementStateType, List<KeyValuePair<Buttons, Ability>>> keypair_ in this.abilityMovementButtonMap)
+                foreach (KeyValuePair<MovementStateType, List<KeyValuePair<Buttons, Ability>>> keypair in this.abilityMovementButtonMap)
                 {
-                    keypair_.Value.RemoveAll(mapping => mapping.Value.GetType() == type);
+                    keypair.Value.RemoveAll(mapping => mapping.Value.GetType() == type);
                 }
                 this.Abilities.Remove(type);
             }
