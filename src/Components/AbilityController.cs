@@ -70,8 +70,7 @@ namespace ZenreZo.Components
             {
                 foreach (Ability ability in this.Abilities.Values)
                 {
-                    Ability ab = ability;
-                    ab.Update(gameTime);
+                    ability.Update(gameTime);
                 }
             }
 

@@ -128,14 +128,13 @@ namespace ZenreZo.Components
         private bool CanSeePlayer(Vector3 playerPosition)
         {
             var radius = 0.5f;
-            var LOS = false;
 
             Matrix matrix = Matrix.CreateFromQuaternion(rotation);
             if (!HasObjectBetweenCameraAndPoint(playerPosition + matrix.Up * radius)) return true;
             if (!HasObjectBetweenCameraAndPoint(playerPosition + matrix.Right * radius)) return true;
             if (!HasObjectBetweenCameraAndPoint(playerPosition + matrix.Down * radius)) return true;
             if (!HasObjectBetweenCameraAndPoint(playerPosition + matrix.Left * radius)) return true;
-            return LOS;
+            return false;
         }
 
         private bool HasObjectBetweenCameraAndPoint(Vector3 point)

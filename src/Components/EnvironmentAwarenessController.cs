@@ -198,11 +198,9 @@ namespace ZenreZo.Components
             environmentFlags = new bool[13, 2];
 
             this.physicsBody = physicsBody;
-			float num = physicsBody.HalfWidth;
-			float num2 = physicsBody.HalfHeight;
-			this.width = num + 0.5f;
-			this.height = num2 + 0.2f;
-			this.frontWallWidth = num / 2.5f;
+			this.width = physicsBody.HalfWidth + 0.5f;
+			this.height = physicsBody.HalfHeight + 0.2f;
+			this.frontWallWidth = physicsBody.HalfWidth / 2.5f;
 			this.HeadOffset = new Vector3(0f, physicsBody.Height / 3f, 0f);
 
             
@@ -278,12 +276,11 @@ namespace ZenreZo.Components
         #region Private Functions
         private bool HasWallInFrontOfDirection(Vector3 direction, float distance)
 		{
-			float dist = this.width;
 			Ray ray = new Ray(this.physicsBody.Position + this.HeadOffset + 
                 direction * this.frontWallWidth * distance, 
                 this.physicsBody.Orientation.Forward);
 			RayCastResult rayCastResult;
-			if (this.TryGetWall(ray, dist, out rayCastResult))
+			if (this.TryGetWall(ray, this.width, out rayCastResult))
 			{
 				return true;
 			}

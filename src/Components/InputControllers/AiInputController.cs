@@ -74,9 +74,7 @@ namespace ZenreZo.Components.InputControllers
             Vector3 lStick = Target - _physicsBody.Position;
             lStick = Vector3.Transform(lStick, _physicsBody.Orientation);
 
-            Vector2 playerMove = new Vector2(lStick.X,lStick.Z);
-
-            return playerMove;
+            return new Vector2(lStick.X,lStick.Z);
         }
     }
 }

@@ -79,11 +79,7 @@ namespace ZenreZo.Components.InputControllers
         {
             get
             {
-               
-                GamePadThumbSticks sticks = CurrentController.ThumbSticks;
-              
-
-                return sticks;
+                return CurrentController.ThumbSticks;
             }
         }
 
