@@ -576,12 +576,12 @@ namespace ZenreZo.Components
             //Calculate distance to side from intersection point
             Vector3 vToMin = vHit - a_kBox.Min;
             Vector3 vToMax = vHit - a_kBox.Max;
-            vToMin.X = (float)Math.Abs(vToMin.X);
-            vToMin.Y = (float)Math.Abs(vToMin.Y);
-            vToMin.Z = (float)Math.Abs(vToMin.Z);
-            vToMax.X = (float)Math.Abs(vToMax.X);
-            vToMax.Y = (float)Math.Abs(vToMax.Y);
-            vToMax.Z = (float)Math.Abs(vToMax.Z);
+            vToMin.X = Math.Abs(vToMin.X);
+            vToMin.Y = Math.Abs(vToMin.Y);
+            vToMin.Z = Math.Abs(vToMin.Z);
+            vToMax.X = Math.Abs(vToMax.X);
+            vToMax.Y = Math.Abs(vToMax.Y);
+            vToMax.Z = Math.Abs(vToMax.Z);
 
             //Start with left side
             a_nFace = BoxFace.Left;
