@@ -96,21 +96,21 @@ namespace ZenreZo.Components
 			get
 			{
 				RayCastResult result = new RayCastResult();
-				return this.HasWallInX(4, this.physicsBody.Orientation.Down, this.height, Vector3.Zero, ref result);
+				return this.HasWallInX((int)Directions.Down, this.physicsBody.Orientation.Down, this.height, Vector3.Zero, ref result);
 			}
 		}
 		public bool HasWallOnLeft
 		{
 			get
 			{
-				return this.HasWallInX(0, this.physicsBody.Orientation.Left, this.width, Vector3.Zero, ref this.LeftWall);
+				return this.HasWallInX((int)Directions.Left, this.physicsBody.Orientation.Left, this.width, Vector3.Zero, ref this.LeftWall);
 			}
 		}
 		public bool HasWallOnRight
 		{
 			get
 			{
-				return this.HasWallInX(1, this.physicsBody.Orientation.Right, this.width, Vector3.Zero, ref this.RightWall);
+				return this.HasWallInX((int)Directions.Right, this.physicsBody.Orientation.Right, this.width, Vector3.Zero, ref this.RightWall);
 			}
 		}
 
@@ -118,28 +118,28 @@ namespace ZenreZo.Components
         {
             get
             {
-                return this.HasWallInX(6, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontLeftWall);
+                return this.HasWallInX((int)Directions.FrontLeft, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontLeftWall);
             }
         }
         public bool HasWallOnForwardRight
         {
             get
             {
-                return this.HasWallInX(7, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontRightWall);
+                return this.HasWallInX((int)Directions.FrontRight, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontRightWall);
             }
         }
         public bool HasWallOnBackwardLeft
         {
             get
             {
-                return this.HasWallInX(8, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackLeftWall);
+                return this.HasWallInX((int)Directions.BackLeft, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackLeftWall);
             }
         }
         public bool HasWallOnBackwardRight
         {
             get
             {
-                return this.HasWallInX(9, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackRightWall);
+                return this.HasWallInX((int)Directions.BackRight, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackRightWall);
             }
         }
 
@@ -155,14 +155,14 @@ namespace ZenreZo.Components
 		{
 			get
 			{
-				return this.HasWallInX(2, this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackWall);
+				return this.HasWallInX((int)Directions.Back, this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackWall);
 			}
 		}
 		public bool HasWallInFront
 		{
 			get
 			{
-				return this.HasWallInX(3, this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.ForwardWall);
+				return this.HasWallInX((int)Directions.Front, this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.ForwardWall);
 			}
 		}
 
@@ -170,21 +170,21 @@ namespace ZenreZo.Components
 		{
 			get
 			{
-				return this.HasWallInX(10, this.physicsBody.Orientation.Forward, this.width, this.HeadOffset, ref this.HeadForwardWall);
+				return this.HasWallInX((int)Directions.HeadFront, this.physicsBody.Orientation.Forward, this.width, this.HeadOffset, ref this.HeadForwardWall);
 			}
 		}
         public bool HasWallInFrontOfHeadRight
         {
             get
             {
-                return this.HasWallInX(11, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Right, this.width, this.HeadOffset, ref this.HeadForwardWallRight);
+                return this.HasWallInX((int)Directions.HeadFrontRight, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Right, this.width, this.HeadOffset, ref this.HeadForwardWallRight);
             }
         }
         public bool HasWallInFrontOfHeadLeft
         {
             get
             {
-                return this.HasWallInX(12, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Left, this.width, this.HeadOffset, ref this.HeadForwardWallLeft);
+                return this.HasWallInX((int)Directions.HeadFrontLeft, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Left, this.width, this.HeadOffset, ref this.HeadForwardWallLeft);
             }
         }
 
