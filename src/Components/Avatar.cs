@@ -191,7 +191,7 @@ namespace ZenreZo.Components
         public void PlayAnimationWithoutBlend(AnimationType animation, bool loopAnimation, bool resetAnimationIfAlreadyPlaying = false)
         {
             PlayAnimation(animation, loopAnimation, resetAnimationIfAlreadyPlaying, true);
-            timeSinceAnimationStarted = 300;
+            timeSinceAnimationStarted = minAnimationPlayMiliseconds;
         }
         
         public virtual void PlayAnimation(AnimationType animation, bool loopAnimation,
