@@ -303,22 +303,22 @@ namespace ZenreZo.Components
         }
         private bool HasWallToDirection(Vector3 direction, int directionKey, float distance, Vector3 offsetFromCenterOfBody, out RayCastResult result)
 		{
-			bool flag = false;
+			bool hasWall = false;
             
 			if (this.TryGetWall(new Ray(this.physicsBody.Position + offsetFromCenterOfBody, direction), distance, out result))
 			{
                 
-				flag = true;
+				hasWall = true;
 				this.environmentFlags[directionKey, 1] = true;
 			}
             
 			if (this.drawRays)
 			{
-				Color color = flag ? Color.Red : Color.BlueViolet;
+				Color color = hasWall ? Color.Red : Color.BlueViolet;
 			}
 			this.environmentFlags[directionKey, 0] = true;
-			this.environmentFlags[directionKey, 1] = flag;
-			return flag;
+			this.environmentFlags[directionKey, 1] = hasWall;
+			return hasWall;
 		}
 		private void ClearEnvironmentFlags()
 		{
@@ -389,7 +389,7 @@ namespace ZenreZo.Components
 		private void FindClosestEdges(List<BroadPhaseEntry> collisions)
 		{
             // https://math.stackexchange.com/questions/3152827/nearest-point-on-a-box-to-a-given-point
-            float longestDist = float.MaxValue;
+            float closestDist = float.MaxValue;
             Vector3 point = Vector3.Zero;
             foreach (BroadPhaseEntry entry in collisions)
             {
@@ -405,16 +405,16 @@ namespace ZenreZo.Components
                         Vector3 closestPoint = ClosestPointToOBB(edge, convexBox.WorldTransform.OrientationMatrix);
 
                         float tempLength = Vector3.Distance(physicsBody.Position, closestPoint);
-                        if (tempLength < longestDist)
+                        if (tempLength < closestDist)
                         {
                             point = closestPoint;
-                            longestDist = tempLength;
+                            closestDist = tempLength;
                         }
                     }
                 }
             }
 
-            if (longestDist != float.MaxValue)
+            if (closestDist != float.MaxValue)
             {
             }
 		}

@@ -93,11 +93,11 @@ namespace ZenreZo.Components.InputControllers
             float thumbstickY = ThumbSticks.Left.Y;
 
             // Invert Camera.View so that it transforms from view space to local space
-            Matrix temp = Matrix.Invert(this.Camera.View);
+            Matrix inverseView = Matrix.Invert(this.Camera.View);
 
             // Combine the direction the camera is looking with the state of the left thumbstick to determine
             // world vector that the player wants to go.
-            Vector3 vectorToReturn = temp.Forward * thumbstickY + temp.Right * thumbstickX;
+            Vector3 vectorToReturn = inverseView.Forward * thumbstickY + inverseView.Right * thumbstickX;
 
             // This line eliminates the camera Y-axis component of the vector we just computed, so that
             // if the player moves (or tries to move) in the direction just computed forever, they won't end up
