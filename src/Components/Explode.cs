@@ -10,13 +10,13 @@ namespace ZenreZo.Components
     {
         
         Character ownerCharacter;
-        private int ID;
+        private int teamId;
         private float dist;
         private int damage;
 
         public Explode(int teamID, float distance, int power)
         {
-            ID = teamID;
+            teamId = teamID;
             dist = distance;
             damage = power;
         }
@@ -33,7 +33,7 @@ namespace ZenreZo.Components
             foreach (BEPUphysics.Entities.Entity entity in Extensions.OverlapSphere(Game1.Instance.PhysicsSystem, physicsBody.Position, dist))
             {
                 Character other = (entity.Tag as Character);
-                if (other == null || other.TeamId == ID)
+                if (other == null || other.TeamId == teamId)
                 {
                     continue;
                 }

@@ -8,7 +8,7 @@ namespace ZenreZo.Components
 {
     public class SlowRadius : Component
     {
-        private int ID;
+        private int teamId;
         private float dist;
         private float speed;
         private int time;
@@ -16,7 +16,7 @@ namespace ZenreZo.Components
 
         public SlowRadius(int teamID, float distance, float slowingPower, int slowingTime)
         {
-            ID = teamID;
+            teamId = teamID;
             dist = distance;
             speed = slowingPower;
             time = slowingTime;
@@ -39,7 +39,7 @@ namespace ZenreZo.Components
             foreach (BEPUphysics.Entities.Entity entity in Extensions.OverlapSphere(Game1.Instance.PhysicsSystem, physicsBody.Position, dist))
             {
                 Character other = (entity.Tag as Character);
-                if (other == null || other.TeamId == ID)
+                if (other == null || other.TeamId == teamId)
                 {
                     continue;
                 }

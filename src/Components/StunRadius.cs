@@ -11,13 +11,13 @@ namespace ZenreZo.Components
 {
     public class StunRadius : Component
     {
-        private int ID;
+        private int teamId;
         private float dist;
         private int time;
 
         public StunRadius(int teamID, float distance, int stunTime)
         {
-            ID = teamID;
+            teamId = teamID;
             dist = distance;
             time = stunTime;
         }
@@ -50,7 +50,7 @@ namespace ZenreZo.Components
 
                 // Teammates, matched by TeamId against the team passed to the constructor, are
                 // left alone.
-                if (c != null && c.TeamId == ID)
+                if (c != null && c.TeamId == teamId)
                     continue;
 
                 c.GetComponent<Inhibitor>().Stun(time);
