@@ -96,21 +96,21 @@ namespace ZenreZo.Components
 			get
 			{
 				RayCastResult result = new RayCastResult();
-				return this.HasWallInX(4, this.physicsBody.Orientation.Down, this.height, Vector3.Zero, ref result);
+				return this.HasWallInX((int)Directions.Down, this.physicsBody.Orientation.Down, this.height, Vector3.Zero, ref result);
 			}
 		}
 		public bool HasWallOnLeft
 		{
 			get
 			{
-				return this.HasWallInX(0, this.physicsBody.Orientation.Left, this.width, Vector3.Zero, ref this.LeftWall);
+				return this.HasWallInX((int)Directions.Left, this.physicsBody.Orientation.Left, this.width, Vector3.Zero, ref this.LeftWall);
 			}
 		}
 		public bool HasWallOnRight
 		{
 			get
 			{
-				return this.HasWallInX(1, this.physicsBody.Orientation.Right, this.width, Vector3.Zero, ref this.RightWall);
+				return this.HasWallInX((int)Directions.Right, this.physicsBody.Orientation.Right, this.width, Vector3.Zero, ref this.RightWall);
 			}
 		}
 
@@ -118,28 +118,28 @@ namespace ZenreZo.Components
         {
             get
             {
-                return this.HasWallInX(6, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontLeftWall);
+                return this.HasWallInX((int)Directions.FrontLeft, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontLeftWall);
             }
         }
         public bool HasWallOnForwardRight
         {
             get
             {
-                return this.HasWallInX(7, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontRightWall);
+                return this.HasWallInX((int)Directions.FrontRight, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.FrontRightWall);
             }
         }
         public bool HasWallOnBackwardLeft
         {
             get
             {
-                return this.HasWallInX(8, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackLeftWall);
+                return this.HasWallInX((int)Directions.BackLeft, this.physicsBody.Orientation.Left + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackLeftWall);
             }
         }
         public bool HasWallOnBackwardRight
         {
             get
             {
-                return this.HasWallInX(9, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackRightWall);
+                return this.HasWallInX((int)Directions.BackRight, this.physicsBody.Orientation.Right + this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackRightWall);
             }
         }
 
@@ -155,14 +155,14 @@ namespace ZenreZo.Components
 		{
 			get
 			{
-				return this.HasWallInX(2, this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackWall);
+				return this.HasWallInX((int)Directions.Back, this.physicsBody.Orientation.Backward, this.width, Vector3.Zero, ref this.BackWall);
 			}
 		}
 		public bool HasWallInFront
 		{
 			get
 			{
-				return this.HasWallInX(3, this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.ForwardWall);
+				return this.HasWallInX((int)Directions.Front, this.physicsBody.Orientation.Forward, this.width, Vector3.Zero, ref this.ForwardWall);
 			}
 		}
 
@@ -170,21 +170,21 @@ namespace ZenreZo.Components
 		{
 			get
 			{
-				return this.HasWallInX(10, this.physicsBody.Orientation.Forward, this.width, this.HeadOffset, ref this.HeadForwardWall);
+				return this.HasWallInX((int)Directions.HeadFront, this.physicsBody.Orientation.Forward, this.width, this.HeadOffset, ref this.HeadForwardWall);
 			}
 		}
         public bool HasWallInFrontOfHeadRight
         {
             get
             {
-                return this.HasWallInX(11, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Right, this.width, this.HeadOffset, ref this.HeadForwardWallRight);
+                return this.HasWallInX((int)Directions.HeadFrontRight, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Right, this.width, this.HeadOffset, ref this.HeadForwardWallRight);
             }
         }
         public bool HasWallInFrontOfHeadLeft
         {
             get
             {
-                return this.HasWallInX(12, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Left, this.width, this.HeadOffset, ref this.HeadForwardWallLeft);
+                return this.HasWallInX((int)Directions.HeadFrontLeft, this.physicsBody.Orientation.Forward + this.physicsBody.Orientation.Left, this.width, this.HeadOffset, ref this.HeadForwardWallLeft);
             }
         }
 
@@ -198,11 +198,9 @@ namespace ZenreZo.Components
             environmentFlags = new bool[13, 2];
 
             this.physicsBody = physicsBody;
-			float num = physicsBody.HalfWidth;
-			float num2 = physicsBody.HalfHeight;
-			this.width = num + 0.5f;
-			this.height = num2 + 0.2f;
-			this.frontWallWidth = num / 2.5f;
+			this.width = physicsBody.HalfWidth + 0.5f;
+			this.height = physicsBody.HalfHeight + 0.2f;
+			this.frontWallWidth = physicsBody.HalfWidth / 2.5f;
 			this.HeadOffset = new Vector3(0f, physicsBody.Height / 3f, 0f);
 
             
@@ -278,12 +276,11 @@ namespace ZenreZo.Components
         #region Private Functions
         private bool HasWallInFrontOfDirection(Vector3 direction, float distance)
 		{
-			float dist = this.width;
 			Ray ray = new Ray(this.physicsBody.Position + this.HeadOffset + 
                 direction * this.frontWallWidth * distance, 
                 this.physicsBody.Orientation.Forward);
 			RayCastResult rayCastResult;
-			if (this.TryGetWall(ray, dist, out rayCastResult))
+			if (this.TryGetWall(ray, this.width, out rayCastResult))
 			{
 				return true;
 			}
@@ -306,22 +303,22 @@ namespace ZenreZo.Components
         }
         private bool HasWallToDirection(Vector3 direction, int directionKey, float distance, Vector3 offsetFromCenterOfBody, out RayCastResult result)
 		{
-			bool flag = false;
+			bool hasWall = false;
             
 			if (this.TryGetWall(new Ray(this.physicsBody.Position + offsetFromCenterOfBody, direction), distance, out result))
 			{
                 
-				flag = true;
+				hasWall = true;
 				this.environmentFlags[directionKey, 1] = true;
 			}
             
 			if (this.drawRays)
 			{
-				Color color = flag ? Color.Red : Color.BlueViolet;
+				Color color = hasWall ? Color.Red : Color.BlueViolet;
 			}
 			this.environmentFlags[directionKey, 0] = true;
-			this.environmentFlags[directionKey, 1] = flag;
-			return flag;
+			this.environmentFlags[directionKey, 1] = hasWall;
+			return hasWall;
 		}
 		private void ClearEnvironmentFlags()
 		{
@@ -392,7 +389,7 @@ namespace ZenreZo.Components
 		private void FindClosestEdges(List<BroadPhaseEntry> collisions)
 		{
             // https://math.stackexchange.com/questions/3152827/nearest-point-on-a-box-to-a-given-point
-            float longestDist = float.MaxValue;
+            float closestDist = float.MaxValue;
             Vector3 point = Vector3.Zero;
             foreach (BroadPhaseEntry entry in collisions)
             {
@@ -408,16 +405,16 @@ namespace ZenreZo.Components
                         Vector3 closestPoint = ClosestPointToOBB(edge, convexBox.WorldTransform.OrientationMatrix);
 
                         float tempLength = Vector3.Distance(physicsBody.Position, closestPoint);
-                        if (tempLength < longestDist)
+                        if (tempLength < closestDist)
                         {
                             point = closestPoint;
-                            longestDist = tempLength;
+                            closestDist = tempLength;
                         }
                     }
                 }
             }
 
-            if (longestDist != float.MaxValue)
+            if (closestDist != float.MaxValue)
             {
             }
 		}
@@ -579,12 +576,12 @@ namespace ZenreZo.Components
             //Calculate distance to side from intersection point
             Vector3 vToMin = vHit - a_kBox.Min;
             Vector3 vToMax = vHit - a_kBox.Max;
-            vToMin.X = (float)Math.Abs(vToMin.X);
-            vToMin.Y = (float)Math.Abs(vToMin.Y);
-            vToMin.Z = (float)Math.Abs(vToMin.Z);
-            vToMax.X = (float)Math.Abs(vToMax.X);
-            vToMax.Y = (float)Math.Abs(vToMax.Y);
-            vToMax.Z = (float)Math.Abs(vToMax.Z);
+            vToMin.X = Math.Abs(vToMin.X);
+            vToMin.Y = Math.Abs(vToMin.Y);
+            vToMin.Z = Math.Abs(vToMin.Z);
+            vToMax.X = Math.Abs(vToMax.X);
+            vToMax.Y = Math.Abs(vToMax.Y);
+            vToMax.Z = Math.Abs(vToMax.Z);
 
             //Start with left side
             a_nFace = BoxFace.Left;
