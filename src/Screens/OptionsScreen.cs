@@ -501,7 +501,7 @@ namespace ZenreZo.Screens
 
         protected override void OnProcessInput(Input input)
         {
-            if (input.ButtonJustPressed(6))
+            if (input.ButtonJustPressed(Buttons.B))
             {
                 if (dirty)
                 {
@@ -511,7 +511,7 @@ namespace ZenreZo.Screens
                 AudioController.PlayClip("MenuSwitch2");
                 _UI.Screen.SetNextScreen(new MainMenuScreen());
             }
-            else if (input.ButtonJustPressed(5))
+            else if (input.ButtonJustPressed(Buttons.A))
             {
                 if (menu.GetByValue() == 9)
                 {

@@ -2,7 +2,7 @@
  * Shows the title screen: a logo, a title picked by game version, and a pulsing "PRESS START
  * BUTTON" text. The avatars of all signed-in players stand in a row. Sign-in and sign-out events
  * rebuild that row and keep one cheat-code controller per player, stored in a dictionary that both
- * those handlers and OnUpdate use under cheatLock. Pressing button 9 on a pad either makes that
+ * those handlers and OnUpdate use under cheatLock. Pressing Start on a pad either makes that
  * pad's player active and moves to the main menu, or opens the sign-in guide. OnEnd unloads the
  * avatars and nulls them, after which sign-in events do nothing.
  */
@@ -96,7 +96,7 @@ namespace ZenreZo.Screens
         protected override void OnInit()
         {
             base.SetScreenTimers(0.25f, 0.25f);
-            // No pad is primary until a pad presses button 9 in OnProcessInput.
+            // No pad is primary until a pad presses Start in OnProcessInput.
             _UI.PrimaryPad = -1;
             UpdateAvatars();
         }
@@ -222,7 +222,7 @@ namespace ZenreZo.Screens
 
         protected override void OnProcessInput(Input input)
         {
-            if (input.ButtonJustPressed(9))
+            if (input.ButtonJustPressed(Buttons.Start))
             {
                 // When the pad's player can be made active, that pad becomes the UI's primary pad
                 // before the main menu is queued.
