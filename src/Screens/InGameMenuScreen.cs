@@ -152,7 +152,7 @@ namespace ZenreZo.Screens
 
         private void SignedInGamer_SignedOut(object sender, SignedOutEventArgs e)
         {  
-            var player = (e.Gamer as Gamer).Tag as Player;
+            var player = e.Gamer.Tag as Player;
             if (player == null) return;
             if (player.Gamer.Gamertag == Game1.Instance.ActivePlayer.Gamer.Gamertag)
             {

@@ -405,7 +405,7 @@ namespace ZenreZo.Screens
             _menuSwitch0.SetByValue(musicVolume);
             _menuSwitch1.SetByValue(sfxVolume);
             _menuSwitch2.SetByValue(layoutChoice);
-            _menuSwitch3.SetByValue((int)(InvertY));
+            _menuSwitch3.SetByValue(InvertY);
 			_menuSwitch4.SetByValue(cameraSensitivity);
         }
 

@@ -303,7 +303,7 @@ namespace ZenreZo.Screens
 
                 AudioController.PlayClip("MenuSwitch",false);
             }
-            else if (input.ButtonJustPressed((int)E_UiButton.B))
+            else if (input.ButtonJustPressed(E_UiButton.B))
             {
                 avatar.Unload();
                 avatar = null;

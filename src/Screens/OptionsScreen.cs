@@ -528,7 +528,7 @@ namespace ZenreZo.Screens
                 dirty = true;
                 musicVolume = _menuSwitch0.GetByValue();
                 Game1.Instance.MusicVolume = musicVolume;
-                AudioController.SongVolume(musicVolume/(float)10);
+                AudioController.SongVolume(musicVolume/10f);
                 AudioController.PlayClip("MenuClick");
             }
             else if (_menuSwitch1.GetByValue() != sfxVolume)

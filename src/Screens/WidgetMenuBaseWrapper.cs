@@ -34,8 +34,8 @@ namespace ZenreZo.Screens
             base.OnProcessInput(input);
             float AutoRepeatDelay = _UI.AutoRepeatDelay;
             float AutoRepeatRepeat = _UI.AutoRepeatRepeat;
-            if (input.ButtonAutoRepeat((int)E_Input.LEFT, AutoRepeatDelay, AutoRepeatRepeat)
-                || input.ButtonAutoRepeat((int)E_Input.RIGHT, AutoRepeatDelay, AutoRepeatRepeat))
+            if (input.ButtonAutoRepeat(E_Input.LEFT, AutoRepeatDelay, AutoRepeatRepeat)
+                || input.ButtonAutoRepeat(E_Input.RIGHT, AutoRepeatDelay, AutoRepeatRepeat))
             {
                 if (CurrentNode != myCurrentNode)
                 {
