@@ -272,7 +272,6 @@ namespace ZenreZo.Screens
         {
             {
                 _effectTimer.Enabled = false;   // Stop flipping effect
-                Page page;
 
                 // When flipping up at the top, the stack wraps to the end: PageUp is applied to
                 // every page, over and over, until IsLastPage holds. This needs repeated PageUp
@@ -285,8 +284,7 @@ namespace ZenreZo.Screens
                         {
                             foreach (Page p in _pages)
                             {
-                                page = p;
-                                page.PageUp();
+                                p.PageUp();
                             }
                         }
                     }
@@ -294,8 +292,7 @@ namespace ZenreZo.Screens
                     {
                         foreach (Page p in _pages)
                         {
-                            page = p;
-                            page.PageDown();
+                            p.PageDown();
                         }
                     }
 
@@ -308,16 +305,14 @@ namespace ZenreZo.Screens
                     {
                         foreach (Page p in _pages)
                         {
-                            page = p;
-                            page.ResetPagePosition();
+                            p.ResetPagePosition();
                         }
                     }
                     else
                     {
                         foreach (Page p in _pages)
                         {
-                            page = p;
-                            page.PageUp();
+                            p.PageUp();
                         }
                     }
                 }

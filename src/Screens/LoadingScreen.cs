@@ -94,8 +94,7 @@ namespace ZenreZo.Screens
 
             Timeline timeline = new Timeline("start", false, 0, 0.25f, E_TimerType.LOOP_UP_DOWN, E_RestType.SNAP_TOGETHER_END );
 
-            TimelineEffect effect = new TimelineEffect_Alpha(-1, 00f, E_LerpType.EXPONENTIAL);
-            timeline.AddEffect(effect);
+            timeline.AddEffect(new TimelineEffect_Alpha(-1, 0f, E_LerpType.EXPONENTIAL));
 
             text.AddTimeline(timeline);
 

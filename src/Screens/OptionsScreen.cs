@@ -134,12 +134,11 @@ namespace ZenreZo.Screens
 
             // volume
 
-            mText = new WidgetText();
-            mText.Size = new Vector3(0, 40f / screenScale, 0);
-            mText.Align = E_Align.Center;
-            mText.FontStyleName = "Default";
-            mText.String = "MUSIC VOLUME";
-            WidgetText text0 = mText;
+            WidgetText text0 = new WidgetText();
+            text0.Size = new Vector3(0, 40f / screenScale, 0);
+            text0.Align = E_Align.Center;
+            text0.FontStyleName = "Default";
+            text0.String = "MUSIC VOLUME";
             text0.Align = E_Align.Left;
             text0.Parent(selected);
             text0.ParentAttach = E_Align.Center;
@@ -149,11 +148,10 @@ namespace ZenreZo.Screens
             // volume switch
             WidgetMenuSwitch volumeSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             volumeSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch sw = volumeSwitch;
-            sw.Parent(selected);
-            sw.ParentAttach = E_Align.Center;
-            sw.DeactivateArrows = false;
-            Add(sw);
+            volumeSwitch.Parent(selected);
+            volumeSwitch.ParentAttach = E_Align.Center;
+            volumeSwitch.DeactivateArrows = false;
+            Add(volumeSwitch);
 
             // arrow
 
@@ -179,24 +177,24 @@ namespace ZenreZo.Screens
             arrowDecrease.Position = new Vector3(-50, 0, 0);
             arrowDecrease.Rotation.Z = 180;
             arrowDecrease.AddTexture("null", 1f / 2f, 0f, 1f / 2f, 1);
-            arrowDecrease.Parent(sw);
+            arrowDecrease.Parent(volumeSwitch);
             Add(arrowDecrease);
             WidgetGraphic arrowIncrease = (WidgetGraphic)(arrow0.Copy());
             arrowIncrease.Name = "arrow_increase";
             arrowIncrease.Position = new Vector3(50, 0, 0);
             arrowIncrease.AddTexture("null", 1f / 2f, 0f, 1f / 2f, 1);
-            arrowIncrease.Parent(sw);
+            arrowIncrease.Parent(volumeSwitch);
             Add(arrowIncrease);
 
-            sw.ArrowDecrease = arrowDecrease;
-            sw.ArrowIncrease = arrowIncrease;
+            volumeSwitch.ArrowDecrease = arrowDecrease;
+            volumeSwitch.ArrowIncrease = arrowIncrease;
 
             // myText and volumeSwitch
 
             for (int i = 0; i < 11; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(sw);
+                node.Parent(volumeSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -205,10 +203,9 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             // sfx
@@ -223,7 +220,7 @@ namespace ZenreZo.Screens
             newVolumeText.Parent(selected0);
             Add(newVolumeText);
 
-            WidgetMenuSwitch newVolumeSwitch = (WidgetMenuSwitch)sw.CopyAndAdd(this);
+            WidgetMenuSwitch newVolumeSwitch = (WidgetMenuSwitch)volumeSwitch.CopyAndAdd(this);
             newVolumeSwitch.ArrowDecrease = newVolumeSwitch.FindChild("arrow_decrease");
             newVolumeSwitch.ArrowIncrease = newVolumeSwitch.FindChild("arrow_increase");
             newVolumeSwitch.Parent(selected0);
@@ -241,17 +238,16 @@ namespace ZenreZo.Screens
             Add(newControlText);
             WidgetMenuSwitch newControlSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newControlSwitch.Position = new Vector3(40, 0, 0);
-            WidgetMenuSwitch newControlSwitch0 = (WidgetMenuSwitch)newControlSwitch;
-            newControlSwitch0.Parent(selected1);
-            newControlSwitch0.ParentAttach = E_Align.Center;
-            newControlSwitch0.DeactivateArrows = false;
-            Add(newControlSwitch0);
-            newControlSwitch0.ArrowDecrease = arrowDecrease;
-            newControlSwitch0.ArrowIncrease = arrowIncrease;
+            newControlSwitch.Parent(selected1);
+            newControlSwitch.ParentAttach = E_Align.Center;
+            newControlSwitch.DeactivateArrows = false;
+            Add(newControlSwitch);
+            newControlSwitch.ArrowDecrease = arrowDecrease;
+            newControlSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 0; i < 3; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newControlSwitch0);
+                node.Parent(newControlSwitch);
                 Add(node);
 
                 string choice;
@@ -266,10 +262,9 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Right;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             // invert Y
@@ -285,17 +280,16 @@ namespace ZenreZo.Screens
             Add(newInvertText);
             WidgetMenuSwitch newInvertSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newInvertSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch newInvertSwitch0 = (WidgetMenuSwitch)newInvertSwitch;
-            newInvertSwitch0.Parent(selected2);
-            newInvertSwitch0.ParentAttach = E_Align.Center;
-            newInvertSwitch0.DeactivateArrows = false;
-            Add(newInvertSwitch0);
-            newInvertSwitch0.ArrowDecrease = arrowDecrease;
-            newInvertSwitch0.ArrowIncrease = arrowIncrease;
+            newInvertSwitch.Parent(selected2);
+            newInvertSwitch.ParentAttach = E_Align.Center;
+            newInvertSwitch.DeactivateArrows = false;
+            Add(newInvertSwitch);
+            newInvertSwitch.ArrowDecrease = arrowDecrease;
+            newInvertSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 0; i < 2; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newInvertSwitch0);
+                node.Parent(newInvertSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -304,10 +298,9 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             // camera sensitivity
@@ -323,17 +316,16 @@ namespace ZenreZo.Screens
             Add(newCamText);
             WidgetMenuSwitch newCamSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newCamSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch newCamSwitch0 = (WidgetMenuSwitch)newCamSwitch;
-            newCamSwitch0.Parent(selected3);
-            newCamSwitch0.ParentAttach = E_Align.Center;
-            newCamSwitch0.DeactivateArrows = false;
-            Add(newCamSwitch0);
-            newCamSwitch0.ArrowDecrease = arrowDecrease;
-            newCamSwitch0.ArrowIncrease = arrowIncrease;
+            newCamSwitch.Parent(selected3);
+            newCamSwitch.ParentAttach = E_Align.Center;
+            newCamSwitch.DeactivateArrows = false;
+            Add(newCamSwitch);
+            newCamSwitch.ArrowDecrease = arrowDecrease;
+            newCamSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 1; i < 9; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newCamSwitch0);
+                node.Parent(newCamSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -342,10 +334,9 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             //Dragon On
@@ -361,17 +352,16 @@ namespace ZenreZo.Screens
             Add(newDragonText);
             WidgetMenuSwitch newDragonSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newDragonSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch newDragonSwitch0 = (WidgetMenuSwitch)newDragonSwitch;
-            newDragonSwitch0.Parent(selected4);
-            newDragonSwitch0.ParentAttach = E_Align.Center;
-            newDragonSwitch0.DeactivateArrows = false;
-            Add(newDragonSwitch0);
-            newDragonSwitch0.ArrowDecrease = arrowDecrease;
-            newDragonSwitch0.ArrowIncrease = arrowIncrease;
+            newDragonSwitch.Parent(selected4);
+            newDragonSwitch.ParentAttach = E_Align.Center;
+            newDragonSwitch.DeactivateArrows = false;
+            Add(newDragonSwitch);
+            newDragonSwitch.ArrowDecrease = arrowDecrease;
+            newDragonSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 0; i < 2; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newDragonSwitch0);
+                node.Parent(newDragonSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -380,18 +370,17 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
-            _menuSwitch0 = sw;
+            _menuSwitch0 = volumeSwitch;
             _menuSwitch1 = newVolumeSwitch;
-            _menuSwitch2 = newControlSwitch0;
-            _menuSwitch3 = newInvertSwitch0;
-            _menuSwitch4 = newCamSwitch0;
-            _menuSwitch5 = newDragonSwitch0;
+            _menuSwitch2 = newControlSwitch;
+            _menuSwitch3 = newInvertSwitch;
+            _menuSwitch4 = newCamSwitch;
+            _menuSwitch5 = newDragonSwitch;
 
           
 
@@ -417,19 +406,17 @@ namespace ZenreZo.Screens
                 text1.Align = E_Align.Center;
                 text1.FontStyleName = "Default";
                 text1.String = "DELETE SAVE DATA";
-                WidgetText text2 = text1;
-                text2.Parent(deleteButton);
-                text2.ParentAttach = E_Align.Center;
-                text2.ColorBase = (Color.LightGray);
-                Add(text2);
+                text1.Parent(deleteButton);
+                text1.ParentAttach = E_Align.Center;
+                text1.ColorBase = (Color.LightGray);
+                Add(text1);
             }
 
             // test
-            WidgetGraphic g = new WidgetGraphic();
-            g.Layer = 1;
-            g.Position = new Vector3(0, 0, 0);
-            g.Size = new Vector3(60, 60, 0);
-            WidgetGraphic test = g;
+            WidgetGraphic test = new WidgetGraphic();
+            test.Layer = 1;
+            test.Position = new Vector3(0, 0, 0);
+            test.Size = new Vector3(60, 60, 0);
             test.AddTexture("shuriken", 0, 0, 1, 1);
             test.Alpha = 0;
             test.Parent(text0);
