@@ -14,11 +14,11 @@ namespace ZenreZo.Screens
 		private bool playerSignedOut = false;
         private bool dirty = false;
 
-        private readonly UI.WidgetMenuSwitch _menuSwitch0;
-        private readonly UI.WidgetMenuSwitch _menuSwitch1;
-        private readonly UI.WidgetMenuSwitch _menuSwitch2;
-        private readonly UI.WidgetMenuSwitch _menuSwitch3; // is inverted
-		private readonly UI.WidgetMenuSwitch _menuSwitch4; // camera rotate speed
+        private readonly UI.WidgetMenuSwitch _musicSwitch;
+        private readonly UI.WidgetMenuSwitch _sfxSwitch;
+        private readonly UI.WidgetMenuSwitch _layoutSwitch;
+        private readonly UI.WidgetMenuSwitch _invertSwitch; // is inverted
+		private readonly UI.WidgetMenuSwitch _sensitivitySwitch; // camera rotate speed
 
         private readonly CustomWidgetMenuScroll menu;
         private WidgetGraphic Controller3;
@@ -357,11 +357,11 @@ namespace ZenreZo.Screens
 
             }
 
-            _menuSwitch0 = m_switch;
-            _menuSwitch1 = sfxSwitch;
-            _menuSwitch2 = layoutSwitch;
-            _menuSwitch3 = invertSwitch;
-			_menuSwitch4 = sensitivitySwitch;
+            _musicSwitch = m_switch;
+            _sfxSwitch = sfxSwitch;
+            _layoutSwitch = layoutSwitch;
+            _invertSwitch = invertSwitch;
+			_sensitivitySwitch = sensitivitySwitch;
 
             // Shuriken
             WidgetGraphic shuriken = new WidgetGraphic();
@@ -402,11 +402,11 @@ namespace ZenreZo.Screens
 
         protected override void OnPostInit()
         {
-            _menuSwitch0.SetByValue(musicVolume);
-            _menuSwitch1.SetByValue(sfxVolume);
-            _menuSwitch2.SetByValue(layoutChoice);
-            _menuSwitch3.SetByValue(InvertY);
-			_menuSwitch4.SetByValue(cameraSensitivity);
+            _musicSwitch.SetByValue(musicVolume);
+            _sfxSwitch.SetByValue(sfxVolume);
+            _layoutSwitch.SetByValue(layoutChoice);
+            _invertSwitch.SetByValue(InvertY);
+			_sensitivitySwitch.SetByValue(cameraSensitivity);
         }
 
         protected override void OnEnd()
@@ -450,7 +450,7 @@ namespace ZenreZo.Screens
                         Game1.Instance.ActivePlayer.Character.GetComponent<InputController>().SetLayout(layoutChoice);
                     }
                     Game1.Instance.ActivePlayer.Character.Camera.GetComponent<SmartChaseCamera>().CameraMoveSpeed = cameraSensitivity;
-                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_menuSwitch3.GetByValue() == 1, _menuSwitch2.GetByValue(), _menuSwitch0.GetByValue(), _menuSwitch1.GetByValue(), _menuSwitch4.GetByValue());
+                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_invertSwitch.GetByValue() == 1, _layoutSwitch.GetByValue(), _musicSwitch.GetByValue(), _sfxSwitch.GetByValue(), _sensitivitySwitch.GetByValue());
                 }
 
                 _UI.Screen.SetNextScreen(null);
@@ -472,29 +472,29 @@ namespace ZenreZo.Screens
                     AudioController.PlayClip("MenuLocked");
                 }
             }
-            else if (_menuSwitch0.GetByValue() != musicVolume)
+            else if (_musicSwitch.GetByValue() != musicVolume)
             {
                 dirty = true;
-                musicVolume = _menuSwitch0.GetByValue();
+                musicVolume = _musicSwitch.GetByValue();
                 Game1.Instance.MusicVolume = musicVolume;
                 AudioController.SongVolume(musicVolume / 10f);
 
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch1.GetByValue() != sfxVolume)
+            else if (_sfxSwitch.GetByValue() != sfxVolume)
             {
                 dirty = true;
-                sfxVolume = _menuSwitch1.GetByValue();
+                sfxVolume = _sfxSwitch.GetByValue();
                 Game1.Instance.SfxVolume = sfxVolume;
                 AudioController.UpdateVolume(sfxVolume / 10f);
 
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch2.GetByValue() != layoutChoice)
+            else if (_layoutSwitch.GetByValue() != layoutChoice)
             {
                 dirty = true;
 
-                if (_menuSwitch2.GetByValue() == 0)
+                if (_layoutSwitch.GetByValue() == 0)
                 {
                     Controller1.Alpha = 1;
                     Controller2.Alpha = 0;
@@ -502,7 +502,7 @@ namespace ZenreZo.Screens
 
 
                 }
-                else if (_menuSwitch2.GetByValue() == 1)
+                else if (_layoutSwitch.GetByValue() == 1)
                 {
                     Controller1.Alpha = 0;
                     Controller2.Alpha = 1;
@@ -516,19 +516,19 @@ namespace ZenreZo.Screens
                 }
 
 
-                layoutChoice = _menuSwitch2.GetByValue();
+                layoutChoice = _layoutSwitch.GetByValue();
                 Game1.Instance.LayoutChoice = layoutChoice;
 
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch3.GetByValue() != InvertY)
+            else if (_invertSwitch.GetByValue() != InvertY)
             {
                 dirty = true;
-                InvertY = _menuSwitch3.GetByValue();
+                InvertY = _invertSwitch.GetByValue();
             }
-			else if (_menuSwitch4.GetByValue() != cameraSensitivity) {
+			else if (_sensitivitySwitch.GetByValue() != cameraSensitivity) {
 				dirty = true;
-				cameraSensitivity = _menuSwitch4.GetByValue();
+				cameraSensitivity = _sensitivitySwitch.GetByValue();
 			}
 			
         }

@@ -9,12 +9,12 @@ namespace ZenreZo.Screens
 {
     public class OptionsScreen : ScreenWrapper
     {
-        UI.WidgetMenuSwitch _menuSwitch0;
-        UI.WidgetMenuSwitch _menuSwitch1;
-        UI.WidgetMenuSwitch _menuSwitch2;
-        UI.WidgetMenuSwitch _menuSwitch3;
-        UI.WidgetMenuSwitch _menuSwitch4;
-        UI.WidgetMenuSwitch _menuSwitch5;
+        UI.WidgetMenuSwitch _musicSwitch;
+        UI.WidgetMenuSwitch _sfxSwitch;
+        UI.WidgetMenuSwitch _layoutSwitch;
+        UI.WidgetMenuSwitch _invertSwitch;
+        UI.WidgetMenuSwitch _sensitivitySwitch;
+        UI.WidgetMenuSwitch _dragonSwitch;
 
         int musicVolume;
         int sfxVolume;
@@ -375,12 +375,12 @@ namespace ZenreZo.Screens
                 Add(mText);
             }
 
-            _menuSwitch0 = volumeSwitch;
-            _menuSwitch1 = newVolumeSwitch;
-            _menuSwitch2 = newControlSwitch;
-            _menuSwitch3 = newInvertSwitch;
-            _menuSwitch4 = newCamSwitch;
-            _menuSwitch5 = newDragonSwitch;
+            _musicSwitch = volumeSwitch;
+            _sfxSwitch = newVolumeSwitch;
+            _layoutSwitch = newControlSwitch;
+            _invertSwitch = newInvertSwitch;
+            _sensitivitySwitch = newCamSwitch;
+            _dragonSwitch = newDragonSwitch;
 
           
 
@@ -451,12 +451,12 @@ namespace ZenreZo.Screens
 
         protected override void OnPostInit()
         {
-            _menuSwitch0.SetByValue(musicVolume);
-            _menuSwitch1.SetByValue(sfxVolume);
-            _menuSwitch2.SetByValue(layoutChoice);
-            _menuSwitch3.SetByValue(InvertY);
-            _menuSwitch4.SetByValue(cameraSensitivity);
-            _menuSwitch5.SetByValue(dragonOn);
+            _musicSwitch.SetByValue(musicVolume);
+            _sfxSwitch.SetByValue(sfxVolume);
+            _layoutSwitch.SetByValue(layoutChoice);
+            _invertSwitch.SetByValue(InvertY);
+            _sensitivitySwitch.SetByValue(cameraSensitivity);
+            _dragonSwitch.SetByValue(dragonOn);
         }
 
         protected override void OnEnd()
@@ -492,9 +492,9 @@ namespace ZenreZo.Screens
             {
                 if (dirty)
                 {
-                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_menuSwitch3.GetByValue() == 1, _menuSwitch2.GetByValue(), _menuSwitch0.GetByValue(), _menuSwitch1.GetByValue(), _menuSwitch4.GetByValue());
+                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_invertSwitch.GetByValue() == 1, _layoutSwitch.GetByValue(), _musicSwitch.GetByValue(), _sfxSwitch.GetByValue(), _sensitivitySwitch.GetByValue());
                 }
-                Game1.Instance.LayoutChoice = _menuSwitch2.GetByValue();
+                Game1.Instance.LayoutChoice = _layoutSwitch.GetByValue();
                 AudioController.PlayClip("MenuSwitch2");
                 _UI.Screen.SetNextScreen(new MainMenuScreen());
             }
@@ -510,26 +510,26 @@ namespace ZenreZo.Screens
                     AudioController.PlayClip("MenuLocked");
                 }
             }
-            else if (_menuSwitch0.GetByValue() != musicVolume)
+            else if (_musicSwitch.GetByValue() != musicVolume)
             {
                 dirty = true;
-                musicVolume = _menuSwitch0.GetByValue();
+                musicVolume = _musicSwitch.GetByValue();
                 Game1.Instance.MusicVolume = musicVolume;
                 AudioController.SongVolume(musicVolume/10f);
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch1.GetByValue() != sfxVolume)
+            else if (_sfxSwitch.GetByValue() != sfxVolume)
             {
 				dirty = true;
-                sfxVolume = _menuSwitch1.GetByValue();
+                sfxVolume = _sfxSwitch.GetByValue();
                 Game1.Instance.SfxVolume = sfxVolume;
                 AudioController.UpdateVolume(sfxVolume/10f);
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch2.GetByValue() != layoutChoice)
+            else if (_layoutSwitch.GetByValue() != layoutChoice)
             {
 				dirty = true;
-				if (_menuSwitch2.GetByValue() == 0)
+				if (_layoutSwitch.GetByValue() == 0)
                 {
                     Controller1.Alpha = 1;
                     Controller2.Alpha = 0;
@@ -537,7 +537,7 @@ namespace ZenreZo.Screens
 
                 }
 
-                else if (_menuSwitch2.GetByValue() == 1)
+                else if (_layoutSwitch.GetByValue() == 1)
                 {
                     Controller1.Alpha = 0;
                     Controller2.Alpha = 1;
@@ -550,23 +550,23 @@ namespace ZenreZo.Screens
                     Controller2.Alpha = 0;
                     Controller3.Alpha = 1;
                 }
-                layoutChoice = _menuSwitch2.GetByValue();
+                layoutChoice = _layoutSwitch.GetByValue();
                 Game1.Instance.LayoutChoice = layoutChoice;
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch3.GetByValue() != InvertY)
+            else if (_invertSwitch.GetByValue() != InvertY)
             {
                 dirty = true;
-                InvertY = _menuSwitch3.GetByValue();
+                InvertY = _invertSwitch.GetByValue();
             }
-            else if (_menuSwitch4.GetByValue() != cameraSensitivity)
+            else if (_sensitivitySwitch.GetByValue() != cameraSensitivity)
             {
                 dirty = true;
-                cameraSensitivity = _menuSwitch4.GetByValue();
+                cameraSensitivity = _sensitivitySwitch.GetByValue();
             }
-            else if (_menuSwitch5.GetByValue() != dragonOn)
+            else if (_dragonSwitch.GetByValue() != dragonOn)
             {
-                dragonOn = _menuSwitch5.GetByValue();
+                dragonOn = _dragonSwitch.GetByValue();
                 AudioController.PlayClip("Death");
                 Game1.Instance.DragonScroll.ShowScroll("HA HA HA\\nYou think you can\\nturn me off?\\nHow wrong you are!",5);
             }

@@ -232,29 +232,29 @@ namespace ZenreZo.Tests
                 var menu = Field<CustomWidgetMenuScroll>(options, "menu");
                 Func<string, UI.WidgetMenuSwitch> row = name => Field<UI.WidgetMenuSwitch>(options, name);
 
-                Step(Keys.Right, row("_menuSwitch0"));
-                Assert.Equal(5, row("_menuSwitch0").GetByValue());
+                Step(Keys.Right, row("_musicSwitch"));
+                Assert.Equal(5, row("_musicSwitch").GetByValue());
                 Assert.Equal(0.5f, MediaPlayer.Volume, 3);
                 ToRow(menu, 1);
                 for (int i = 0; i < 4; i++)
-                    Step(Keys.Left, row("_menuSwitch1"));
+                    Step(Keys.Left, row("_sfxSwitch"));
                 Assert.Equal(5, game.SfxVolume);
                 Assert.Equal(0.5f, ClipVolume("Ocean"), 3);
                 ToRow(menu, 2);
                 foreach (int layout in new[] { 1, 2 })
                 {
-                    Step(Keys.Right, row("_menuSwitch2"));
+                    Step(Keys.Right, row("_layoutSwitch"));
                     Assert.Equal(layout, game.LayoutChoice);
                     Assert.Equal(Enumerable.Range(0, 3).Select(i => i == layout ? 1f : 0f),
                         new[] { "Controller1", "Controller2", "Controller3" }.Select(n => Field<UI.WidgetGraphic>(options, n).Alpha));
                 }
                 ToRow(menu, 3);
-                Step(Keys.Right, row("_menuSwitch3"));
+                Step(Keys.Right, row("_invertSwitch"));
                 ToRow(menu, 4);
-                Step(Keys.Right, row("_menuSwitch4"));
-                Assert.Equal(PlayerStatSheet.CameraManualMoveSpeed + 1, row("_menuSwitch4").GetByValue());
+                Step(Keys.Right, row("_sensitivitySwitch"));
+                Assert.Equal(PlayerStatSheet.CameraManualMoveSpeed + 1, row("_sensitivitySwitch").GetByValue());
                 ToRow(menu, 5);
-                Step(Keys.Right, row("_menuSwitch5"));
+                Step(Keys.Right, row("_dragonSwitch"));
                 Assert.True(game.DragonScroll.isVisible);
 
                 // Delete save data asks first; B keeps the file.
