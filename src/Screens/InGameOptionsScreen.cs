@@ -127,7 +127,7 @@ namespace ZenreZo.Screens
 
             WidgetText text;
             WidgetText label;
-            WidgetMenuSwitch m_switch;
+            WidgetMenuSwitch musicSwitch;
 
             /* Volume */
             text = new WidgetText();
@@ -141,15 +141,15 @@ namespace ZenreZo.Screens
             text.ColorBase = Color.LightGray;
             Add(text);
 
-            m_switch = new WidgetMenuSwitch(E_MenuType.Horizontal);
-            m_switch.Position = new Vector3(80, 0, 0);
-            m_switch.Parent(defaultNode);
-            m_switch.ParentAttach = UI.E_Align.Center;
-            m_switch.DeactivateArrows = false;
-            Add(m_switch);
+            musicSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            musicSwitch.Position = new Vector3(80, 0, 0);
+            musicSwitch.Parent(defaultNode);
+            musicSwitch.ParentAttach = UI.E_Align.Center;
+            musicSwitch.DeactivateArrows = false;
+            Add(musicSwitch);
 
-            Timeline tisLevel = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
-            tisLevel.AddEffect(new TimelineEffect_Alpha(0, 1));
+            Timeline tArrowSelected = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tArrowSelected.AddEffect(new TimelineEffect_Alpha(0, 1));
 
             Timeline tNudge = new Timeline("nudge", false, 0, 0.25f);
             tNudge.AddEffect(new TimelineEffect_ScaleX(0, 0.25f, E_LerpType.Sine));
@@ -164,7 +164,7 @@ namespace ZenreZo.Screens
             arrowTemplate.RenderState.Effect = 4;
 
             arrowTemplate.FlagClear(E_WidgetFlag.INHERIT_COLORBASE);
-            arrowTemplate.AddTimeline(tisLevel.Copy());
+            arrowTemplate.AddTimeline(tArrowSelected.Copy());
             arrowTemplate.AddTimeline(tNudge.Copy());
 
 
@@ -175,24 +175,24 @@ namespace ZenreZo.Screens
             arrow_l.Position = new Vector3(-50, 0, 0);
             arrow_l.Rotation.Z = 180;
             arrow_l.AddTexture("null", 0.5f, 0, 0.5f, 1);
-            arrow_l.Parent(m_switch);
+            arrow_l.Parent(musicSwitch);
             Add(arrow_l);
 
             WidgetGraphic arrow_r = (WidgetGraphic)arrowTemplate.Copy();
             arrow_r.Name = "arrow_increase";
             arrow_r.Position = new Vector3(50, 0, 0);
             arrow_r.AddTexture("null", 0.5f, 0, 0.5f, 1);
-            arrow_r.Parent(m_switch);
+            arrow_r.Parent(musicSwitch);
             Add(arrow_r);
 
-            m_switch.ArrowDecrease = arrow_l;
-            m_switch.ArrowIncrease = arrow_r;
+            musicSwitch.ArrowDecrease = arrow_l;
+            musicSwitch.ArrowIncrease = arrow_r;
 
             for (int i = 0; i < 10 + 1; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(m_switch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(musicSwitch);
+                Add(switchNode);
 
                 WidgetText valueText = new WidgetText();
                 valueText.Size = new Vector3(0, 50 / screenScale, 0);
@@ -201,7 +201,7 @@ namespace ZenreZo.Screens
                 valueText.Align = UI.E_Align.Center;
                 valueText.ColorBase = Color.LightGray;
 
-                valueText.Parent(node_m_switch);
+                valueText.Parent(switchNode);
                 valueText.ParentAttach = UI.E_Align.Center;
                 Add(valueText);
 
@@ -219,7 +219,7 @@ namespace ZenreZo.Screens
 
             Add(label);
 
-            WidgetMenuSwitch sfxSwitch = (WidgetMenuSwitch)m_switch.CopyAndAdd(this);
+            WidgetMenuSwitch sfxSwitch = (WidgetMenuSwitch)musicSwitch.CopyAndAdd(this);
             sfxSwitch.ArrowDecrease = sfxSwitch.FindChild("arrow_decrease");
             sfxSwitch.ArrowIncrease = sfxSwitch.FindChild("arrow_increase");
             sfxSwitch.Parent(node1);
@@ -247,9 +247,9 @@ namespace ZenreZo.Screens
 
             for (int i = 0; i < 3; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(layoutSwitch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(layoutSwitch);
+                Add(switchNode);
 
                 string layout;
                 if (i == 0)
@@ -269,7 +269,7 @@ namespace ZenreZo.Screens
                 layoutText.Align = UI.E_Align.Left;
                 layoutText.ColorBase = Color.LightGray;
 
-                layoutText.Parent(node_m_switch);
+                layoutText.Parent(switchNode);
                 layoutText.ParentAttach = UI.E_Align.Center;
                 Add(layoutText);
 
@@ -299,9 +299,9 @@ namespace ZenreZo.Screens
 
             for (int i = 0; i < 2; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(invertSwitch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(invertSwitch);
+                Add(switchNode);
 
 
                 WidgetText invertText = new WidgetText();
@@ -311,26 +311,26 @@ namespace ZenreZo.Screens
                 invertText.Align = UI.E_Align.Center;
                 invertText.ColorBase = Color.LightGray;
 
-                invertText.Parent(node_m_switch);
+                invertText.Parent(switchNode);
                 invertText.ParentAttach = UI.E_Align.Center;
                 Add(invertText);
 
             }
 			
-			WidgetMenuNode node_5 = (WidgetMenuNode)defaultNode.Copy();
-            node_5.Value = 1;
-            Add(node_5);
-            node_5.Parent(menu);
+			WidgetMenuNode node4 = (WidgetMenuNode)defaultNode.Copy();
+            node4.Value = 1;
+            Add(node4);
+            node4.Parent(menu);
 
             label = (WidgetText)text.Copy();
             label.String = "CAMERA SENSITIVITY";
-            label.Parent(node_5);
+            label.Parent(node4);
             Add(label);
 
 
             WidgetMenuSwitch sensitivitySwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             sensitivitySwitch.Position = new Vector3(80, 0, 0);
-            sensitivitySwitch.Parent(node_5);
+            sensitivitySwitch.Parent(node4);
             sensitivitySwitch.ParentAttach = UI.E_Align.Center;
             sensitivitySwitch.DeactivateArrows = false;
             Add(sensitivitySwitch);
@@ -340,9 +340,9 @@ namespace ZenreZo.Screens
 
             for (int i = 1; i < 9; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(sensitivitySwitch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(sensitivitySwitch);
+                Add(switchNode);
 
                 WidgetText sensitivityText = new WidgetText();
                 sensitivityText.Size = new Vector3(0, 50 / screenScale, 0);
@@ -351,13 +351,13 @@ namespace ZenreZo.Screens
                 sensitivityText.Align = UI.E_Align.Center;
                 sensitivityText.ColorBase = Color.LightGray;
 
-                sensitivityText.Parent(node_m_switch);
+                sensitivityText.Parent(switchNode);
                 sensitivityText.ParentAttach = UI.E_Align.Center;
                 Add(sensitivityText);
 
             }
 
-            _musicSwitch = m_switch;
+            _musicSwitch = musicSwitch;
             _sfxSwitch = sfxSwitch;
             _layoutSwitch = layoutSwitch;
             _invertSwitch = invertSwitch;
@@ -375,9 +375,9 @@ namespace ZenreZo.Screens
             shuriken.Align = UI.E_Align.CenterLeft;
             shuriken.ParentAttach = UI.E_Align.Left;
 
-            Timeline tisLevel2 = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
-            tisLevel2.AddEffect(new TimelineEffect_Alpha(0, 1));
-            shuriken.AddTimeline(tisLevel2);
+            Timeline tShurikenSelected = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tShurikenSelected.AddEffect(new TimelineEffect_Alpha(0, 1));
+            shuriken.AddTimeline(tShurikenSelected);
 
             if (Game1.Instance.LayoutChoice == 0)
             {

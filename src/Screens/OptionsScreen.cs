@@ -115,18 +115,18 @@ namespace ZenreZo.Screens
 
             Add(menu);
 
-            WidgetMenuNode selected = new WidgetMenuNode(0);
-            this.Add(selected);
-            selected.Parent(menu);
+            WidgetMenuNode volumeNode = new WidgetMenuNode(0);
+            this.Add(volumeNode);
+            volumeNode.Parent(menu);
 
             Timeline tlSelected0 = new Timeline("selected", false, 0, .25f, 0, E_RestType.Held);
             tlSelected0.AddEffect(new TimelineEffect_ScaleX(0, 1f/8f, E_LerpType.Linear));
             tlSelected0.AddEffect(new TimelineEffect_ScaleY(0, 1f/8f, E_LerpType.Linear));
-            selected.AddTimeline(tlSelected0);
+            volumeNode.AddTimeline(tlSelected0);
 
             Timeline tlSelected1 = new Timeline("selected", false, 0, .5f, E_TimerType.Bounce, E_RestType.Held);
             tlSelected1.AddEffect(new TimelineEffect_Intensity(0f, 0.75f, E_LerpType.Linear));
-            selected.AddTimeline(tlSelected1);
+            volumeNode.AddTimeline(tlSelected1);
 
             // Player
 
@@ -134,21 +134,21 @@ namespace ZenreZo.Screens
 
             // volume
 
-            WidgetText text0 = new WidgetText();
-            text0.Size = new Vector3(0, 40f / screenScale, 0);
-            text0.Align = E_Align.Center;
-            text0.FontStyleName = "Default";
-            text0.String = "MUSIC VOLUME";
-            text0.Align = E_Align.Left;
-            text0.Parent(selected);
-            text0.ParentAttach = E_Align.Center;
-            text0.ColorBase = (Color.LightGray);
-            Add(text0);
+            WidgetText volumeText = new WidgetText();
+            volumeText.Size = new Vector3(0, 40f / screenScale, 0);
+            volumeText.Align = E_Align.Center;
+            volumeText.FontStyleName = "Default";
+            volumeText.String = "MUSIC VOLUME";
+            volumeText.Align = E_Align.Left;
+            volumeText.Parent(volumeNode);
+            volumeText.ParentAttach = E_Align.Center;
+            volumeText.ColorBase = (Color.LightGray);
+            Add(volumeText);
 
             // volume switch
             WidgetMenuSwitch volumeSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             volumeSwitch.Position = new Vector3(80, 0, 0);
-            volumeSwitch.Parent(selected);
+            volumeSwitch.Parent(volumeNode);
             volumeSwitch.ParentAttach = E_Align.Center;
             volumeSwitch.DeactivateArrows = false;
             Add(volumeSwitch);
@@ -210,35 +210,35 @@ namespace ZenreZo.Screens
 
             // sfx
 
-            WidgetMenuNode selected0 = (WidgetMenuNode)selected.Copy();
-            selected0.Value = 1;
-            Add(selected0);
-            selected0.Parent(menu);
+            WidgetMenuNode newVolumeNode = (WidgetMenuNode)volumeNode.Copy();
+            newVolumeNode.Value = 1;
+            Add(newVolumeNode);
+            newVolumeNode.Parent(menu);
 
-            WidgetText newVolumeText = (WidgetText)text0.Copy();
+            WidgetText newVolumeText = (WidgetText)volumeText.Copy();
             newVolumeText.String = "SFX VOLUME";
-            newVolumeText.Parent(selected0);
+            newVolumeText.Parent(newVolumeNode);
             Add(newVolumeText);
 
             WidgetMenuSwitch newVolumeSwitch = (WidgetMenuSwitch)volumeSwitch.CopyAndAdd(this);
             newVolumeSwitch.ArrowDecrease = newVolumeSwitch.FindChild("arrow_decrease");
             newVolumeSwitch.ArrowIncrease = newVolumeSwitch.FindChild("arrow_increase");
-            newVolumeSwitch.Parent(selected0);
+            newVolumeSwitch.Parent(newVolumeNode);
 
             // controls
 
-            WidgetMenuNode selected1 = (WidgetMenuNode)selected.Copy();
-            selected1.Value = 1;
-            Add(selected1);
-            selected1.Parent(menu);
+            WidgetMenuNode newControlNode = (WidgetMenuNode)volumeNode.Copy();
+            newControlNode.Value = 1;
+            Add(newControlNode);
+            newControlNode.Parent(menu);
 
-            WidgetText newControlText = (WidgetText)text0.Copy();
+            WidgetText newControlText = (WidgetText)volumeText.Copy();
             newControlText.String = "CONTROLS";
-            newControlText.Parent(selected1);
+            newControlText.Parent(newControlNode);
             Add(newControlText);
             WidgetMenuSwitch newControlSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newControlSwitch.Position = new Vector3(40, 0, 0);
-            newControlSwitch.Parent(selected1);
+            newControlSwitch.Parent(newControlNode);
             newControlSwitch.ParentAttach = E_Align.Center;
             newControlSwitch.DeactivateArrows = false;
             Add(newControlSwitch);
@@ -269,18 +269,18 @@ namespace ZenreZo.Screens
 
             // invert Y
 
-            WidgetMenuNode selected2 = (WidgetMenuNode)selected.Copy();
-            selected2.Value = 1;
-            Add(selected2);
-            selected2.Parent(menu);
+            WidgetMenuNode newInvertNode = (WidgetMenuNode)volumeNode.Copy();
+            newInvertNode.Value = 1;
+            Add(newInvertNode);
+            newInvertNode.Parent(menu);
 
-            WidgetText newInvertText = (WidgetText)text0.Copy();
+            WidgetText newInvertText = (WidgetText)volumeText.Copy();
             newInvertText.String = "INVERT Y CAMERA";
-            newInvertText.Parent(selected2);
+            newInvertText.Parent(newInvertNode);
             Add(newInvertText);
             WidgetMenuSwitch newInvertSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newInvertSwitch.Position = new Vector3(80, 0, 0);
-            newInvertSwitch.Parent(selected2);
+            newInvertSwitch.Parent(newInvertNode);
             newInvertSwitch.ParentAttach = E_Align.Center;
             newInvertSwitch.DeactivateArrows = false;
             Add(newInvertSwitch);
@@ -305,18 +305,18 @@ namespace ZenreZo.Screens
 
             // camera sensitivity
 
-            WidgetMenuNode selected3 = (WidgetMenuNode)selected.Copy();
-            selected3.Value = 1;
-            Add(selected3);
-            selected3.Parent(menu);
+            WidgetMenuNode newCamNode = (WidgetMenuNode)volumeNode.Copy();
+            newCamNode.Value = 1;
+            Add(newCamNode);
+            newCamNode.Parent(menu);
 
-            WidgetText newCamText = (WidgetText)text0.Copy();
+            WidgetText newCamText = (WidgetText)volumeText.Copy();
             newCamText.String = "CAMERA SENSITIVITY";
-            newCamText.Parent(selected3);
+            newCamText.Parent(newCamNode);
             Add(newCamText);
             WidgetMenuSwitch newCamSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newCamSwitch.Position = new Vector3(80, 0, 0);
-            newCamSwitch.Parent(selected3);
+            newCamSwitch.Parent(newCamNode);
             newCamSwitch.ParentAttach = E_Align.Center;
             newCamSwitch.DeactivateArrows = false;
             Add(newCamSwitch);
@@ -341,18 +341,18 @@ namespace ZenreZo.Screens
 
             //Dragon On
 
-            WidgetMenuNode selected4 = (WidgetMenuNode)selected.Copy();
-            selected4.Value = 1;
-            Add(selected4);
-            selected4.Parent(menu);
+            WidgetMenuNode newDragonNode = (WidgetMenuNode)volumeNode.Copy();
+            newDragonNode.Value = 1;
+            Add(newDragonNode);
+            newDragonNode.Parent(menu);
 
-            WidgetText newDragonText = (WidgetText)text0.Copy();
+            WidgetText newDragonText = (WidgetText)volumeText.Copy();
             newDragonText.String = "DRAGON INSULTS";
-            newDragonText.Parent(selected4);
+            newDragonText.Parent(newDragonNode);
             Add(newDragonText);
             WidgetMenuSwitch newDragonSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newDragonSwitch.Position = new Vector3(80, 0, 0);
-            newDragonSwitch.Parent(selected4);
+            newDragonSwitch.Parent(newDragonNode);
             newDragonSwitch.ParentAttach = E_Align.Center;
             newDragonSwitch.DeactivateArrows = false;
             Add(newDragonSwitch);
@@ -412,21 +412,21 @@ namespace ZenreZo.Screens
                 Add(text1);
             }
 
-            // test
-            WidgetGraphic test = new WidgetGraphic();
-            test.Layer = 1;
-            test.Position = new Vector3(0, 0, 0);
-            test.Size = new Vector3(60, 60, 0);
-            test.AddTexture("shuriken", 0, 0, 1, 1);
-            test.Alpha = 0;
-            test.Parent(text0);
-            test.ColorBase = Color.White;
-            test.Align = E_Align.Left;
-            test.ParentAttach = E_Align.Right;
+            // shuriken
+            WidgetGraphic shuriken = new WidgetGraphic();
+            shuriken.Layer = 1;
+            shuriken.Position = new Vector3(0, 0, 0);
+            shuriken.Size = new Vector3(60, 60, 0);
+            shuriken.AddTexture("shuriken", 0, 0, 1, 1);
+            shuriken.Alpha = 0;
+            shuriken.Parent(volumeText);
+            shuriken.ColorBase = Color.White;
+            shuriken.Align = E_Align.Left;
+            shuriken.ParentAttach = E_Align.Right;
 
             Timeline tl0 = new Timeline("selected", false, 0f, .25f, 0, E_RestType.Held);
             tl0.AddEffect(new TimelineEffect_Alpha(0f, 1f, E_LerpType.Linear));
-            test.AddTimeline(tl0);
+            shuriken.AddTimeline(tl0);
 
             if (Game1.Instance.LayoutChoice == 0)
             {
