@@ -40,57 +40,57 @@ namespace ZenreZo.Screens
             numOfSignedInPlayers = 0;
 
             // add graphic widget
-            UI.WidgetGraphic Graphic_A = new UI.WidgetGraphic
+            UI.WidgetGraphic logo = new UI.WidgetGraphic
             {
                 Position = new Vector3(_UI.SXM, _UI.SYM, 0f),
                 Size = new Vector3(_UI.SX, _UI.SY, 0),
                 Align = UI.E_Align.Mid_Mid,
                 ColorBase = new UI.SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown)
             };
-            Graphic_A.AddTexture("Logo");
-            Add(Graphic_A);
+            logo.AddTexture("Logo");
+            Add(logo);
 
-            UI.WidgetGraphic Graphic_B = new UI.WidgetGraphic
+            UI.WidgetGraphic title = new UI.WidgetGraphic
             {
                 Position = new Vector3(_UI.SXM, _UI.SYM, 0f),
                 Size = new Vector3(_UI.SX / 1.7f, _UI.SY / 2.6f, 0),
                 Align = UI.E_Align.Top_Mid,
                 ColorBase = new UI.SpriteColors(Color.White, Color.White, Color.SandyBrown, Color.SandyBrown)
             };
-            // Only these two versions get a title texture; any other version leaves Graphic_B with
+            // Only these two versions get a title texture; any other version leaves title with
             // none.
             if (Game1.Instance.Version == Game1.GameId.AvatarTrialsOne)
             {
-                Graphic_B.AddTexture("Title");
+                title.AddTexture("Title");
             }
             else if (Game1.Instance.Version == Game1.GameId.AvatarTrialsTwo)
             {
-                Graphic_B.AddTexture("Title2");
+                title.AddTexture("Title2");
             }
-            Add(Graphic_B);
+            Add(title);
 
             // Moves the title near the top: (SYM - SYM/1.1) equals SYM/11, so with SYM at 360 the
             // Y is about 32.7, then divided by screenScale.
-            Graphic_B.Position = new Vector3(_UI.SXM, (_UI.SYM - (_UI.SYM / 1.1f)) / screenScale, 0f);
+            title.Position = new Vector3(_UI.SXM, (_UI.SYM - (_UI.SYM / 1.1f)) / screenScale, 0f);
 
             // add text widget
-            UI.WidgetText Text_B = new UI.WidgetText
+            UI.WidgetText pressStart = new UI.WidgetText
             {
                 Position = new Vector3(_UI.SXM, _UI.SYM + 250 / screenScale, 0f),
                 Size = new Vector3(0f, 55 / screenScale, 0f),
                 Align = UI.E_Align.Mid_Mid,
                 FontStyle = _UI.Store_FontStyle.Get("Default").Copy()
             };
-            Text_B.FontStyle.TrackingPercentage = 0.1875f;
-            Text_B.String = "PRESS START BUTTON";
-            Text_B.ColorBase = Color.LightGray;
-            Text_B.AddFontEffect(new UI.FontEffect_ColorLerp(0.03125f, 1.5f, 3f, Color.White, UI.E_LerpType.Linear));
-            Text_B.AddFontEffect(new UI.FontEffect_Scale(0.03125f, 0.75f, 3f, 1f, 1.5f, 1f, 2f, UI.E_LerpType.Linear));
-            Add(Text_B);
+            pressStart.FontStyle.TrackingPercentage = 0.1875f;
+            pressStart.String = "PRESS START BUTTON";
+            pressStart.ColorBase = Color.LightGray;
+            pressStart.AddFontEffect(new UI.FontEffect_ColorLerp(0.03125f, 1.5f, 3f, Color.White, UI.E_LerpType.Linear));
+            pressStart.AddFontEffect(new UI.FontEffect_Scale(0.03125f, 0.75f, 3f, 1f, 1.5f, 1f, 2f, UI.E_LerpType.Linear));
+            Add(pressStart);
 
-            UI.Timeline Line_A = new UI.Timeline("start", false, 0f, 0.25f, UI.E_TimerType.Forwards, UI.E_RestType.Return);
-            Line_A.AddEffect(new UI.TimelineEffect_Alpha(-1f, 0f, UI.E_LerpType.Exponential));
-            Text_B.AddTimeline(Line_A);
+            UI.Timeline pressStartFadeIn = new UI.Timeline("start", false, 0f, 0.25f, UI.E_TimerType.Forwards, UI.E_RestType.Return);
+            pressStartFadeIn.AddEffect(new UI.TimelineEffect_Alpha(-1f, 0f, UI.E_LerpType.Exponential));
+            pressStart.AddTimeline(pressStartFadeIn);
         }
 
         protected override void OnInit()
