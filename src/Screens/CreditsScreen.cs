@@ -59,11 +59,11 @@ namespace ZenreZo.Screens
         bool playerSignedOut = false;   // If Player signs out during play nextscreen should be the StartScreen
 
         /// <summary>
-        /// Captured once at construction; GetPagePosition compares it with dtlul to decide the page
-        /// order.
+        /// Captured once at construction; GetPagePosition compares it with pageSwapDate to decide the
+        /// page order.
         /// </summary>
-        private System.DateTime dtn;
-        private System.DateTime dtlul = new System.DateTime(2013, 12, 10);
+        private System.DateTime openedAt;
+        private System.DateTime pageSwapDate = new System.DateTime(2013, 12, 10);
 
         public CreditsScreen() : base("Credits")
         {
@@ -81,7 +81,7 @@ namespace ZenreZo.Screens
             _thumbstickWaitTimer.Elapsed += StartReadingThumbstick;
             _thumbstickWaitTimer.Enabled = false;
 
-            dtn = System.DateTime.Now;
+            openedAt = System.DateTime.Now;
 
             // Stick input enables this timer and OnUpdate ticks it; its Elapsed handler, FlipPage,
             // performs the page move.
@@ -89,7 +89,7 @@ namespace ZenreZo.Screens
             _effectTimer.Elapsed += FlipPage;
             _effectTimer.Enabled = false;
 
-            UI.WidgetGraphic titleBackGournd = new UI.WidgetGraphic()
+            UI.WidgetGraphic titleBackground = new UI.WidgetGraphic()
             {
                 Position = new Vector3(_UI.SXM, _UI.SYM, 0f),
                 Size = new Vector3(_UI.SX, _UI.SY, 0),
@@ -100,15 +100,15 @@ namespace ZenreZo.Screens
             // the widget without one.
             if (Game1.Instance.Version == Game1.GameId.AvatarTrialsOne)
             {
-                titleBackGournd.AddTexture("Credits", 0, 0, 1, 1);
+                titleBackground.AddTexture("Credits", 0, 0, 1, 1);
             }
             else if (Game1.Instance.Version == Game1.GameId.AvatarTrialsTwo)
             {
-                titleBackGournd.AddTexture("Credits2", 0, 0, 1, 1);
+                titleBackground.AddTexture("Credits2", 0, 0, 1, 1);
             }
 
-            Add(titleBackGournd);
-            titleBackGournd.Position = new Vector3(_UI.SXM, _UI.SYM, 0f);
+            Add(titleBackground);
+            titleBackground.Position = new Vector3(_UI.SXM, _UI.SYM, 0f);
 
 
 
@@ -237,14 +237,14 @@ namespace ZenreZo.Screens
         }
 
         /// <summary>
-        /// Returns index*SY for the next page. When dtn is later than dtlul, indices 1 and 2 are
-        /// exchanged, so the first page added after the title gets 2*SY and the second gets 1*SY.
+        /// Returns index*SY for the next page. When openedAt is later than pageSwapDate, indices 1 and
+        /// 2 are exchanged, so the first page added after the title gets 2*SY and the second gets 1*SY.
         /// All other indices are unchanged.
         /// </summary>
         private Vector2 GetPagePosition()
         {
             int i = _pages.Count;
-            if (dtn > dtlul)
+            if (openedAt > pageSwapDate)
             {
                 if (i == 1)
                     i = 2;
