@@ -71,9 +71,9 @@ namespace ZenreZo.Screens
 
             Add(back1);
 
-            var _w = new UI.Timeline("selected", false, 0f, 0.25f);
-            _w.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f));
-            back1.AddTimeline(_w);
+            var _backFadeIn = new UI.Timeline("selected", false, 0f, 0.25f);
+            _backFadeIn.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f));
+            back1.AddTimeline(_backFadeIn);
 
             var back2 = (UI.WidgetGraphic)back1.Copy();
 
@@ -101,9 +101,9 @@ namespace ZenreZo.Screens
 
                 Add(node);
 
-                var _w1 = new UI.Timeline("selected", false, 0f, 0.25f);
-                _w1.AddEffect(new UI.TimelineEffect_Alpha(0f, 0.5f));
-                node.AddTimeline(_w1);
+                var _nodeFadeIn = new UI.Timeline("selected", false, 0f, 0.25f);
+                _nodeFadeIn.AddEffect(new UI.TimelineEffect_Alpha(0f, 0.5f));
+                node.AddTimeline(_nodeFadeIn);
 
                 MenuNodes[i] = node;
 
@@ -119,8 +119,8 @@ namespace ZenreZo.Screens
                 sel.Intensity = 0.5f;
                 sel.Alpha = 0;
 
-                var _w2 = new UI.Timeline("selected", false, 0f, 0.5f, UI.E_TimerType.Loop);
-                _w2.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f, UI.E_LerpType.Sin));
+                var _selPulse = new UI.Timeline("selected", false, 0f, 0.5f, UI.E_TimerType.Loop);
+                _selPulse.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f, UI.E_LerpType.Sin));
 
                 // render widgets
                 int cols = 1;
@@ -171,17 +171,17 @@ namespace ZenreZo.Screens
                         var rot = ((end.X / offset) * -135);
                         end.Z = level.Size.X * (float)System.Math.Tan(MathHelper.ToRadians(System.Math.Abs(rot))) * 1f;
 
-                        var w = new UI.Timeline("select_world", false, 0f, 0.5f);
-                        w.AddEffect(new UI.TimelineEffect_PositionX(0f, end.X, UI.E_LerpType.Sin));
-                        w.AddEffect(new UI.TimelineEffect_PositionY(0f, end.Y, UI.E_LerpType.Sin));
-                        w.AddEffect(new UI.TimelineEffect_PositionZ(0f, end.Z, UI.E_LerpType.Sin));
-                        w.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f));
-                        w.AddEffect(new UI.TimelineEffect_RotationY(0f, rot, UI.E_LerpType.Sin));
-                        level.AddTimeline(w);
+                        var _levelSpread = new UI.Timeline("select_world", false, 0f, 0.5f);
+                        _levelSpread.AddEffect(new UI.TimelineEffect_PositionX(0f, end.X, UI.E_LerpType.Sin));
+                        _levelSpread.AddEffect(new UI.TimelineEffect_PositionY(0f, end.Y, UI.E_LerpType.Sin));
+                        _levelSpread.AddEffect(new UI.TimelineEffect_PositionZ(0f, end.Z, UI.E_LerpType.Sin));
+                        _levelSpread.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f));
+                        _levelSpread.AddEffect(new UI.TimelineEffect_RotationY(0f, rot, UI.E_LerpType.Sin));
+                        level.AddTimeline(_levelSpread);
 
-                        var _w3 = new UI.Timeline("select_world", false, 0f, 0.25f);
-                        _w3.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f));
-                        level.AddTimeline(_w3);
+                        var _levelFadeIn = new UI.Timeline("select_world", false, 0f, 0.25f);
+                        _levelFadeIn.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f));
+                        level.AddTimeline(_levelFadeIn);
 
                         // red selection box
                         var curSel = new UI.WidgetGraphic();
@@ -203,18 +203,18 @@ namespace ZenreZo.Screens
                         curSel.AddTimeline(_selLevel);
 
                         // drop shadow
-                        var level2 = (UI.WidgetGraphic)level.Copy();
-                        level2.Size += new Vector3(0.25f, 0.25f, 0);
-                        level2.ColorBase = Color.Black;
-                        level2.Alpha = 0;
-                        level2.Parent(node);
-                        level2.Layer = 1;
+                        var levelShadow = (UI.WidgetGraphic)level.Copy();
+                        levelShadow.Size += new Vector3(0.25f, 0.25f, 0);
+                        levelShadow.ColorBase = Color.Black;
+                        levelShadow.Alpha = 0;
+                        levelShadow.Parent(node);
+                        levelShadow.Layer = 1;
 
-                        Add(level2);
+                        Add(levelShadow);
 
                         var _dropShadow = new UI.Timeline("select_world", false, 0f, 0.5f);
                         _dropShadow.AddEffect(new UI.TimelineEffect_Alpha(0f, 1f, UI.E_LerpType.Sin));
-                        level2.AddTimeline(_dropShadow);
+                        levelShadow.AddTimeline(_dropShadow);
 
                         Add(level);
 
@@ -321,13 +321,13 @@ namespace ZenreZo.Screens
 
                 Add(_text2);
 
-                var _text_foo1 = new UI.Timeline("select_world", false, 0f, 0.5f);
-                _text_foo1.AddEffect(new UI.TimelineEffect_PositionY(0f, 2f, UI.E_LerpType.Sin));
-                _text.AddTimeline(_text_foo1);
+                var _textRise = new UI.Timeline("select_world", false, 0f, 0.5f);
+                _textRise.AddEffect(new UI.TimelineEffect_PositionY(0f, 2f, UI.E_LerpType.Sin));
+                _text.AddTimeline(_textRise);
 
-                var _text_foo2 = new UI.Timeline("select_world", false, 0f, 0.5f);
-                _text_foo2.AddEffect(new UI.TimelineEffect_PositionY(0f, -2f, UI.E_LerpType.Sin));
-                _text2.AddTimeline(_text_foo2);
+                var _text2Drop = new UI.Timeline("select_world", false, 0f, 0.5f);
+                _text2Drop.AddEffect(new UI.TimelineEffect_PositionY(0f, -2f, UI.E_LerpType.Sin));
+                _text2.AddTimeline(_text2Drop);
             }
 
             CurrentSelectionWorld = -1;
