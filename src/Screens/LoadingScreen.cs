@@ -43,7 +43,7 @@ namespace ZenreZo.Screens
         {
             float fScaleDenominator = 3.0f;
 
-            WidgetGraphic g = new WidgetGraphic
+            WidgetGraphic background = new WidgetGraphic
             {
                 Position = new Vector3(_UI.SXM, _UI.SYM, 0),
                 Size = new Vector3(_UI.SX, _UI.SY, 0),
@@ -56,8 +56,8 @@ namespace ZenreZo.Screens
                     )
             };
 
-            g.AddTexture(levelName, 0, 0, 1, 1);
-            this.Add(g);
+            background.AddTexture(levelName, 0, 0, 1, 1);
+            this.Add(background);
 
 
             this.progressbar = new WidgetGraphic
