@@ -14,11 +14,11 @@ namespace ZenreZo.Screens
 		private bool playerSignedOut = false;
         private bool dirty = false;
 
-        private readonly UI.WidgetMenuSwitch _menuSwitch0;
-        private readonly UI.WidgetMenuSwitch _menuSwitch1;
-        private readonly UI.WidgetMenuSwitch _menuSwitch2;
-        private readonly UI.WidgetMenuSwitch _menuSwitch3; // is inverted
-		private readonly UI.WidgetMenuSwitch _menuSwitch4; // camera rotate speed
+        private readonly UI.WidgetMenuSwitch _musicSwitch;
+        private readonly UI.WidgetMenuSwitch _sfxSwitch;
+        private readonly UI.WidgetMenuSwitch _layoutSwitch;
+        private readonly UI.WidgetMenuSwitch _invertSwitch; // is inverted
+		private readonly UI.WidgetMenuSwitch _sensitivitySwitch; // camera rotate speed
 
         private readonly CustomWidgetMenuScroll menu;
         private WidgetGraphic Controller3;
@@ -127,7 +127,7 @@ namespace ZenreZo.Screens
 
             WidgetText text;
             WidgetText label;
-            WidgetMenuSwitch m_switch;
+            WidgetMenuSwitch musicSwitch;
 
             /* Volume */
             text = new WidgetText();
@@ -141,15 +141,15 @@ namespace ZenreZo.Screens
             text.ColorBase = Color.LightGray;
             Add(text);
 
-            m_switch = new WidgetMenuSwitch(E_MenuType.Horizontal);
-            m_switch.Position = new Vector3(80, 0, 0);
-            m_switch.Parent(defaultNode);
-            m_switch.ParentAttach = UI.E_Align.Center;
-            m_switch.DeactivateArrows = false;
-            Add(m_switch);
+            musicSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
+            musicSwitch.Position = new Vector3(80, 0, 0);
+            musicSwitch.Parent(defaultNode);
+            musicSwitch.ParentAttach = UI.E_Align.Center;
+            musicSwitch.DeactivateArrows = false;
+            Add(musicSwitch);
 
-            Timeline tisLevel = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
-            tisLevel.AddEffect(new TimelineEffect_Alpha(0, 1));
+            Timeline tArrowSelected = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tArrowSelected.AddEffect(new TimelineEffect_Alpha(0, 1));
 
             Timeline tNudge = new Timeline("nudge", false, 0, 0.25f);
             tNudge.AddEffect(new TimelineEffect_ScaleX(0, 0.25f, E_LerpType.Sine));
@@ -164,7 +164,7 @@ namespace ZenreZo.Screens
             arrowTemplate.RenderState.Effect = 4;
 
             arrowTemplate.FlagClear(E_WidgetFlag.INHERIT_COLORBASE);
-            arrowTemplate.AddTimeline(tisLevel.Copy());
+            arrowTemplate.AddTimeline(tArrowSelected.Copy());
             arrowTemplate.AddTimeline(tNudge.Copy());
 
 
@@ -175,24 +175,24 @@ namespace ZenreZo.Screens
             arrow_l.Position = new Vector3(-50, 0, 0);
             arrow_l.Rotation.Z = 180;
             arrow_l.AddTexture("null", 0.5f, 0, 0.5f, 1);
-            arrow_l.Parent(m_switch);
+            arrow_l.Parent(musicSwitch);
             Add(arrow_l);
 
             WidgetGraphic arrow_r = (WidgetGraphic)arrowTemplate.Copy();
             arrow_r.Name = "arrow_increase";
             arrow_r.Position = new Vector3(50, 0, 0);
             arrow_r.AddTexture("null", 0.5f, 0, 0.5f, 1);
-            arrow_r.Parent(m_switch);
+            arrow_r.Parent(musicSwitch);
             Add(arrow_r);
 
-            m_switch.ArrowDecrease = arrow_l;
-            m_switch.ArrowIncrease = arrow_r;
+            musicSwitch.ArrowDecrease = arrow_l;
+            musicSwitch.ArrowIncrease = arrow_r;
 
             for (int i = 0; i < 10 + 1; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(m_switch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(musicSwitch);
+                Add(switchNode);
 
                 WidgetText valueText = new WidgetText();
                 valueText.Size = new Vector3(0, 50 / screenScale, 0);
@@ -201,7 +201,7 @@ namespace ZenreZo.Screens
                 valueText.Align = UI.E_Align.Center;
                 valueText.ColorBase = Color.LightGray;
 
-                valueText.Parent(node_m_switch);
+                valueText.Parent(switchNode);
                 valueText.ParentAttach = UI.E_Align.Center;
                 Add(valueText);
 
@@ -219,7 +219,7 @@ namespace ZenreZo.Screens
 
             Add(label);
 
-            WidgetMenuSwitch sfxSwitch = (WidgetMenuSwitch)m_switch.CopyAndAdd(this);
+            WidgetMenuSwitch sfxSwitch = (WidgetMenuSwitch)musicSwitch.CopyAndAdd(this);
             sfxSwitch.ArrowDecrease = sfxSwitch.FindChild("arrow_decrease");
             sfxSwitch.ArrowIncrease = sfxSwitch.FindChild("arrow_increase");
             sfxSwitch.Parent(node1);
@@ -247,9 +247,9 @@ namespace ZenreZo.Screens
 
             for (int i = 0; i < 3; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(layoutSwitch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(layoutSwitch);
+                Add(switchNode);
 
                 string layout;
                 if (i == 0)
@@ -269,7 +269,7 @@ namespace ZenreZo.Screens
                 layoutText.Align = UI.E_Align.Left;
                 layoutText.ColorBase = Color.LightGray;
 
-                layoutText.Parent(node_m_switch);
+                layoutText.Parent(switchNode);
                 layoutText.ParentAttach = UI.E_Align.Center;
                 Add(layoutText);
 
@@ -299,9 +299,9 @@ namespace ZenreZo.Screens
 
             for (int i = 0; i < 2; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(invertSwitch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(invertSwitch);
+                Add(switchNode);
 
 
                 WidgetText invertText = new WidgetText();
@@ -311,26 +311,26 @@ namespace ZenreZo.Screens
                 invertText.Align = UI.E_Align.Center;
                 invertText.ColorBase = Color.LightGray;
 
-                invertText.Parent(node_m_switch);
+                invertText.Parent(switchNode);
                 invertText.ParentAttach = UI.E_Align.Center;
                 Add(invertText);
 
             }
 			
-			WidgetMenuNode node_5 = (WidgetMenuNode)defaultNode.Copy();
-            node_5.Value = 1;
-            Add(node_5);
-            node_5.Parent(menu);
+			WidgetMenuNode node4 = (WidgetMenuNode)defaultNode.Copy();
+            node4.Value = 1;
+            Add(node4);
+            node4.Parent(menu);
 
             label = (WidgetText)text.Copy();
             label.String = "CAMERA SENSITIVITY";
-            label.Parent(node_5);
+            label.Parent(node4);
             Add(label);
 
 
             WidgetMenuSwitch sensitivitySwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             sensitivitySwitch.Position = new Vector3(80, 0, 0);
-            sensitivitySwitch.Parent(node_5);
+            sensitivitySwitch.Parent(node4);
             sensitivitySwitch.ParentAttach = UI.E_Align.Center;
             sensitivitySwitch.DeactivateArrows = false;
             Add(sensitivitySwitch);
@@ -340,9 +340,9 @@ namespace ZenreZo.Screens
 
             for (int i = 1; i < 9; ++i)
             {
-                WidgetMenuNode node_m_switch = new WidgetMenuNode(i);
-                node_m_switch.Parent(sensitivitySwitch);
-                Add(node_m_switch);
+                WidgetMenuNode switchNode = new WidgetMenuNode(i);
+                switchNode.Parent(sensitivitySwitch);
+                Add(switchNode);
 
                 WidgetText sensitivityText = new WidgetText();
                 sensitivityText.Size = new Vector3(0, 50 / screenScale, 0);
@@ -351,17 +351,17 @@ namespace ZenreZo.Screens
                 sensitivityText.Align = UI.E_Align.Center;
                 sensitivityText.ColorBase = Color.LightGray;
 
-                sensitivityText.Parent(node_m_switch);
+                sensitivityText.Parent(switchNode);
                 sensitivityText.ParentAttach = UI.E_Align.Center;
                 Add(sensitivityText);
 
             }
 
-            _menuSwitch0 = m_switch;
-            _menuSwitch1 = sfxSwitch;
-            _menuSwitch2 = layoutSwitch;
-            _menuSwitch3 = invertSwitch;
-			_menuSwitch4 = sensitivitySwitch;
+            _musicSwitch = musicSwitch;
+            _sfxSwitch = sfxSwitch;
+            _layoutSwitch = layoutSwitch;
+            _invertSwitch = invertSwitch;
+			_sensitivitySwitch = sensitivitySwitch;
 
             // Shuriken
             WidgetGraphic shuriken = new WidgetGraphic();
@@ -375,9 +375,9 @@ namespace ZenreZo.Screens
             shuriken.Align = UI.E_Align.CenterLeft;
             shuriken.ParentAttach = UI.E_Align.Left;
 
-            Timeline tisLevel2 = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
-            tisLevel2.AddEffect(new TimelineEffect_Alpha(0, 1));
-            shuriken.AddTimeline(tisLevel2);
+            Timeline tShurikenSelected = new Timeline("selected", false, 0, 0.25f, E_TimerType.TIMELOCK, E_RestType.MIRROR);
+            tShurikenSelected.AddEffect(new TimelineEffect_Alpha(0, 1));
+            shuriken.AddTimeline(tShurikenSelected);
 
             if (Game1.Instance.LayoutChoice == 0)
             {
@@ -402,11 +402,11 @@ namespace ZenreZo.Screens
 
         protected override void OnPostInit()
         {
-            _menuSwitch0.SetByValue(musicVolume);
-            _menuSwitch1.SetByValue(sfxVolume);
-            _menuSwitch2.SetByValue(layoutChoice);
-            _menuSwitch3.SetByValue((int)(InvertY));
-			_menuSwitch4.SetByValue(cameraSensitivity);
+            _musicSwitch.SetByValue(musicVolume);
+            _sfxSwitch.SetByValue(sfxVolume);
+            _layoutSwitch.SetByValue(layoutChoice);
+            _invertSwitch.SetByValue(InvertY);
+			_sensitivitySwitch.SetByValue(cameraSensitivity);
         }
 
         protected override void OnEnd()
@@ -450,7 +450,7 @@ namespace ZenreZo.Screens
                         Game1.Instance.ActivePlayer.Character.GetComponent<InputController>().SetLayout(layoutChoice);
                     }
                     Game1.Instance.ActivePlayer.Character.Camera.GetComponent<SmartChaseCamera>().CameraMoveSpeed = cameraSensitivity;
-                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_menuSwitch3.GetByValue() == 1, _menuSwitch2.GetByValue(), _menuSwitch0.GetByValue(), _menuSwitch1.GetByValue(), _menuSwitch4.GetByValue());
+                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_invertSwitch.GetByValue() == 1, _layoutSwitch.GetByValue(), _musicSwitch.GetByValue(), _sfxSwitch.GetByValue(), _sensitivitySwitch.GetByValue());
                 }
 
                 _UI.Screen.SetNextScreen(null);
@@ -472,29 +472,29 @@ namespace ZenreZo.Screens
                     AudioController.PlayClip("MenuLocked");
                 }
             }
-            else if (_menuSwitch0.GetByValue() != musicVolume)
+            else if (_musicSwitch.GetByValue() != musicVolume)
             {
                 dirty = true;
-                musicVolume = _menuSwitch0.GetByValue();
+                musicVolume = _musicSwitch.GetByValue();
                 Game1.Instance.MusicVolume = musicVolume;
                 AudioController.SongVolume(musicVolume / 10f);
 
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch1.GetByValue() != sfxVolume)
+            else if (_sfxSwitch.GetByValue() != sfxVolume)
             {
                 dirty = true;
-                sfxVolume = _menuSwitch1.GetByValue();
+                sfxVolume = _sfxSwitch.GetByValue();
                 Game1.Instance.SfxVolume = sfxVolume;
                 AudioController.UpdateVolume(sfxVolume / 10f);
 
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch2.GetByValue() != layoutChoice)
+            else if (_layoutSwitch.GetByValue() != layoutChoice)
             {
                 dirty = true;
 
-                if (_menuSwitch2.GetByValue() == 0)
+                if (_layoutSwitch.GetByValue() == 0)
                 {
                     Controller1.Alpha = 1;
                     Controller2.Alpha = 0;
@@ -502,7 +502,7 @@ namespace ZenreZo.Screens
 
 
                 }
-                else if (_menuSwitch2.GetByValue() == 1)
+                else if (_layoutSwitch.GetByValue() == 1)
                 {
                     Controller1.Alpha = 0;
                     Controller2.Alpha = 1;
@@ -516,19 +516,19 @@ namespace ZenreZo.Screens
                 }
 
 
-                layoutChoice = _menuSwitch2.GetByValue();
+                layoutChoice = _layoutSwitch.GetByValue();
                 Game1.Instance.LayoutChoice = layoutChoice;
 
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch3.GetByValue() != InvertY)
+            else if (_invertSwitch.GetByValue() != InvertY)
             {
                 dirty = true;
-                InvertY = _menuSwitch3.GetByValue();
+                InvertY = _invertSwitch.GetByValue();
             }
-			else if (_menuSwitch4.GetByValue() != cameraSensitivity) {
+			else if (_sensitivitySwitch.GetByValue() != cameraSensitivity) {
 				dirty = true;
-				cameraSensitivity = _menuSwitch4.GetByValue();
+				cameraSensitivity = _sensitivitySwitch.GetByValue();
 			}
 			
         }

@@ -9,12 +9,12 @@ namespace ZenreZo.Screens
 {
     public class OptionsScreen : ScreenWrapper
     {
-        UI.WidgetMenuSwitch _menuSwitch0;
-        UI.WidgetMenuSwitch _menuSwitch1;
-        UI.WidgetMenuSwitch _menuSwitch2;
-        UI.WidgetMenuSwitch _menuSwitch3;
-        UI.WidgetMenuSwitch _menuSwitch4;
-        UI.WidgetMenuSwitch _menuSwitch5;
+        UI.WidgetMenuSwitch _musicSwitch;
+        UI.WidgetMenuSwitch _sfxSwitch;
+        UI.WidgetMenuSwitch _layoutSwitch;
+        UI.WidgetMenuSwitch _invertSwitch;
+        UI.WidgetMenuSwitch _sensitivitySwitch;
+        UI.WidgetMenuSwitch _dragonSwitch;
 
         int musicVolume;
         int sfxVolume;
@@ -115,18 +115,18 @@ namespace ZenreZo.Screens
 
             Add(menu);
 
-            WidgetMenuNode selected = new WidgetMenuNode(0);
-            this.Add(selected);
-            selected.Parent(menu);
+            WidgetMenuNode volumeNode = new WidgetMenuNode(0);
+            this.Add(volumeNode);
+            volumeNode.Parent(menu);
 
             Timeline tlSelected0 = new Timeline("selected", false, 0, .25f, 0, E_RestType.Held);
             tlSelected0.AddEffect(new TimelineEffect_ScaleX(0, 1f/8f, E_LerpType.Linear));
             tlSelected0.AddEffect(new TimelineEffect_ScaleY(0, 1f/8f, E_LerpType.Linear));
-            selected.AddTimeline(tlSelected0);
+            volumeNode.AddTimeline(tlSelected0);
 
             Timeline tlSelected1 = new Timeline("selected", false, 0, .5f, E_TimerType.Bounce, E_RestType.Held);
             tlSelected1.AddEffect(new TimelineEffect_Intensity(0f, 0.75f, E_LerpType.Linear));
-            selected.AddTimeline(tlSelected1);
+            volumeNode.AddTimeline(tlSelected1);
 
             // Player
 
@@ -134,26 +134,24 @@ namespace ZenreZo.Screens
 
             // volume
 
-            mText = new WidgetText();
-            mText.Size = new Vector3(0, 40f / screenScale, 0);
-            mText.Align = E_Align.Center;
-            mText.FontStyleName = "Default";
-            mText.String = "MUSIC VOLUME";
-            WidgetText text0 = mText;
-            text0.Align = E_Align.Left;
-            text0.Parent(selected);
-            text0.ParentAttach = E_Align.Center;
-            text0.ColorBase = (Color.LightGray);
-            Add(text0);
+            WidgetText volumeText = new WidgetText();
+            volumeText.Size = new Vector3(0, 40f / screenScale, 0);
+            volumeText.Align = E_Align.Center;
+            volumeText.FontStyleName = "Default";
+            volumeText.String = "MUSIC VOLUME";
+            volumeText.Align = E_Align.Left;
+            volumeText.Parent(volumeNode);
+            volumeText.ParentAttach = E_Align.Center;
+            volumeText.ColorBase = (Color.LightGray);
+            Add(volumeText);
 
             // volume switch
             WidgetMenuSwitch volumeSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             volumeSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch sw = volumeSwitch;
-            sw.Parent(selected);
-            sw.ParentAttach = E_Align.Center;
-            sw.DeactivateArrows = false;
-            Add(sw);
+            volumeSwitch.Parent(volumeNode);
+            volumeSwitch.ParentAttach = E_Align.Center;
+            volumeSwitch.DeactivateArrows = false;
+            Add(volumeSwitch);
 
             // arrow
 
@@ -179,24 +177,24 @@ namespace ZenreZo.Screens
             arrowDecrease.Position = new Vector3(-50, 0, 0);
             arrowDecrease.Rotation.Z = 180;
             arrowDecrease.AddTexture("null", 1f / 2f, 0f, 1f / 2f, 1);
-            arrowDecrease.Parent(sw);
+            arrowDecrease.Parent(volumeSwitch);
             Add(arrowDecrease);
             WidgetGraphic arrowIncrease = (WidgetGraphic)(arrow0.Copy());
             arrowIncrease.Name = "arrow_increase";
             arrowIncrease.Position = new Vector3(50, 0, 0);
             arrowIncrease.AddTexture("null", 1f / 2f, 0f, 1f / 2f, 1);
-            arrowIncrease.Parent(sw);
+            arrowIncrease.Parent(volumeSwitch);
             Add(arrowIncrease);
 
-            sw.ArrowDecrease = arrowDecrease;
-            sw.ArrowIncrease = arrowIncrease;
+            volumeSwitch.ArrowDecrease = arrowDecrease;
+            volumeSwitch.ArrowIncrease = arrowIncrease;
 
             // myText and volumeSwitch
 
             for (int i = 0; i < 11; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(sw);
+                node.Parent(volumeSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -205,53 +203,51 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             // sfx
 
-            WidgetMenuNode selected0 = (WidgetMenuNode)selected.Copy();
-            selected0.Value = 1;
-            Add(selected0);
-            selected0.Parent(menu);
+            WidgetMenuNode newVolumeNode = (WidgetMenuNode)volumeNode.Copy();
+            newVolumeNode.Value = 1;
+            Add(newVolumeNode);
+            newVolumeNode.Parent(menu);
 
-            WidgetText newVolumeText = (WidgetText)text0.Copy();
+            WidgetText newVolumeText = (WidgetText)volumeText.Copy();
             newVolumeText.String = "SFX VOLUME";
-            newVolumeText.Parent(selected0);
+            newVolumeText.Parent(newVolumeNode);
             Add(newVolumeText);
 
-            WidgetMenuSwitch newVolumeSwitch = (WidgetMenuSwitch)sw.CopyAndAdd(this);
+            WidgetMenuSwitch newVolumeSwitch = (WidgetMenuSwitch)volumeSwitch.CopyAndAdd(this);
             newVolumeSwitch.ArrowDecrease = newVolumeSwitch.FindChild("arrow_decrease");
             newVolumeSwitch.ArrowIncrease = newVolumeSwitch.FindChild("arrow_increase");
-            newVolumeSwitch.Parent(selected0);
+            newVolumeSwitch.Parent(newVolumeNode);
 
             // controls
 
-            WidgetMenuNode selected1 = (WidgetMenuNode)selected.Copy();
-            selected1.Value = 1;
-            Add(selected1);
-            selected1.Parent(menu);
+            WidgetMenuNode newControlNode = (WidgetMenuNode)volumeNode.Copy();
+            newControlNode.Value = 1;
+            Add(newControlNode);
+            newControlNode.Parent(menu);
 
-            WidgetText newControlText = (WidgetText)text0.Copy();
+            WidgetText newControlText = (WidgetText)volumeText.Copy();
             newControlText.String = "CONTROLS";
-            newControlText.Parent(selected1);
+            newControlText.Parent(newControlNode);
             Add(newControlText);
             WidgetMenuSwitch newControlSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newControlSwitch.Position = new Vector3(40, 0, 0);
-            WidgetMenuSwitch newControlSwitch0 = (WidgetMenuSwitch)newControlSwitch;
-            newControlSwitch0.Parent(selected1);
-            newControlSwitch0.ParentAttach = E_Align.Center;
-            newControlSwitch0.DeactivateArrows = false;
-            Add(newControlSwitch0);
-            newControlSwitch0.ArrowDecrease = arrowDecrease;
-            newControlSwitch0.ArrowIncrease = arrowIncrease;
+            newControlSwitch.Parent(newControlNode);
+            newControlSwitch.ParentAttach = E_Align.Center;
+            newControlSwitch.DeactivateArrows = false;
+            Add(newControlSwitch);
+            newControlSwitch.ArrowDecrease = arrowDecrease;
+            newControlSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 0; i < 3; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newControlSwitch0);
+                node.Parent(newControlSwitch);
                 Add(node);
 
                 string choice;
@@ -266,36 +262,34 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Right;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             // invert Y
 
-            WidgetMenuNode selected2 = (WidgetMenuNode)selected.Copy();
-            selected2.Value = 1;
-            Add(selected2);
-            selected2.Parent(menu);
+            WidgetMenuNode newInvertNode = (WidgetMenuNode)volumeNode.Copy();
+            newInvertNode.Value = 1;
+            Add(newInvertNode);
+            newInvertNode.Parent(menu);
 
-            WidgetText newInvertText = (WidgetText)text0.Copy();
+            WidgetText newInvertText = (WidgetText)volumeText.Copy();
             newInvertText.String = "INVERT Y CAMERA";
-            newInvertText.Parent(selected2);
+            newInvertText.Parent(newInvertNode);
             Add(newInvertText);
             WidgetMenuSwitch newInvertSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newInvertSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch newInvertSwitch0 = (WidgetMenuSwitch)newInvertSwitch;
-            newInvertSwitch0.Parent(selected2);
-            newInvertSwitch0.ParentAttach = E_Align.Center;
-            newInvertSwitch0.DeactivateArrows = false;
-            Add(newInvertSwitch0);
-            newInvertSwitch0.ArrowDecrease = arrowDecrease;
-            newInvertSwitch0.ArrowIncrease = arrowIncrease;
+            newInvertSwitch.Parent(newInvertNode);
+            newInvertSwitch.ParentAttach = E_Align.Center;
+            newInvertSwitch.DeactivateArrows = false;
+            Add(newInvertSwitch);
+            newInvertSwitch.ArrowDecrease = arrowDecrease;
+            newInvertSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 0; i < 2; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newInvertSwitch0);
+                node.Parent(newInvertSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -304,36 +298,34 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             // camera sensitivity
 
-            WidgetMenuNode selected3 = (WidgetMenuNode)selected.Copy();
-            selected3.Value = 1;
-            Add(selected3);
-            selected3.Parent(menu);
+            WidgetMenuNode newCamNode = (WidgetMenuNode)volumeNode.Copy();
+            newCamNode.Value = 1;
+            Add(newCamNode);
+            newCamNode.Parent(menu);
 
-            WidgetText newCamText = (WidgetText)text0.Copy();
+            WidgetText newCamText = (WidgetText)volumeText.Copy();
             newCamText.String = "CAMERA SENSITIVITY";
-            newCamText.Parent(selected3);
+            newCamText.Parent(newCamNode);
             Add(newCamText);
             WidgetMenuSwitch newCamSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newCamSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch newCamSwitch0 = (WidgetMenuSwitch)newCamSwitch;
-            newCamSwitch0.Parent(selected3);
-            newCamSwitch0.ParentAttach = E_Align.Center;
-            newCamSwitch0.DeactivateArrows = false;
-            Add(newCamSwitch0);
-            newCamSwitch0.ArrowDecrease = arrowDecrease;
-            newCamSwitch0.ArrowIncrease = arrowIncrease;
+            newCamSwitch.Parent(newCamNode);
+            newCamSwitch.ParentAttach = E_Align.Center;
+            newCamSwitch.DeactivateArrows = false;
+            Add(newCamSwitch);
+            newCamSwitch.ArrowDecrease = arrowDecrease;
+            newCamSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 1; i < 9; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newCamSwitch0);
+                node.Parent(newCamSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -342,36 +334,34 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
             //Dragon On
 
-            WidgetMenuNode selected4 = (WidgetMenuNode)selected.Copy();
-            selected4.Value = 1;
-            Add(selected4);
-            selected4.Parent(menu);
+            WidgetMenuNode newDragonNode = (WidgetMenuNode)volumeNode.Copy();
+            newDragonNode.Value = 1;
+            Add(newDragonNode);
+            newDragonNode.Parent(menu);
 
-            WidgetText newDragonText = (WidgetText)text0.Copy();
+            WidgetText newDragonText = (WidgetText)volumeText.Copy();
             newDragonText.String = "DRAGON INSULTS";
-            newDragonText.Parent(selected4);
+            newDragonText.Parent(newDragonNode);
             Add(newDragonText);
             WidgetMenuSwitch newDragonSwitch = new WidgetMenuSwitch(E_MenuType.Horizontal);
             newDragonSwitch.Position = new Vector3(80, 0, 0);
-            WidgetMenuSwitch newDragonSwitch0 = (WidgetMenuSwitch)newDragonSwitch;
-            newDragonSwitch0.Parent(selected4);
-            newDragonSwitch0.ParentAttach = E_Align.Center;
-            newDragonSwitch0.DeactivateArrows = false;
-            Add(newDragonSwitch0);
-            newDragonSwitch0.ArrowDecrease = arrowDecrease;
-            newDragonSwitch0.ArrowIncrease = arrowIncrease;
+            newDragonSwitch.Parent(newDragonNode);
+            newDragonSwitch.ParentAttach = E_Align.Center;
+            newDragonSwitch.DeactivateArrows = false;
+            Add(newDragonSwitch);
+            newDragonSwitch.ArrowDecrease = arrowDecrease;
+            newDragonSwitch.ArrowIncrease = arrowIncrease;
             for (int i = 0; i < 2; ++i)
             {
                 WidgetMenuNode node = new WidgetMenuNode(i);
-                node.Parent(newDragonSwitch0);
+                node.Parent(newDragonSwitch);
                 Add(node);
 
                 mText = new WidgetText();
@@ -380,18 +370,17 @@ namespace ZenreZo.Screens
                 mText.FontStyleName = "Default";
                 mText.Align = E_Align.Center;
                 mText.ColorBase = Color.LightGray;
-                WidgetText catText = mText;
-                catText.Parent(node);
-                catText.ParentAttach = E_Align.Center;
-                Add(catText);
+                mText.Parent(node);
+                mText.ParentAttach = E_Align.Center;
+                Add(mText);
             }
 
-            _menuSwitch0 = sw;
-            _menuSwitch1 = newVolumeSwitch;
-            _menuSwitch2 = newControlSwitch0;
-            _menuSwitch3 = newInvertSwitch0;
-            _menuSwitch4 = newCamSwitch0;
-            _menuSwitch5 = newDragonSwitch0;
+            _musicSwitch = volumeSwitch;
+            _sfxSwitch = newVolumeSwitch;
+            _layoutSwitch = newControlSwitch;
+            _invertSwitch = newInvertSwitch;
+            _sensitivitySwitch = newCamSwitch;
+            _dragonSwitch = newDragonSwitch;
 
           
 
@@ -417,29 +406,27 @@ namespace ZenreZo.Screens
                 text1.Align = E_Align.Center;
                 text1.FontStyleName = "Default";
                 text1.String = "DELETE SAVE DATA";
-                WidgetText text2 = text1;
-                text2.Parent(deleteButton);
-                text2.ParentAttach = E_Align.Center;
-                text2.ColorBase = (Color.LightGray);
-                Add(text2);
+                text1.Parent(deleteButton);
+                text1.ParentAttach = E_Align.Center;
+                text1.ColorBase = (Color.LightGray);
+                Add(text1);
             }
 
-            // test
-            WidgetGraphic g = new WidgetGraphic();
-            g.Layer = 1;
-            g.Position = new Vector3(0, 0, 0);
-            g.Size = new Vector3(60, 60, 0);
-            WidgetGraphic test = g;
-            test.AddTexture("shuriken", 0, 0, 1, 1);
-            test.Alpha = 0;
-            test.Parent(text0);
-            test.ColorBase = Color.White;
-            test.Align = E_Align.Left;
-            test.ParentAttach = E_Align.Right;
+            // shuriken
+            WidgetGraphic shuriken = new WidgetGraphic();
+            shuriken.Layer = 1;
+            shuriken.Position = new Vector3(0, 0, 0);
+            shuriken.Size = new Vector3(60, 60, 0);
+            shuriken.AddTexture("shuriken", 0, 0, 1, 1);
+            shuriken.Alpha = 0;
+            shuriken.Parent(volumeText);
+            shuriken.ColorBase = Color.White;
+            shuriken.Align = E_Align.Left;
+            shuriken.ParentAttach = E_Align.Right;
 
             Timeline tl0 = new Timeline("selected", false, 0f, .25f, 0, E_RestType.Held);
             tl0.AddEffect(new TimelineEffect_Alpha(0f, 1f, E_LerpType.Linear));
-            test.AddTimeline(tl0);
+            shuriken.AddTimeline(tl0);
 
             if (Game1.Instance.LayoutChoice == 0)
             {
@@ -464,12 +451,12 @@ namespace ZenreZo.Screens
 
         protected override void OnPostInit()
         {
-            _menuSwitch0.SetByValue(musicVolume);
-            _menuSwitch1.SetByValue(sfxVolume);
-            _menuSwitch2.SetByValue(layoutChoice);
-            _menuSwitch3.SetByValue(InvertY);
-            _menuSwitch4.SetByValue(cameraSensitivity);
-            _menuSwitch5.SetByValue(dragonOn);
+            _musicSwitch.SetByValue(musicVolume);
+            _sfxSwitch.SetByValue(sfxVolume);
+            _layoutSwitch.SetByValue(layoutChoice);
+            _invertSwitch.SetByValue(InvertY);
+            _sensitivitySwitch.SetByValue(cameraSensitivity);
+            _dragonSwitch.SetByValue(dragonOn);
         }
 
         protected override void OnEnd()
@@ -501,17 +488,17 @@ namespace ZenreZo.Screens
 
         protected override void OnProcessInput(Input input)
         {
-            if (input.ButtonJustPressed(6))
+            if (input.ButtonJustPressed(Buttons.B))
             {
                 if (dirty)
                 {
-                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_menuSwitch3.GetByValue() == 1, _menuSwitch2.GetByValue(), _menuSwitch0.GetByValue(), _menuSwitch1.GetByValue(), _menuSwitch4.GetByValue());
+                    Game1.Instance.ActivePlayer.UpdatePlayerSettings(_invertSwitch.GetByValue() == 1, _layoutSwitch.GetByValue(), _musicSwitch.GetByValue(), _sfxSwitch.GetByValue(), _sensitivitySwitch.GetByValue());
                 }
-                Game1.Instance.LayoutChoice = _menuSwitch2.GetByValue();
+                Game1.Instance.LayoutChoice = _layoutSwitch.GetByValue();
                 AudioController.PlayClip("MenuSwitch2");
                 _UI.Screen.SetNextScreen(new MainMenuScreen());
             }
-            else if (input.ButtonJustPressed(5))
+            else if (input.ButtonJustPressed(Buttons.A))
             {
                 if (menu.GetByValue() == 9)
                 {
@@ -523,26 +510,26 @@ namespace ZenreZo.Screens
                     AudioController.PlayClip("MenuLocked");
                 }
             }
-            else if (_menuSwitch0.GetByValue() != musicVolume)
+            else if (_musicSwitch.GetByValue() != musicVolume)
             {
                 dirty = true;
-                musicVolume = _menuSwitch0.GetByValue();
+                musicVolume = _musicSwitch.GetByValue();
                 Game1.Instance.MusicVolume = musicVolume;
-                AudioController.SongVolume(musicVolume/(float)10);
+                AudioController.SongVolume(musicVolume/10f);
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch1.GetByValue() != sfxVolume)
+            else if (_sfxSwitch.GetByValue() != sfxVolume)
             {
 				dirty = true;
-                sfxVolume = _menuSwitch1.GetByValue();
+                sfxVolume = _sfxSwitch.GetByValue();
                 Game1.Instance.SfxVolume = sfxVolume;
                 AudioController.UpdateVolume(sfxVolume/10f);
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch2.GetByValue() != layoutChoice)
+            else if (_layoutSwitch.GetByValue() != layoutChoice)
             {
 				dirty = true;
-				if (_menuSwitch2.GetByValue() == 0)
+				if (_layoutSwitch.GetByValue() == 0)
                 {
                     Controller1.Alpha = 1;
                     Controller2.Alpha = 0;
@@ -550,7 +537,7 @@ namespace ZenreZo.Screens
 
                 }
 
-                else if (_menuSwitch2.GetByValue() == 1)
+                else if (_layoutSwitch.GetByValue() == 1)
                 {
                     Controller1.Alpha = 0;
                     Controller2.Alpha = 1;
@@ -563,23 +550,23 @@ namespace ZenreZo.Screens
                     Controller2.Alpha = 0;
                     Controller3.Alpha = 1;
                 }
-                layoutChoice = _menuSwitch2.GetByValue();
+                layoutChoice = _layoutSwitch.GetByValue();
                 Game1.Instance.LayoutChoice = layoutChoice;
                 AudioController.PlayClip("MenuClick");
             }
-            else if (_menuSwitch3.GetByValue() != InvertY)
+            else if (_invertSwitch.GetByValue() != InvertY)
             {
                 dirty = true;
-                InvertY = _menuSwitch3.GetByValue();
+                InvertY = _invertSwitch.GetByValue();
             }
-            else if (_menuSwitch4.GetByValue() != cameraSensitivity)
+            else if (_sensitivitySwitch.GetByValue() != cameraSensitivity)
             {
                 dirty = true;
-                cameraSensitivity = _menuSwitch4.GetByValue();
+                cameraSensitivity = _sensitivitySwitch.GetByValue();
             }
-            else if (_menuSwitch5.GetByValue() != dragonOn)
+            else if (_dragonSwitch.GetByValue() != dragonOn)
             {
-                dragonOn = _menuSwitch5.GetByValue();
+                dragonOn = _dragonSwitch.GetByValue();
                 AudioController.PlayClip("Death");
                 Game1.Instance.DragonScroll.ShowScroll("HA HA HA\\nYou think you can\\nturn me off?\\nHow wrong you are!",5);
             }
